@@ -1,0 +1,28 @@
+using UnityEngine;
+
+public class SetTriggerAnimator : MonoBehaviour
+{
+  public float minTimeInterval = 5f;
+  public float maxTimeInterval = 10f;
+  public string triggerName;
+  public AudioSource audioSourceToPlay;
+  private Animator animator;
+
+  private void Start()
+  {
+    this.animator = ((Component) this).GetComponent<Animator>();
+    // Fires once after a random delay; nothing here reschedules it.
+    this.Invoke("SetTrigger", Random.Range(this.minTimeInterval, this.maxTimeInterval));
+  }
+
+  private void SetTrigger()
+  {
+    if ((Object) this.animator)
+      this.animator.SetTrigger(this.triggerName);
+    // The audio plays only when a source is set and sounds are switched on, even if there is no
+    // animator.
+    if (!((Object) this.audioSourceToPlay && Sound.soundsEnabled))
+      return;
+    this.audioSourceToPlay.Play();
+  }
+}

@@ -1,0 +1,52 @@
+using UnityEngine;
+
+public class SpriteTrail : FallingObject
+{
+  /// <summary>
+  /// Starts at the lowest short value so that later trail pieces draw above earlier ones.
+  /// </summary>
+  private short sortingOrder = short.MinValue;
+  public GameObject objectPrefab;
+  public float timeBetweenObjectSpawns = 0.05f;
+  private float timeForNextObjectSpawn;
+  public Vector2 minMaxTimer;
+
+  private void Start()
+  {
+    // The lifetime is random between minMaxTimer.x and y, in seconds.
+    Object.Destroy((Object) ((Component) this).gameObject, Random.Range(this.minMaxTimer.x, this.minMaxTimer.y));
+  }
+
+  public override void Update()
+  {
+    if ((double) this.timeForNextObjectSpawn > 0.0)
+    {
+      this.timeForNextObjectSpawn -= Time.deltaTime;
+    }
+    else
+    {
+      // Adding the interval instead of resetting it carries over the overshoot, which keeps the
+      // spawn rate steady.
+      this.timeForNextObjectSpawn += this.timeBetweenObjectSpawns;
+      if ((Object) this.objectPrefab != (Object) null)
+      {
+        SpriteRenderer component = (SpriteRenderer) Object.Instantiate<GameObject>(this.objectPrefab, ((Component) this).transform.position, Quaternion.identity).GetComponent<SpriteRenderer>();
+        ((Renderer) component).sortingOrder = (int) this.sortingOrder;
+        // A short wraps to the minimum after 65535 increments, so the draw order can flip.
+        ++this.sortingOrder;
+      }
+    }
+  }
+
+  /// <summary>
+  /// Leaves one last piece at the position where the object was destroyed.
+  /// </summary>
+  private void OnDestroy()
+  {
+    if (!((Object) this.objectPrefab != (Object) null))
+      return;
+    SpriteRenderer component = (SpriteRenderer) Object.Instantiate<GameObject>(this.objectPrefab, ((Component) this).transform.position, Quaternion.identity).GetComponent<SpriteRenderer>();
+    ((Renderer) component).sortingOrder = (int) this.sortingOrder;
+    ++this.sortingOrder;
+  }
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+
+public class StartAnimationAtRandomTime : MonoBehaviour
+{
+  public Animator animator;
+  public string stateNameHash;
+
+  private void Start()
+  {
+    if ((Object) this.animator == (Object) null)
+      this.animator = ((Component) this).GetComponent<Animator>();
+    if (!((Object) this.animator != (Object) null))
+      return;
+    // Layer -1 means the first layer with that state. The random normalized time desynchronises
+    // copies of the same object.
+    this.animator.Play(this.stateNameHash, -1, Random.Range(0.0f, 1f));
+  }
+}
