@@ -18,7 +18,7 @@ public class Controller2D : RaycastController
 		collisions.faceDir = 1;
 	}
 
-	public void Move(Vector2 moveAmount, bool standingOnPlatform)
+	public void Move(Vector2 moveAmount, bool standingOnPlatform = false)
 	{
 		Move(moveAmount, Vector2.zero, standingOnPlatform);
 	}

@@ -57,7 +57,8 @@ public static class Globals
     {
         Normal,
         Fall,
-        LaserCannon
+        LaserCannon,
+        GrenadeExplosion
     }
 
     public enum SceneName

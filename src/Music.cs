@@ -277,7 +277,7 @@ public class Music : MonoBehaviour
 		return false;
 	}
 
-	public void FadeOut (float time)
+	public void FadeOut (float time = 0.5f)
 	{
 		fadingOut = true;
 		fadeOutTime = time;

@@ -12,6 +12,8 @@ public class SteamAchievements : MonoBehaviour
 
     public static SteamAchievements instance;
 
+    public enum AchievementId { KnifeEnemy = 1 }
+
     void Awake()
     {
         DontDestroyOnLoad(this);

@@ -1,0 +1,240 @@
+// The host's scenes: builds the objects that the first scenes hold, as the engine would load them from
+// the scene files. Art and sound are blank placeholders. A scene not filled here is named and left empty.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public static class Scenes
+{
+    /// <summary>Builds the cross-scene services and loads the first scene.</summary>
+    public static void Start()
+    {
+        BuildServices();
+        SceneManager.sceneLoaded += Fill;
+        SceneManager.LoadScene(Globals.SceneName.Scene_0001_Prologue.ToString());
+    }
+
+    public static void Fill(Scene scene, LoadSceneMode mode)
+    {
+        if (scene.name == Globals.SceneName.Scene_0001_Prologue.ToString())
+        {
+            BuildSceneBasics();
+            FillPrologue();
+        }
+        else if (scene.name == Globals.SceneName.Scene_0002_TitleScreen.ToString())
+        {
+            BuildSceneBasics();
+            FillTitleScreen();
+        }
+        else
+        {
+            Console.WriteLine("(" + scene.name + " is not filled by the host)");
+        }
+    }
+
+    /// <summary>
+    /// InputMapper, Music, Sound and the store client's objects, built once: each is kept across
+    /// scene loads.
+    /// </summary>
+    public static void BuildServices()
+    {
+        Service<InputMapper>("InputMapper");
+        Music music = Service<Music>("Music", go => go.GetComponent<Music>().audioSource = go.AddComponent<AudioSource>());
+        Blank(music);
+        Sound sound = Service<Sound>("Sound", go => go.GetComponent<Sound>().audioSource = go.AddComponent<AudioSource>());
+        Blank(sound);
+        Service<SteamManager>("SteamManager");
+        Service<SteamAchievements>("SteamAchievements");
+        Service<SteamLeaderboards>("SteamLeaderboards");
+        Service<SteamOverlay>("SteamOverlay");
+    }
+
+    /// <summary>
+    /// The main camera, the UserInterface with its prefabs and the fade-in, which each scene holds:
+    /// what the interface parents to the camera (a fade) goes with the scene.
+    /// </summary>
+    public static void BuildSceneBasics()
+    {
+        GameObject camera = Root("Main Camera");
+        camera.tag = "MainCamera";
+        camera.AddComponent<Camera>();
+        camera.SetActive(true);
+
+        GameObject go = Root("UserInterface");
+        UserInterface ui = go.AddComponent<UserInterface>();
+        ui.fadeOutPrefab = FadeOutPrefab();
+        ui.notificationPrefab = NotificationPrefab();
+        ui.stageLevelIndicatorPrefab = StageLevelIndicatorPrefab();
+        go.SetActive(true);
+
+        GameObject fadeIn = Root("FadeIn");
+        fadeIn.AddComponent<SpriteRenderer>();
+        fadeIn.AddComponent<FadeIn>();
+        fadeIn.SetActive(true);
+    }
+
+    static T Service<T>(string name, Action<GameObject> setUp = null) where T : MonoBehaviour
+    {
+        GameObject go = Root(name);
+        T service = go.AddComponent<T>();
+        setUp?.Invoke(go);
+        UnityEngine.Object.DontDestroyOnLoad(go);
+        go.SetActive(true);
+        return service;
+    }
+
+    /// <summary>Gives every AudioClip field a blank clip, a minute long.</summary>
+    static void Blank(MonoBehaviour target)
+    {
+        foreach (FieldInfo field in target.GetType().GetFields())
+        {
+            if (field.FieldType == typeof(AudioClip))
+            {
+                field.SetValue(target, new AudioClip { name = field.Name, length = 60f });
+            }
+        }
+    }
+
+    static FadeOut FadeOutPrefab()
+    {
+        GameObject go = Root("FadeOut");
+        go.AddComponent<SpriteRenderer>();
+        FadeOut fadeOut = go.AddComponent<FadeOut>();
+        go.MakePrefab();
+        return fadeOut;
+    }
+
+    static Notification NotificationPrefab()
+    {
+        GameObject go = Root("Notification");
+        Notification notification = go.AddComponent<Notification>();
+        notification.spriteRenderer = go.AddComponent<SpriteRenderer>();
+        notification.textMessage = Text("Notification Text", go, "");
+        go.MakePrefab();
+        return notification;
+    }
+
+    static StageLevelIndicator StageLevelIndicatorPrefab()
+    {
+        GameObject go = Root("StageLevelIndicator");
+        StageLevelIndicator indicator = go.AddComponent<StageLevelIndicator>();
+        indicator.background = Child("Background", go).transform;
+        indicator.textMeshLine1 = Text("Line 1", go, "");
+        indicator.textLine1 = indicator.textMeshLine1.transform;
+        indicator.separator1 = Child("Separator 1", go).transform;
+        indicator.textMeshLine2 = Text("Line 2", go, "");
+        indicator.textLine2 = indicator.textMeshLine2.transform;
+        indicator.separator2 = Child("Separator 2", go).transform;
+        go.MakePrefab();
+        return indicator;
+    }
+
+    /// <summary>The prologue: the caption, then the two speakers' dialog boxes and the prompts.</summary>
+    public static CutscenePrologueController FillPrologue()
+    {
+        GameObject go = Root("Cutscene");
+        CutscenePrologueController cutscene = go.AddComponent<CutscenePrologueController>();
+        cutscene.backgroundHolder = Child("Background", go);
+        cutscene.textNewYork1985 = Text("Caption", go, "NEW YORK, 1985").gameObject;
+        cutscene.fadeOutPrefab = UserInterface.instance.fadeOutPrefab;
+        cutscene.dialogMessages = new List<DialogMessage>
+        {
+            new DialogMessage { character = DialogMessage.Character.General, dialogText = "Soldier, the aliens have landed in the city." },
+            new DialogMessage { character = DialogMessage.Character.Soldier, dialogText = "Then we go in and stop them, sir." }
+        };
+        cutscene.generalDialog = Child("General Dialog", go).transform;
+        cutscene.generalText = DialogText("General Text", cutscene.generalDialog.gameObject);
+        cutscene.generalNextIndicator = Text("General Next", cutscene.generalDialog.gameObject, ">");
+        cutscene.soldierDialog = Child("Soldier Dialog", go).transform;
+        cutscene.soldierText = DialogText("Soldier Text", cutscene.soldierDialog.gameObject);
+        cutscene.soldierNextIndicator = Text("Soldier Next", cutscene.soldierDialog.gameObject, ">");
+        cutscene.controllerInstructionNext = Text("Next Prompt", go, "NEXT").transform;
+        cutscene.controllerInstructionNext.gameObject.SetActive(false);
+        cutscene.controllerInstructionSkip = Text("Skip Prompt", go, "SKIP").transform;
+        cutscene.controllerInstructionSkip.gameObject.SetActive(false);
+        go.SetActive(true);
+        return cutscene;
+    }
+
+    static TextMesh DialogText(string name, GameObject parent)
+    {
+        TextMesh text = Text(name, parent, "");
+        text.gameObject.AddComponent<TextMeshController>().maxCharCountPerRow = 24;
+        return text;
+    }
+
+    /// <summary>
+    /// The title screen: the falling title letters, the menu of five entries linked up and down,
+    /// each calling its TitleScreen action, and the highscore line.
+    /// </summary>
+    public static TitleScreen FillTitleScreen()
+    {
+        GameObject go = Root("TitleScreen");
+        TitleScreen title = go.AddComponent<TitleScreen>();
+        foreach (char letter in "BIOLAB")
+        {
+            title.biolabLetters.Add(Child(letter.ToString(), go).transform);
+        }
+        title.wars = Child("WARS", go).transform;
+        title.bump1 = go.AddComponent<AudioSource>();
+        title.bump2 = go.AddComponent<AudioSource>();
+
+        GameObject menuObject = Child("Menu", go);
+        title.menu = menuObject.AddComponent<Menu>();
+        title.menu.menuIndicator = Child("Menu Indicator", menuObject);
+        title.menuIndicator = title.menu.menuIndicator.transform;
+        string[] labels = { "PLAY", "HOW TO PLAY", "LEADERBOARDS", "OPTIONS", "QUIT" };
+        string[] actions = { "MenuEntryPlay", "MenuEntryTestScene1", "MenuEntryLeaderboards", "MenuEntryOptions", "MenuEntryQuit" };
+        for (int i = 0; i < labels.Length; i++)
+        {
+            GameObject entryObject = Child("Menu Entry " + (i + 1), menuObject);
+            entryObject.transform.localPosition = new Vector3(0f, -i, 0f);
+            MenuEntry entry = entryObject.AddComponent<MenuEntry>();
+            entry.textMesh = Text("Label", entryObject, labels[i]);
+            entry.activeColor = Color.yellow;
+            entry.inactiveColor = Color.white;
+            entry.actionHolder = go;
+            entry.actionName = actions[i];
+            title.menu.menuEntries.Add(entry);
+        }
+        for (int i = 0; i < labels.Length; i++)
+        {
+            title.menu.menuEntries[i].menuEntryUp = i > 0 ? title.menu.menuEntries[i - 1] : null;
+            title.menu.menuEntries[i].menuEntryDown = i < labels.Length - 1 ? title.menu.menuEntries[i + 1] : null;
+        }
+        title.menuEntry1 = title.menu.menuEntries[0].transform;
+        title.menuEntry2 = title.menu.menuEntries[1].transform;
+        title.menuEntry3 = title.menu.menuEntries[2].transform;
+        title.menuEntry4 = title.menu.menuEntries[3].transform;
+        title.menuEntry5 = title.menu.menuEntries[4].transform;
+        title.controllerInstructions = Child("Controller Instructions", go).transform;
+        title.textCopyright = Child("Copyright", go).transform;
+        title.textHighscore = Text("Highscore", go, "");
+        go.SetActive(true);
+        return title;
+    }
+
+    /// <summary>A root object built inactive, so its fields are set before it wakes.</summary>
+    static GameObject Root(string name)
+    {
+        GameObject go = new GameObject(name);
+        go.SetActive(false);
+        return go;
+    }
+
+    static GameObject Child(string name, GameObject parent)
+    {
+        GameObject go = new GameObject(name);
+        go.transform.SetParent(parent.transform);
+        return go;
+    }
+
+    static TextMesh Text(string name, GameObject parent, string text)
+    {
+        TextMesh textMesh = Child(name, parent).AddComponent<TextMesh>();
+        textMesh.text = text;
+        return textMesh;
+    }
+}
