@@ -82,6 +82,7 @@ namespace UnityEngine {
             Time.time = Time.deltaTime = Time.unscaledDeltaTime = Time.unscaledTime = 0f;
             Time.timeScale = 1f;
             Input.ResetAll();
+            Application.quitRequested = false;
             SceneManager.ClearHandlers();
         }
 

@@ -1,0 +1,48 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Each test starts from an empty engine, with PlayerPrefs in a folder of its own, and drives the
+/// game by frames and key presses as the host does.
+/// </summary>
+public abstract class GameTest : IDisposable
+{
+    protected const float FrameTime = 1f / 60f;
+    readonly string folder = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+
+    protected GameTest()
+    {
+        Engine.Reset();
+        Directory.CreateDirectory(folder);
+        PlayerPrefs.path = Path.Combine(folder, "PlayerPrefs.txt");
+        Globals.fading = false;
+    }
+
+    public void Dispose()
+    {
+        Engine.Reset();
+        Directory.Delete(folder, true);
+    }
+
+    protected static void Run(float seconds)
+    {
+        for (int i = 0; i < Mathf.RoundToInt(seconds / FrameTime); i++) Engine.Step(FrameTime);
+    }
+
+    protected static void Press(KeyCode key)
+    {
+        Input.PressKey(key);
+        Engine.Step(FrameTime);
+        Input.ReleaseKey(key);
+    }
+
+    protected static string TextOf(string objectName)
+    {
+        return UnityEngine.Object.FindObjectsOfType<TextMesh>().Single(t => t.name == objectName).text;
+    }
+}
