@@ -185,7 +185,7 @@ namespace UnityEngine {
                 foreach (DictionaryEntry entry in dictionary) copy[CopyValue(entry.Key, map)] = CopyValue(entry.Value, map);
                 return copy;
             }
-            if (type.IsSerializable) {
+            if (type.IsDefined(typeof(SerializableAttribute), false)) {
                 object copy = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(value, null);
                 for (Type t = type; t != null && t != typeof(object); t = t.BaseType) {
                     foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
