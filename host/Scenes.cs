@@ -139,6 +139,7 @@ public static class Scenes
         cutscene.backgroundHolder = Child("Background", go);
         cutscene.textNewYork1985 = Text("Caption", go, "NEW YORK, 1985").gameObject;
         cutscene.fadeOutPrefab = UserInterface.instance.fadeOutPrefab;
+        // The scene file's own dialog lines can't be had: two placeholder lines stand in for them.
         cutscene.dialogMessages = new List<DialogMessage>
         {
             new DialogMessage { character = DialogMessage.Character.General, dialogText = "Soldier, the aliens have landed in the city." },
