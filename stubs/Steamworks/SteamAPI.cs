@@ -1,7 +1,7 @@
 // Stand-in for the Steamworks.NET store client: SteamAPI (init, callbacks, shutdown). Every
 // asynchronous call completes at once in process; its result waits in a queue until
 // RunCallbacks hands it to the CallResult set for it. Host-facing: the signed-in user's id and
-// name, and Reset, which forgets everything the stand-in's "servers" hold.
+// name.
 
 using System;
 using System.Collections.Generic;
@@ -48,15 +48,6 @@ namespace Steamworks
                     deliver(call.Key, call.Value);
                 }
             }
-        }
-
-        // Host-facing: empties achievements, leaderboards, known names and pending results.
-        // The user's id and name are kept.
-        public static void Reset()
-        {
-            Shutdown();
-            SteamUserStats.Clear();
-            SteamFriends.Clear();
         }
 
         internal static SteamAPICall_t Complete(object result)

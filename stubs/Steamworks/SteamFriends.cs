@@ -25,10 +25,5 @@ namespace Steamworks
         {
             s_names[user] = name ?? "";
         }
-
-        internal static void Clear()
-        {
-            s_names.Clear();
-        }
     }
 }

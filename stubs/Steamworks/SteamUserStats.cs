@@ -192,13 +192,6 @@ namespace Steamworks
             return true;
         }
 
-        internal static void Clear()
-        {
-            s_achieved.Clear();
-            s_boards.Clear();
-            s_downloads.Clear();
-        }
-
         private static Board GetBoard(SteamLeaderboard_t handle)
         {
             ulong index = handle.m_SteamLeaderboard;

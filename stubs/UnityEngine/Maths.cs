@@ -56,25 +56,10 @@ namespace UnityEngine {
         }
 
         public static Vector2 SmoothDamp(Vector2 current, Vector2 target, ref Vector2 currentVelocity, float smoothTime, float maxSpeed, float deltaTime) {
-            smoothTime = Math.Max(0.0001f, smoothTime);
-            float omega = 2f / smoothTime;
-            float t = omega * deltaTime;
-            float exp = 1f / (1f + t + 0.48f * t * t + 0.235f * t * t * t);
-            Vector2 originalTo = target;
-            Vector2 change = current - target;
-            float maxChange = maxSpeed * smoothTime;
-            float sqrLen = change.sqrMagnitude;
-            if (sqrLen > maxChange * maxChange) {
-                change = change / (float)Math.Sqrt(sqrLen) * maxChange;
-            }
-            target = current - change;
-            Vector2 temp = (currentVelocity + change * omega) * deltaTime;
-            currentVelocity = (currentVelocity - temp * omega) * exp;
-            Vector2 output = target + (change + temp) * exp;
-            if (Dot(originalTo - current, output - originalTo) > 0f) {
-                output = originalTo;
-                currentVelocity = zero;
-            }
+            // The same damping as Vector3's, with z at 0.
+            Vector3 velocity = currentVelocity;
+            Vector2 output = Vector3.SmoothDamp(current, target, ref velocity, smoothTime, maxSpeed, deltaTime);
+            currentVelocity = velocity;
             return output;
         }
 
