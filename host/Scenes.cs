@@ -6,7 +6,7 @@ using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
-public static class Scenes
+public static partial class Scenes
 {
     /// <summary>Builds the cross-scene services and loads the first scene.</summary>
     public static void Start()
@@ -28,7 +28,7 @@ public static class Scenes
             BuildSceneBasics();
             FillTitleScreen();
         }
-        else
+        else if (!FillScreen(scene.name) && !FillLevel(scene.name))
         {
             Console.WriteLine("(" + scene.name + " is not filled by the host)");
         }
@@ -86,7 +86,7 @@ public static class Scenes
     }
 
     /// <summary>Gives every AudioClip field a blank clip, a minute long.</summary>
-    static void Blank(MonoBehaviour target)
+    public static void Blank(MonoBehaviour target)
     {
         foreach (FieldInfo field in target.GetType().GetFields())
         {
@@ -218,21 +218,21 @@ public static class Scenes
     }
 
     /// <summary>A root object built inactive, so its fields are set before it wakes.</summary>
-    static GameObject Root(string name)
+    public static GameObject Root(string name)
     {
         GameObject go = new GameObject(name);
         go.SetActive(false);
         return go;
     }
 
-    static GameObject Child(string name, GameObject parent)
+    public static GameObject Child(string name, GameObject parent)
     {
         GameObject go = new GameObject(name);
         go.transform.SetParent(parent.transform);
         return go;
     }
 
-    static TextMesh Text(string name, GameObject parent, string text)
+    public static TextMesh Text(string name, GameObject parent, string text)
     {
         TextMesh textMesh = Child(name, parent).AddComponent<TextMesh>();
         textMesh.text = text;

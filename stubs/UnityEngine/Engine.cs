@@ -40,6 +40,7 @@ namespace UnityEngine {
                     Call(b, "Start");
                 }
             }
+            Physics2D.SendTriggerMessages();
             foreach (MonoBehaviour b in Behaviours()) {
                 if (b.started && b.enableCalled && !b.destroyed) Call(b, "Update");
             }
@@ -76,6 +77,7 @@ namespace UnityEngine {
             pendingDestroys.Clear();
             invokes.Clear();
             coroutines.Clear();
+            Physics2D.Reset();
             pendingScene = null;
             activeScene = "";
             frameCount = 0;

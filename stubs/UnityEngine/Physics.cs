@@ -1,5 +1,7 @@
-// Part of the stand-in for the Unity engine: 2D colliders (world bounds), Physics2D and RaycastHit2D.
+// Part of the stand-in for the Unity engine: 2D colliders (world bounds), Physics2D (raycasts and trigger
+// messages by the boxes around the shapes) and RaycastHit2D.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -90,12 +92,116 @@ namespace UnityEngine
 
     public static class Physics2D
     {
+        // The pairs (at least one a trigger) that overlapped in the last frame.
+        static readonly List<KeyValuePair<Collider2D, Collider2D>> touching = new List<KeyValuePair<Collider2D, Collider2D>>();
+
         public static Vector2 gravity { get; } = new Vector2(0f, -9.81f);
 
-        // Not yet implemented: finds nothing.
+        // The nearest enabled collider of an active object in the mask, by the box around its shape.
+        // A ray that starts inside a box hits it at distance 0, its normal against the ray.
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask)
         {
-            return default(RaycastHit2D);
+            Vector2 dir = direction.normalized;
+            RaycastHit2D nearest = default(RaycastHit2D);
+            foreach (Collider2D collider in Colliders())
+            {
+                if ((layerMask & (1 << collider.gameObject.layer)) == 0) continue;
+                Bounds b = collider.bounds;
+                float enter = 0f, exit = distance;
+                Vector2 normal = -dir;
+                if (!Slab(origin.x, dir.x, b.min.x, b.max.x, ref enter, ref exit, ref normal, new Vector2(1f, 0f))
+                    || !Slab(origin.y, dir.y, b.min.y, b.max.y, ref enter, ref exit, ref normal, new Vector2(0f, 1f)))
+                    continue;
+                if (!nearest || enter < nearest.distance)
+                    nearest = new RaycastHit2D(collider, origin + dir * enter, normal, enter);
+            }
+            return nearest;
+        }
+
+        // Narrows [enter, exit] to where the ray lies between min and max on one axis; the normal
+        // is that of the face entered last.
+        static bool Slab(float start, float dir, float min, float max, ref float enter, ref float exit, ref Vector2 normal, Vector2 axis)
+        {
+            if (dir == 0f) return start >= min && start <= max;
+            float t1 = (min - start) / dir, t2 = (max - start) / dir;
+            if (t1 > t2) { float t = t1; t1 = t2; t2 = t; }
+            if (t1 > enter)
+            {
+                enter = t1;
+                normal = dir > 0f ? -axis : axis;
+            }
+            exit = Math.Min(exit, t2);
+            return enter <= exit;
+        }
+
+        static List<Collider2D> Colliders()
+        {
+            List<Collider2D> found = new List<Collider2D>();
+            foreach (GameObject go in Engine.LiveObjects())
+            {
+                if (!go.activeInHierarchy) continue;
+                foreach (Component c in go.components)
+                {
+                    if (c is Collider2D collider && collider.enabled) found.Add(collider);
+                }
+            }
+            return found;
+        }
+
+        static bool Overlap(Bounds a, Bounds b)
+        {
+            return a.min.x <= b.max.x && b.min.x <= a.max.x && a.min.y <= b.max.y && b.min.y <= a.max.y;
+        }
+
+        // Once a frame: OnTriggerEnter2D, OnTriggerStay2D and OnTriggerExit2D to both sides of each
+        // overlapping pair of which at least one is a trigger.
+        internal static void SendTriggerMessages()
+        {
+            List<Collider2D> colliders = Colliders();
+            List<KeyValuePair<Collider2D, Collider2D>> now = new List<KeyValuePair<Collider2D, Collider2D>>();
+            for (int i = 0; i < colliders.Count; i++)
+            {
+                for (int j = i + 1; j < colliders.Count; j++)
+                {
+                    Collider2D a = colliders[i], b = colliders[j];
+                    if ((a.isTrigger || b.isTrigger) && a.gameObject != b.gameObject && Overlap(a.bounds, b.bounds))
+                        now.Add(new KeyValuePair<Collider2D, Collider2D>(a, b));
+                }
+            }
+            List<KeyValuePair<Collider2D, Collider2D>> before = new List<KeyValuePair<Collider2D, Collider2D>>(touching);
+            touching.Clear();
+            touching.AddRange(now);
+            foreach (KeyValuePair<Collider2D, Collider2D> pair in now)
+            {
+                string message = before.Exists(p => Same(p, pair)) ? "OnTriggerStay2D" : "OnTriggerEnter2D";
+                Send(pair.Key, message, pair.Value);
+                Send(pair.Value, message, pair.Key);
+            }
+            foreach (KeyValuePair<Collider2D, Collider2D> pair in before)
+            {
+                if (now.Exists(p => Same(p, pair))) continue;
+                Send(pair.Key, "OnTriggerExit2D", pair.Value);
+                Send(pair.Value, "OnTriggerExit2D", pair.Key);
+            }
+        }
+
+        static bool Same(KeyValuePair<Collider2D, Collider2D> a, KeyValuePair<Collider2D, Collider2D> b)
+        {
+            return ReferenceEquals(a.Key, b.Key) && ReferenceEquals(a.Value, b.Value);
+        }
+
+        static void Send(Collider2D to, string message, Collider2D other)
+        {
+            if (to.destroyed || to.gameObject.destroyed) return;
+            foreach (Component c in to.gameObject.components.ToArray())
+            {
+                if (c is MonoBehaviour b && !b.destroyed && b.awakened) Engine.Call(b, message, other, true);
+            }
+        }
+
+        internal static void Reset()
+        {
+            touching.Clear();
         }
     }
 
