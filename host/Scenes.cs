@@ -97,6 +97,26 @@ public static partial class Scenes
         }
     }
 
+    /// <summary>
+    /// Gives each unset public field of the target a blank placeholder, as the scene file's objects
+    /// would fill it: a child object, transform, text mesh, sprite renderer, audio source or
+    /// animator named after the field, and a blank clip. Prefab fields are left to the caller.
+    /// </summary>
+    public static void Placeholders(MonoBehaviour target)
+    {
+        foreach (FieldInfo field in target.GetType().GetFields())
+        {
+            if (field.IsStatic || field.Name.EndsWith("Prefab") || field.GetValue(target) is UnityEngine.Object value && value) continue;
+            Type type = field.FieldType;
+            if (type == typeof(AudioClip)) field.SetValue(target, new AudioClip { name = field.Name, length = 60f });
+            else if (type == typeof(GameObject)) field.SetValue(target, Child(field.Name, target.gameObject));
+            else if (type == typeof(Transform)) field.SetValue(target, Child(field.Name, target.gameObject).transform);
+            else if (type == typeof(TextMesh)) field.SetValue(target, Text(field.Name, target.gameObject, ""));
+            else if (type == typeof(SpriteRenderer) || type == typeof(AudioSource) || type == typeof(Animator))
+                field.SetValue(target, typeof(GameObject).GetMethod("AddComponent").MakeGenericMethod(type).Invoke(Child(field.Name, target.gameObject), null));
+        }
+    }
+
     static FadeOut FadeOutPrefab()
     {
         GameObject go = Root("FadeOut");
