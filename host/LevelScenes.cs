@@ -1,13 +1,12 @@
 // The host's level scenes: one plain placeholder level each, since the maps can't be had: the main
 // camera following the player, the HUD, a GameController that spawns the chosen character, and a
 // floor and walls on the ground layer.
-using System;
 using UnityEngine;
 
 public static partial class Scenes
 {
     /// <summary>The layers that the level's colliders are on, as the project's layer settings name them.</summary>
-    public const int GroundLayer = 8, PlayerLayer = 9, ThroughLayer = 12;
+    public const int GroundLayer = 8, PlayerLayer = 9, EnemyLayer = 10, ThroughLayer = 12;
 
     static bool FillLevel(string name)
     {
@@ -70,25 +69,5 @@ public static partial class Scenes
         box.size = size;
         go.SetActive(true);
         return box;
-    }
-
-    /// <summary>
-    /// The player as the character's prefab holds it: Player with its Controller2D on the ground
-    /// layers, a box of 1 by 2, PlayerRenderer with its animator and sprite, and PlayerSfx.
-    /// </summary>
-    public static Player PlayerPrefab(int character)
-    {
-        GameObject go = Root("Player " + character);
-        go.tag = "Player";
-        go.layer = PlayerLayer;
-        go.AddComponent<BoxCollider2D>().size = new Vector2(1f, 2f);
-        Player player = go.AddComponent<Player>();
-        player.GetComponent<Controller2D>().collisionMask = (1 << GroundLayer) | (1 << ThroughLayer);
-        go.AddComponent<Animator>();
-        go.AddComponent<SpriteRenderer>();
-        go.AddComponent<PlayerRenderer>();
-        Placeholders(Child("Sfx", go).AddComponent<PlayerSfx>());
-        go.MakePrefab();
-        return player;
     }
 }
