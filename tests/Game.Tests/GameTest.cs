@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -27,6 +28,15 @@ public abstract class GameTest : IDisposable
     {
         Engine.Reset();
         Directory.Delete(folder, true);
+    }
+
+    /// <summary>Builds the cross-scene services and loads the scene as the host fills it.</summary>
+    protected static void Load(Globals.SceneName scene)
+    {
+        Scenes.BuildServices();
+        SceneManager.sceneLoaded += Scenes.Fill;
+        SceneManager.LoadScene(scene.ToString());
+        Engine.Step(FrameTime);
     }
 
     protected static void Run(float seconds)

@@ -6,14 +6,6 @@ using Xunit;
 
 public class ScreenTests : GameTest
 {
-    static void Load(Globals.SceneName scene)
-    {
-        Scenes.BuildServices();
-        SceneManager.sceneLoaded += Scenes.Fill;
-        SceneManager.LoadScene(scene.ToString());
-        Engine.Step(FrameTime);
-    }
-
     [Fact]
     public void PrologueTypesEachLineWrappedGoesOnWithConfirmAndEndsOnTheTitle()
     {
