@@ -174,37 +174,16 @@ public static partial class Scenes
     {
         GameObject go = Root("TitleScreen");
         TitleScreen title = go.AddComponent<TitleScreen>();
-        foreach (char letter in "BIOLAB")
+        for (int i = 1; i <= 6; i++)
         {
-            title.biolabLetters.Add(Child(letter.ToString(), go).transform);
+            title.biolabLetters.Add(Child("Letter " + i, go).transform);
         }
-        title.wars = Child("WARS", go).transform;
+        title.wars = Child("Subtitle", go).transform;
         title.bump1 = go.AddComponent<AudioSource>();
         title.bump2 = go.AddComponent<AudioSource>();
 
-        GameObject menuObject = Child("Menu", go);
-        title.menu = menuObject.AddComponent<Menu>();
-        title.menu.menuIndicator = Child("Menu Indicator", menuObject);
+        title.menu = BuildMenu(Child("Menu", go), go, "PLAY:MenuEntryPlay", "HOW TO PLAY:MenuEntryTestScene1", "LEADERBOARDS:MenuEntryLeaderboards", "OPTIONS:MenuEntryOptions", "QUIT:MenuEntryQuit");
         title.menuIndicator = title.menu.menuIndicator.transform;
-        string[] labels = { "PLAY", "HOW TO PLAY", "LEADERBOARDS", "OPTIONS", "QUIT" };
-        string[] actions = { "MenuEntryPlay", "MenuEntryTestScene1", "MenuEntryLeaderboards", "MenuEntryOptions", "MenuEntryQuit" };
-        for (int i = 0; i < labels.Length; i++)
-        {
-            GameObject entryObject = Child("Menu Entry " + (i + 1), menuObject);
-            entryObject.transform.localPosition = new Vector3(0f, -i, 0f);
-            MenuEntry entry = entryObject.AddComponent<MenuEntry>();
-            entry.textMesh = Text("Label", entryObject, labels[i]);
-            entry.activeColor = Color.yellow;
-            entry.inactiveColor = Color.white;
-            entry.actionHolder = go;
-            entry.actionName = actions[i];
-            title.menu.menuEntries.Add(entry);
-        }
-        for (int i = 0; i < labels.Length; i++)
-        {
-            title.menu.menuEntries[i].menuEntryUp = i > 0 ? title.menu.menuEntries[i - 1] : null;
-            title.menu.menuEntries[i].menuEntryDown = i < labels.Length - 1 ? title.menu.menuEntries[i + 1] : null;
-        }
         title.menuEntry1 = title.menu.menuEntries[0].transform;
         title.menuEntry2 = title.menu.menuEntries[1].transform;
         title.menuEntry3 = title.menu.menuEntries[2].transform;
@@ -215,6 +194,47 @@ public static partial class Scenes
         title.textHighscore = Text("Highscore", go, "");
         go.SetActive(true);
         return title;
+    }
+
+    /// <summary>
+    /// A menu on menuObject, with its indicator, blank move and enter sounds, and one entry per
+    /// "LABEL:Action[:parameter]", one under another and linked up and down, each calling its
+    /// action on actionHolder.
+    /// </summary>
+    public static Menu BuildMenu(GameObject menuObject, GameObject actionHolder, params string[] entries)
+    {
+        Menu menu = menuObject.AddComponent<Menu>();
+        menu.menuIndicator = Child("Menu Indicator", menuObject);
+        menu.menuMove = Sfx(menuObject, "Menu Move");
+        menu.menuEnter = Sfx(menuObject, "Menu Enter");
+        for (int i = 0; i < entries.Length; i++)
+        {
+            string[] parts = entries[i].Split(':');
+            GameObject entryObject = Child("Menu Entry " + (i + 1), menuObject);
+            entryObject.transform.localPosition = new Vector3(0f, -i, 0f);
+            MenuEntry entry = entryObject.AddComponent<MenuEntry>();
+            entry.textMesh = Text("Label", entryObject, parts[0]);
+            entry.activeColor = Color.yellow;
+            entry.inactiveColor = Color.white;
+            entry.actionHolder = actionHolder;
+            entry.actionName = parts[1];
+            entry.actionParameter = parts.Length > 2 ? parts[2] : "";
+            if (i > 0)
+            {
+                entry.menuEntryUp = menu.menuEntries[i - 1];
+                menu.menuEntries[i - 1].menuEntryDown = entry;
+            }
+            menu.menuEntries.Add(entry);
+        }
+        return menu;
+    }
+
+    /// <summary>An AudioSource on its own child, with a blank clip a second long.</summary>
+    public static AudioSource Sfx(GameObject parent, string name)
+    {
+        AudioSource source = Child(name, parent).AddComponent<AudioSource>();
+        source.clip = new AudioClip { name = name, length = 1f };
+        return source;
     }
 
     /// <summary>A root object built inactive, so its fields are set before it wakes.</summary>

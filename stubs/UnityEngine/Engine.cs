@@ -53,6 +53,7 @@ namespace UnityEngine {
                 if (b.started && b.enableCalled && !b.destroyed) Call(b, "LateUpdate");
             }
             Input.EndFrame();
+            Screen.EndFrame();
             foreach (KeyValuePair<Object, float> pending in pendingDestroys.ToArray()) {
                 if (pending.Value <= Time.time) {
                     pendingDestroys.Remove(pending);

@@ -89,7 +89,15 @@ namespace UnityEngine
         // The display's mode.
         public static Resolution currentResolution { get; } = MakeResolution(1920, 1080, 60);
 
-        public static bool fullScreen { get; set; } = true;
+        private static bool s_FullScreen = true;
+        private static bool? s_PendingFullScreen;
+
+        // As in Unity, a change takes effect when the current frame is finished.
+        public static bool fullScreen
+        {
+            get { return s_FullScreen; }
+            set { s_PendingFullScreen = value; }
+        }
 
         public static int width { get; private set; } = 1920;
 
@@ -105,6 +113,13 @@ namespace UnityEngine
             Screen.width = width;
             Screen.height = height;
             fullScreen = fullscreen;
+        }
+
+        internal static void EndFrame()
+        {
+            if (s_PendingFullScreen.HasValue)
+                s_FullScreen = s_PendingFullScreen.Value;
+            s_PendingFullScreen = null;
         }
 
         private static Resolution MakeResolution(int width, int height, int refreshRate)
