@@ -21,6 +21,7 @@ public abstract class GameTest : IDisposable
         Directory.CreateDirectory(folder);
         PlayerPrefs.path = Path.Combine(folder, "PlayerPrefs.txt");
         Globals.fading = false;
+        PersistentData.isDataInitialized = false;
     }
 
     public void Dispose()
