@@ -118,7 +118,7 @@ public class MenuTests : GameTest
     [Fact]
     public void PadsAreKnownByTheirNamesInTheirSlotsReadByTheirLayoutAndRescannedEachSecond()
     {
-        Input.SetJoystickNames("", "Xbox 360 Wireless Controller", "PS4 Controller", "Controller (XBOX 360 For Windows)", "Retro Pad");
+        Input.SetJoystickNames("", InputMapper.CONTROLLER_MAC_XBOX_360_WIRELESS.ToUpper(), InputMapper.CONTROLLER_LINUX_PLAYSTATION_4, InputMapper.CONTROLLER_WIN_XBOX_360_WIRED, "Retro Pad");
         Scenes.BuildServices();
         Assert.Equal(new[] { (2, InputMapper.JoystickName.XBox360_macOS), (3, InputMapper.JoystickName.PlayStation4_Linux), (4, InputMapper.JoystickName.XBox360_Windows), (5, InputMapper.JoystickName.GenericUSBController) },
             InputMapper.instance.joysticks.Select(j => (j.index, j.joystickName)));

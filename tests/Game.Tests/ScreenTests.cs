@@ -219,7 +219,7 @@ public class ScreenTests : GameTest
     [Fact]
     public void APadIsKnownByItsNameShownByItsIconAndDrivesTheMenuWithItsDpadAndButtons()
     {
-        Input.SetJoystickNames("Wireless Controller");
+        Input.SetJoystickNames(InputMapper.CONTROLLER_WIN_PLAYSTATION_4);
         Open(Globals.SceneName.Scene_0005_Options);
         Assert.Equal("wirelessController", UnityEngine.Object.FindObjectOfType<ControllerInstruction>().GetComponentInChildren<SpriteRenderer>().sprite.name);
         for (int i = 0; i < 2; i++)
