@@ -148,9 +148,14 @@ namespace UnityEngine
             return found;
         }
 
+        // Unity's default contact offset: two colliders closer than the sum of theirs touch, so
+        // a body resting on a trigger is in it.
+        const float ContactOffset = 0.01f;
+
         static bool Overlap(Bounds a, Bounds b)
         {
-            return a.min.x <= b.max.x && b.min.x <= a.max.x && a.min.y <= b.max.y && b.min.y <= a.max.y;
+            const float gap = 2f * ContactOffset;
+            return a.min.x < b.max.x + gap && b.min.x < a.max.x + gap && a.min.y < b.max.y + gap && b.min.y < a.max.y + gap;
         }
 
         // Once a frame: OnTriggerEnter2D, OnTriggerStay2D and OnTriggerExit2D to both sides of each
