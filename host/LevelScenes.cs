@@ -1,7 +1,10 @@
 // The host's level scenes: one plain placeholder level each, since the maps can't be had: the main
-// camera following the player, the HUD, a GameController that spawns the chosen character, and a
-// floor and walls on the ground layer.
+// camera following the player, the HUD, a GameController that spawns the chosen character, a floor
+// and walls on the ground layer, and a level exit that shows the mission summary.
+using System;
+using System.Reflection;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 public static partial class Scenes
 {
@@ -18,8 +21,9 @@ public static partial class Scenes
 
     /// <summary>
     /// The level's own objects: the camera's follow within the level's bounds and its Activator
-    /// box, the HUD, the ground (a floor from x -15 to 65 with its top at y 0, walls at both ends)
-    /// and the GameController.
+    /// box, the HUD, the ground (a floor from x -15 to 65 with its top at y 0, walls at both ends),
+    /// the GameController with the scene's next scene, music and prefabs, and the level exit 4
+    /// metres right of the spawn; the how-to-play scene also holds an info sign.
     /// </summary>
     public static GameController FillLevel()
     {
@@ -55,8 +59,118 @@ public static partial class Scenes
         controller.playerChar02Prefab = PlayerPrefab(2);
         controller.playerChar03Prefab = PlayerPrefab(3);
         controller.playerSpawnPosition = new Vector2(0f, 1f);
+        Globals.SceneName scene = Enum.Parse<Globals.SceneName>(SceneManager.GetActiveScene().name);
+        controller.sceneToLoad = NextScene(scene);
+        string[] parts = scene.ToString().Split('_');
+        controller.musicToPlay = scene == Globals.SceneName.Level_07_03 || parts[^1] == "04" ? Music.AudioClipType.BossFight
+            : Enum.Parse<Music.AudioClipType>("Stage" + (parts[0] == "Level" ? parts[1] : "01"));
+        controller.menuPausePrefab = MenuPausePrefab();
+        controller.missionSummaryPrefab = MissionSummaryPrefab();
+        GameObject gameOver = Root("Game Over");
+        Text("Game Over Text", gameOver, "GAME OVER");
+        controller.gameOverPrefab = gameOver.MakePrefab();
         go.SetActive(true);
+
+        GameObject flash = Root("Screen Flash");
+        flash.AddComponent<SpriteRenderer>();
+        flash.AddComponent<ScreenFlash>();
+        SpawnObjectOnTriggerEnter exit = Trigger("Level Exit", new Vector2(4f, 1.5f), "Untagged").AddComponent<SpawnObjectOnTriggerEnter>();
+        exit.tagToTrigger = "Player";
+        exit.objectToSpawnPrefab = flash.MakePrefab();
+        exit.useTransformPosition = true;
+        exit.showMissionSummary = true;
+        exit.gameObject.SetActive(true);
+        if (scene == Globals.SceneName.Scene_0003_HowToPlay)
+        {
+            InfoSignTrigger sign = Trigger("Info Sign", new Vector2(2f, 1.5f), "Info Sign").AddComponent<InfoSignTrigger>();
+            sign.whosTalking = InfoSignTrigger.WhosTalking.General;
+            sign.dialogMessage = "Press [right] to walk, [jump] to jump and [fire] to shoot. (placeholder line)";
+            sign.gameObject.SetActive(true);
+        }
         return controller;
+    }
+
+    /// <summary>
+    /// The scene that follows: the next level of the list, the epilogue after the last one, the
+    /// title after how to play.
+    /// </summary>
+    static Globals.SceneName NextScene(Globals.SceneName scene)
+    {
+        if (scene == Globals.SceneName.Scene_0003_HowToPlay) return Globals.SceneName.Scene_0002_TitleScreen;
+        if (scene == Globals.SceneName.Level_07_04) return Globals.SceneName.Scene_0010_Epilogue;
+        Globals.SceneName[] scenes = Enum.GetValues<Globals.SceneName>();
+        return scenes[Array.IndexOf(scenes, scene) + 1];
+    }
+
+    /// <summary>An inactive trigger box of 1 by 3 with the given tag, for the caller to finish.</summary>
+    static GameObject Trigger(string name, Vector2 position, string tag)
+    {
+        GameObject go = Root(name);
+        go.tag = tag;
+        go.transform.position = position;
+        BoxCollider2D box = go.AddComponent<BoxCollider2D>();
+        box.size = new Vector2(1f, 3f);
+        box.isTrigger = true;
+        return go;
+    }
+
+    /// <summary>The pause menu: its title and the Resume, Restart and Exit entries, linked up and down.</summary>
+    static MenuPause MenuPausePrefab()
+    {
+        GameObject go = Root("MenuPause");
+        MenuPause pause = go.AddComponent<MenuPause>();
+        pause.spriteRenderer = go.AddComponent<SpriteRenderer>();
+        pause.textTitle = Text("Pause Title", go, "PAUSE");
+        Menu menu = go.AddComponent<Menu>();
+        menu.menuIndicator = Child("Pause Indicator", go);
+        string[] labels = { "RESUME", "RESTART", "EXIT" };
+        foreach (string label in labels)
+        {
+            MenuEntry entry = Child("Pause Entry " + label, go).AddComponent<MenuEntry>();
+            entry.transform.localPosition = new Vector3(0f, -menu.menuEntries.Count, 0f);
+            entry.textMesh = Text("Pause " + label, entry.gameObject, label);
+            entry.actionHolder = go;
+            entry.actionName = "Menu" + label[0] + label.Substring(1).ToLower();
+            entry.menuEntryUp = menu.menuEntries.Count > 0 ? menu.menuEntries[^1] : null;
+            if (entry.menuEntryUp) entry.menuEntryUp.menuEntryDown = entry;
+            menu.menuEntries.Add(entry);
+            pause.textMenuEntries.Add(entry.textMesh);
+        }
+        go.MakePrefab();
+        return pause;
+    }
+
+    /// <summary>
+    /// The mission summary: the title with the stage number's {X}, then one row a value (time,
+    /// health, ammo, grenade and boss bonus, score, highscore), each a moving transform with its
+    /// value text; no shadows.
+    /// </summary>
+    static MissionSummary MissionSummaryPrefab()
+    {
+        GameObject go = Root("MissionSummary");
+        MissionSummary summary = go.AddComponent<MissionSummary>();
+        summary.spriteRenderer = go.AddComponent<SpriteRenderer>();
+        summary.spriteRenderers = new SpriteRenderer[0];
+        summary.textTitle = Text("Summary Title", go, "STAGE {X} CLEAR");
+        string[] rows = { "TimeBonus", "HealthBonus", "AmmoBonus", "GrenadeBonus", "BossBonus", "Score", "Highscore" };
+        for (int i = 0; i < rows.Length; i++)
+        {
+            GameObject row = Child(rows[i], go);
+            row.transform.localPosition = new Vector3(0f, 3f - i, 0f);
+            typeof(MissionSummary).GetField(char.ToLower(rows[i][0]) + rows[i].Substring(1) + "Transform").SetValue(summary, row.transform);
+            typeof(MissionSummary).GetField("text" + rows[i] + "Value").SetValue(summary, Text(rows[i] + " Value", row, ""));
+        }
+        foreach (FieldInfo field in typeof(MissionSummary).GetFields())
+        {
+            if (field.FieldType == typeof(TextMesh[])) field.SetValue(summary, new TextMesh[0]);
+        }
+        summary.timeBeforeCountScore = 0.5f;
+        summary.scoreUpdateStep1 = 500;
+        summary.scoreUpdateStep2 = 2500;
+        summary.scoreUpdateFrequency = 20f;
+        summary.timeToLoadNextLevel = 1f;
+        go.MakePrefab();
+        return summary;
     }
 
     /// <summary>A box of solid ground on the ground layer, centred at position.</summary>
