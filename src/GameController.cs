@@ -347,7 +347,9 @@ public class GameController : MonoBehaviour
 	public static void StoreBonusValues()
     {
 		// store points for each type of bonus, for not loosing power ups and values!
-		timeBonus += (int)(levelTimeLeft * timeBonusValue);
+		// The countdown's last frame takes the time below zero; a negative bonus would never
+		// count down in the mission summary.
+		timeBonus += (int)(Math.Max(0.0f, levelTimeLeft) * timeBonusValue);
 
 		// Player and companion health use the same rate. Health 3 and 2 give 5 * 250 = 1250.
 		healthBonus += ((Player.healthCount * healthBonusValue) + (Companion.healthCount * healthBonusValue));

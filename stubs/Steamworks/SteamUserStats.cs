@@ -37,9 +37,10 @@ namespace Steamworks
         private static ulong s_lastDownload;
         private static long s_lastUpload;
 
+        // Each signed-in user has flags of their own.
         public static bool GetAchievement(string pchName, out bool pbAchieved)
         {
-            pbAchieved = pchName != null && s_achieved.Contains(pchName);
+            pbAchieved = pchName != null && s_achieved.Contains(SteamAPI.userId + "/" + pchName);
             return pchName != null;
         }
 
@@ -49,7 +50,7 @@ namespace Steamworks
             {
                 return false;
             }
-            s_achieved.Add(pchName);
+            s_achieved.Add(SteamAPI.userId + "/" + pchName);
             return true;
         }
 
