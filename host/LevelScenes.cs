@@ -61,6 +61,7 @@ public static partial class Scenes
         controller.playerSpawnPosition = new Vector2(0f, 1f);
         Globals.SceneName scene = Enum.Parse<Globals.SceneName>(SceneManager.GetActiveScene().name);
         controller.sceneToLoad = NextScene(scene);
+        // The stage's track; a boss level's is the boss fight.
         string[] parts = scene.ToString().Split('_');
         controller.musicToPlay = scene == Globals.SceneName.Level_07_03 || parts[^1] == "04" ? Music.AudioClipType.BossFight
             : Enum.Parse<Music.AudioClipType>("Stage" + (parts[0] == "Level" ? parts[1] : "01"));
@@ -74,6 +75,7 @@ public static partial class Scenes
         GameObject flash = Root("Screen Flash");
         flash.AddComponent<SpriteRenderer>();
         flash.AddComponent<ScreenFlash>();
+        // Not tagged "Level Exit": the player loads the next level at once at an exit so tagged.
         SpawnObjectOnTriggerEnter exit = Trigger("Level Exit", new Vector2(4f, 1.5f), "Untagged").AddComponent<SpawnObjectOnTriggerEnter>();
         exit.tagToTrigger = "Player";
         exit.objectToSpawnPrefab = flash.MakePrefab();

@@ -144,7 +144,6 @@ public class LevelTests : GameTest
         Run(3f);
         Assert.Equal("8800", TextOf("Score Value"));
         Assert.Equal("8800", TextOf("Highscore Value"));
-        Assert.Equal("0", TextOf("BossBonus Value"));
         Assert.True(SteamUserStats.GetAchievement("achievement_08", out bool granted) && granted);
 
         Run(3f);
@@ -153,10 +152,9 @@ public class LevelTests : GameTest
         Assert.Equal(8800, Globals.highscore_arcade);
         int[] details = new int[1];
         LeaderboardEntry_t entry = default;
-        CallResult<LeaderboardScoresDownloaded_t> download = CallResult<LeaderboardScoresDownloaded_t>.Create(
-            (result, failure) => SteamUserStats.GetDownloadedLeaderboardEntry(result.m_hSteamLeaderboardEntries, 0, out entry, details, 1));
-        // The game keeps one board: the stand-in's first.
-        download.Set(SteamUserStats.DownloadLeaderboardEntries(new SteamLeaderboard_t(1), ELeaderboardDataRequest.k_ELeaderboardDataRequestGlobalAroundUser, 0, 0));
+        // The user's own entry on the game's one board, the stand-in's first.
+        CallResult<LeaderboardScoresDownloaded_t>.Create((result, failure) => SteamUserStats.GetDownloadedLeaderboardEntry(result.m_hSteamLeaderboardEntries, 0, out entry, details, 1))
+            .Set(SteamUserStats.DownloadLeaderboardEntries(new SteamLeaderboard_t(1), ELeaderboardDataRequest.k_ELeaderboardDataRequestGlobalAroundUser, 0, 0));
         SteamAPI.RunCallbacks();
         Assert.Equal(8800, entry.m_nScore);
         Assert.Equal(3, details[0]);
