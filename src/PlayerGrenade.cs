@@ -20,7 +20,7 @@ public class PlayerGrenade : FallingObject
         // velocity for the frame, which keeps the arc stable when frame times vary.
         velocity.y += gravity * Time.deltaTime / 2;
 
-        transform.Translate(velocity * Time.deltaTime);
+        transform.position += velocity * Time.deltaTime;
 
         velocity.y += gravity * Time.deltaTime / 2;
 
