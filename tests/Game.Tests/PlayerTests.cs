@@ -275,7 +275,7 @@ public class PlayerTests : GameTest
 
     // J22
     [Fact]
-    public void CompanionFollowsFiresWithThePlayerIsHitAndKeepsItsHealthInTheNextLevel()
+    public void CompanionFollowsFiresWithThePlayerKeepsItsHealthInTheNextLevelAndDiesOfHits()
     {
         Player player = StartLevel();
         Scenes.Collectable(Collectable.CollectableType.CompanionCat, new Vector2(1f, 0.5f));
@@ -292,9 +292,14 @@ public class PlayerTests : GameTest
         Assert.Equal(8, Player.healthCount);
 
         SceneManager.LoadScene("Level_01_02");
-        Run(0.5f);
-        Assert.NotNull(Object.FindObjectOfType<Companion>());
+        Run(2f);
+        companion = Object.FindObjectOfType<Companion>();
         Assert.Equal(3, Companion.healthCount);
+
+        Scenes.Enemy(companion.transform.position + new Vector3(0f, 1.2f, 0f));
+        Run(3f);
+        Assert.False(companion);
+        Assert.False(Player.companionActive);
     }
 
     // J23
