@@ -84,10 +84,7 @@ public static partial class Scenes
         exit.gameObject.SetActive(true);
         if (scene == Globals.SceneName.Scene_0003_HowToPlay)
         {
-            InfoSignTrigger sign = Trigger("Info Sign", new Vector2(2f, 1.5f), "Info Sign").AddComponent<InfoSignTrigger>();
-            sign.whosTalking = InfoSignTrigger.WhosTalking.General;
-            sign.dialogMessage = "Press [right] to walk, [jump] to jump and [fire] to shoot. (placeholder line)";
-            sign.gameObject.SetActive(true);
+            InfoSign(new Vector2(2f, 1f), InfoSignTrigger.WhosTalking.General, "Placeholder line: press [[jump]] to jump.");
         }
         return controller;
     }

@@ -24,6 +24,7 @@ public class PlayerTests : GameTest
         Globals.selectedChar = 1;
         gear?.Invoke();
         Load(scene);
+        Object.Destroy(GameObject.Find("Level Exit"));
         Run(1.6f);
         return Player.instance;
     }
@@ -308,11 +309,10 @@ public class PlayerTests : GameTest
     {
         PlayerPrefs.SetString("KeyboardInput.jump", "Space");
         StartLevel(scene: Globals.SceneName.Scene_0003_HowToPlay);
-        Scenes.InfoSign(new Vector2(3f, 1f), InfoSignTrigger.WhosTalking.General, "Placeholder: press [[jump]] to jump.");
-        Hold(Keys.keyArrowRight, 0.3f);
+        Hold(Keys.keyArrowRight, 0.2f);
         Run(1.5f);
         Assert.Equal("GENERAL:", TextOf("Whos Talking"));
-        Assert.Equal("Placeholder: press [<color=\"red\">Space</color>] to jump.", TextOf("Info Sign Text").Replace("\n", " "));
+        Assert.Equal("Placeholder line: press [<color=\"red\">Space</color>] to jump.", TextOf("Info Sign Text").Replace("\n", " "));
 
         Hold(Keys.keyArrowLeft, 1f);
         Assert.Equal(0, Count<InfoSignDialog>());
