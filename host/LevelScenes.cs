@@ -120,19 +120,8 @@ public static partial class Scenes
         MenuPause pause = go.AddComponent<MenuPause>();
         pause.spriteRenderer = go.AddComponent<SpriteRenderer>();
         pause.textTitle = Text("Pause Title", go, "PAUSE");
-        Menu menu = go.AddComponent<Menu>();
-        menu.menuIndicator = Child("Pause Indicator", go);
-        string[] labels = { "RESUME", "RESTART", "EXIT" };
-        foreach (string label in labels)
+        foreach (MenuEntry entry in BuildMenu(go, go, "RESUME:MenuResume", "RESTART:MenuRestart", "EXIT:MenuExit").menuEntries)
         {
-            MenuEntry entry = Child("Pause Entry " + label, go).AddComponent<MenuEntry>();
-            entry.transform.localPosition = new Vector3(0f, -menu.menuEntries.Count, 0f);
-            entry.textMesh = Text("Pause " + label, entry.gameObject, label);
-            entry.actionHolder = go;
-            entry.actionName = "Menu" + label[0] + label.Substring(1).ToLower();
-            entry.menuEntryUp = menu.menuEntries.Count > 0 ? menu.menuEntries[^1] : null;
-            if (entry.menuEntryUp) entry.menuEntryUp.menuEntryDown = entry;
-            menu.menuEntries.Add(entry);
             pause.textMenuEntries.Add(entry.textMesh);
         }
         go.MakePrefab();
