@@ -16,6 +16,7 @@ public class Enemy08 : Enemy
         {
             // Placed 5 units above the camera at start; its height stays fixed afterwards.
             transform.position = new Vector3(transform.position.x, CameraFollow.instance.transform.position.y + 5, transform.position.z);
+            targetPosition = transform.position;
         }
         else
         {

@@ -34,7 +34,7 @@ public class EnemyBullet : MonoBehaviour
             this.velocity.x = Mathf.MoveTowards(this.velocity.x, 0.0f, Physics2D.gravity.x * Time.deltaTime / 2f);
             this.velocity.y += Physics2D.gravity.y * Time.deltaTime / 2f;
         }
-        this.transform.Translate((Vector3)(this.velocity * Time.deltaTime));
+        this.transform.position += (Vector3)(this.velocity * Time.deltaTime);
         if (this.useGravity)
         {
             this.velocity.x = Mathf.MoveTowards(this.velocity.x, 0.0f, Physics2D.gravity.x * Time.deltaTime / 2f);

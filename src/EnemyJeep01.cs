@@ -119,9 +119,6 @@ public class EnemyJeep01 : Enemy
 
             if (enemyDieArgs.countScore && countScore)
             {
-
-                if (Player.instance) Player.instance.SendMessage("IncrementScore", scoreBonus);
-
                 if (UserInterface.instance)
                 {
                     UserInterface.instance.ShowPointIndicator(transform.position + Vector3.up * 2, scoreBonus);

@@ -112,8 +112,6 @@ public class EnemyJeep01FrontalGun : Enemy
 
             if (enemyDieArgs.countScore && countScore)
             {
-                if (Player.instance) Player.instance.SendMessage("IncrementScore", scoreBonus);
-
                 if (UserInterface.instance)
                 {
                     UserInterface.instance.ShowPointIndicator(transform.position + Vector3.up * 1, scoreBonus);

@@ -38,7 +38,7 @@ public class EnemyTests : GameTest
     {
         Assert.False(enemy);
         Assert.Equal(score, GameController.score);
-        Assert.Equal(points, Object.FindObjectsOfType<TextMesh>().Where(t => t.name == "Points").Select(t => t.text).OrderBy(t => t));
+        Assert.Equal(points, Points());
         Assert.NotEmpty(Object.FindObjectsOfType<Explosion16px>());
     }
 
@@ -46,6 +46,11 @@ public class EnemyTests : GameTest
     static void ClipEvent(Component enemy, string method)
     {
         enemy.SendMessage(method, null);
+    }
+
+    static string[] Points()
+    {
+        return Object.FindObjectsOfType<TextMesh>().Where(t => t.name == "Points").Select(t => t.text).OrderBy(t => t).ToArray();
     }
 
     static EnemyBullet[] Bullets()
@@ -81,5 +86,224 @@ public class EnemyTests : GameTest
         Assert.InRange(Bullets().Single().transform.position.x, 4f, 5f);
         Kill(enemy);
         AssertDied(enemy, 100, "100");
+    }
+
+    [Fact]
+    public void Enemy03FiresThreeBulletsDownwardsFromItsClipAndDies()
+    {
+        Enemy03 enemy = Place(Scenes.Enemy03Prefab(), new Vector2(6f, 8f));
+        Run(0.5f);
+        Assert.True(enemy.animator.WasTriggered("attack"));
+        ClipEvent(enemy, "Attack");
+        Run(0.2f);
+        EnemyBullet[] bullets = Bullets();
+        Assert.Equal(3, bullets.Length);
+        Assert.All(bullets, b => Assert.True(b.transform.position.y < 6f));
+        Assert.True(bullets[0].transform.position.x < 5f && bullets[2].transform.position.x > 7f);
+        Kill(enemy);
+        AssertDied(enemy, 100, "100");
+    }
+
+    [Fact]
+    public void Enemy04FiresRightFromBothMuzzlesAndDies()
+    {
+        Enemy04 enemy = Place(Scenes.Enemy04Prefab(), new Vector2(-8f, 1f));
+        Run(0.5f);
+        Assert.True(enemy.animator.WasTriggered("attack"));
+        ClipEvent(enemy, "Attack");
+        Run(0.2f);
+        Assert.Equal(2, Bullets().Length);
+        Assert.All(Bullets(), b => Assert.InRange(b.transform.position.x, -5f, -4f));
+        Kill(enemy);
+        AssertDied(enemy, 100, "100");
+    }
+
+    [Fact]
+    public void Enemy05LobsABurstOfThreeShellsAndDiesInFragments()
+    {
+        Enemy05 enemy = Place(Scenes.Enemy05Prefab(), new Vector2(8f, 1f), -1f);
+        Run(0.3f);
+        Assert.True(enemy.attacking && enemy.animator.WasTriggered("attack"));
+        for (int i = 0; i < 3; i++) ClipEvent(enemy, "Attack");
+        Assert.False(enemy.attacking);
+        Run(0.3f);
+        EnemyBullet[] shells = Bullets();
+        Assert.Equal(3, shells.Length);
+        Assert.All(shells, s => Assert.True(s.transform.position.x < 8f && s.transform.position.y > 3f));
+        Kill(enemy);
+        AssertDied(enemy, 100, "100");
+        Assert.Equal(8, Object.FindObjectsOfType<ExplosionFragment>().Length);
+    }
+
+    [Fact]
+    public void Enemy06FacingLeftFiresLeftOnItsOwnTimerAndDies()
+    {
+        Enemy06 enemy = Place(Scenes.Enemy06Prefab(), new Vector2(10f, 1f), -1f);
+        Run(0.2f);
+        Assert.InRange(Bullets().Single().transform.position.x, 6f, 8f);
+        Run(1.2f);
+        Assert.Equal(2, Count("Bullet Fire"));
+        Kill(enemy);
+        AssertDied(enemy, 100, "100");
+    }
+
+    [Fact]
+    public void Enemy07SwingsOnItsPingPongFiresAndDies()
+    {
+        Enemy07 enemy = Place(Scenes.Enemy07Prefab(), new Vector2(8f, 4f));
+        float x = enemy.transform.position.x;
+        Run(0.5f);
+        Assert.NotEqual(x, enemy.transform.position.x);
+        Assert.InRange(enemy.transform.position.x, 6f, 10f);
+        Assert.NotEmpty(Bullets());
+        Kill(enemy);
+        AssertDied(enemy, 100, "100");
+    }
+
+    [Fact]
+    public void Enemy08ComesOnItsApproachWhenItsSpawnerIsInViewSweepsLeftAndDies()
+    {
+        Place(Scenes.Enemy08SpawnerPrefab(), new Vector2(10f, 5f));
+        Assert.Equal(new Vector2(-16f, 10f), (Vector2)Object.FindObjectOfType<Enemy08Aproach>().transform.position);
+        Assert.Null(Object.FindObjectOfType<Enemy08Spawner>());
+        Run(5.2f);
+        Assert.Null(Object.FindObjectOfType<Enemy08Aproach>());
+        Enemy08 enemy = Object.FindObjectOfType<Enemy08>();
+        Run(1f);
+        Assert.Equal(11f, enemy.transform.position.y);
+        Assert.InRange(enemy.transform.position.x, 4f, 10f);
+        Kill(enemy);
+        AssertDied(enemy, 100);
+    }
+
+    [Fact]
+    public void Enemy10SeesThePlayerHomesInAndDies()
+    {
+        Enemy10 enemy = Place(Scenes.Enemy10Prefab(), new Vector2(6f, 3f));
+        Run(0.8f);
+        Assert.Equal(Enemy10.EnemyState.Attack, enemy.enemyState);
+        Assert.True(enemy.transform.position.x < 4.5f);
+        Assert.Equal(-1f, enemy.transform.localScale.x);
+        Kill(enemy);
+        AssertDied(enemy, 100, "100");
+    }
+
+    [Fact]
+    public void Enemy11SpotsThePlayerFiresAPairFromItsClipAndDies()
+    {
+        Enemy11 enemy = Place(Scenes.Enemy11Prefab(), new Vector2(6f, 1f));
+        Run(0.3f);
+        Assert.Equal(Enemy11.EnemyState.Attack, enemy.enemyState);
+        Assert.True(enemy.attacking);
+        Assert.True(Bullets().Single().transform.position.x < 3f);
+        ClipEvent(enemy, "SetAttackingOff");
+        Assert.False(enemy.attacking);
+        Assert.Equal(2, Bullets().Length);
+        Assert.Equal(Enemy11.EnemyState.Attack, enemy.enemyState);
+        Kill(enemy);
+        AssertDied(enemy, 100, "100");
+    }
+
+    [Fact]
+    public void Enemy12JumpsOutOfTheWaterSplashingAndDies()
+    {
+        Enemy12 enemy = Place(Scenes.Enemy12Prefab(), new Vector2(8f, 0.5f));
+        Run(2.2f);
+        Assert.True(enemy.transform.position.y > 2.5f);
+        Assert.True(enemy.rendererNormal.enabled && !enemy.rendererUnderwater.enabled);
+        Assert.Equal(2, Count("Water Splash"));
+        Kill(enemy);
+        AssertDied(enemy, 100, "100");
+    }
+
+    [Fact]
+    public void Enemy13FacingLeftFiresMirroredBulletsLeftAndDies()
+    {
+        Enemy13 enemy = Place(Scenes.Enemy13Prefab(), new Vector2(10f, 1f), -1f);
+        Run(0.2f);
+        EnemyBullet bullet = Bullets().Single();
+        Assert.InRange(bullet.transform.position.x, 6f, 8f);
+        Assert.Equal(-1f, bullet.transform.localScale.x);
+        Kill(enemy);
+        AssertDied(enemy, 100, "100");
+    }
+
+    [Fact]
+    public void EnemyBike01RidesBesideThePlayerFiresAheadAndDiesInFragments()
+    {
+        EnemyBike01 enemy = Place(Scenes.EnemyBike01Prefab(), new Vector2(-10f, 1f));
+        Run(1.2f);
+        EnemyBullet bullet = Bullets().Single();
+        Assert.True(bullet.transform.position.x > enemy.transform.position.x + 2f);
+        Assert.InRange(enemy.transform.position.x, -10f, -5f);
+        Assert.Equal(1f, enemy.transform.position.y);
+        Kill(enemy);
+        AssertDied(enemy, 100, "100");
+        Assert.Equal(8, Object.FindObjectsOfType<ExplosionFragment>().Length);
+    }
+
+    [Fact]
+    public void EnemyJeep01ParksItsFrontalGunFiresAFanAndAllThreeDieScoringOnce()
+    {
+        EnemyJeep01 jeep = Place(Scenes.EnemyJeep01Prefab(), new Vector2(-14f, 1f));
+        Run(5.5f);
+        Assert.InRange(jeep.transform.position.x, -10.5f, -7.5f);
+        Assert.True(jeep.frontalGun.canAttack && !jeep.rearGunner.canAttack);
+        EnemyBullet[] bullets = Bullets().OrderBy(b => b.transform.position.y).ToArray();
+        Assert.Equal(3, bullets.Length);
+        Assert.True(bullets[0].transform.position.y < 2f && bullets[2].transform.position.y > 3f);
+        Kill(jeep);
+        AssertDied(jeep, 700, "100", "100", "500");
+        Assert.Equal(0, Enemy.enemyCount);
+    }
+
+    [Fact]
+    public void EnemyFlyer01ArrivesOnItsBoatItsSoldierFiresAndBothFallAndExplode()
+    {
+        Place(Scenes.EnemyFlyer01ArrivePrefab(), Vector2.zero);
+        Run(13f);
+        EnemyFlyer01 flyer = Object.FindObjectOfType<EnemyFlyer01>();
+        Assert.Null(Object.FindObjectOfType<EnemyFlyer01Arrive>());
+        Assert.Equal(2, Enemy.enemyCount);
+        Run(6f);
+        Assert.Equal(EnemyFlyer01.State.Atacking, flyer.state);
+        Assert.InRange(Count("Bullet Fire"), 2, 4);
+        EnemyFlyer01Soldier soldier = flyer.GetComponentInChildren<EnemyFlyer01Soldier>();
+        Kill(flyer);
+        Assert.Equal(400, GameController.score);
+        Assert.Equal(new[] { "100", "300" }, Points());
+        Assert.Null(soldier.transform.parent);
+        Run(3f);
+        AssertDied(flyer, 400);
+        Assert.False(soldier);
+    }
+
+    [Fact]
+    public void GameObjectSpawnerSendsNonScoringEnemy01sThenACapsuleThatLeavesItsContent()
+    {
+        GameObjectSpawner spawner = Place(Scenes.GameObjectSpawnerPrefab(), new Vector2(70f, 5f));
+        Scenes.Box("Pit", new Vector2(70f, -10f), new Vector2(8f, 2f));
+        for (int i = 0; i < 3; i++) Object.Instantiate(spawner.enemyPrefab, new Vector3(50f + 2f * i, 1f), Quaternion.identity);
+        Run(5.1f);
+        Enemy01 spawned = Object.FindObjectsOfType<Enemy01>().Single(e => !e.countScore);
+        Assert.False(spawned.detectEdges);
+        Run(7f);
+        Assert.NotEqual(0, Count("Capsule Content"));
+        Kill(spawned);
+        AssertDied(spawned, 0);
+    }
+
+    [Fact]
+    public void RainFallsFromTheTopOfTheScreenDownAndLeftAndBreaksOnTheGround()
+    {
+        Globals.mainCameraHeight = 8f;
+        Place(Scenes.RainGeneratorPrefab(), Vector2.zero);
+        Run(1.5f);
+        EnemyBullet drop = Bullets().First();
+        Vector3 from = drop.transform.position;
+        Engine.Step(FrameTime);
+        Assert.True(drop.transform.position.x < from.x && drop.transform.position.y < from.y);
+        Assert.NotEqual(0, Count("Bullet Impact"));
+        Assert.Equal(Player.maxHealthCount, Player.healthCount);
     }
 }
