@@ -160,6 +160,9 @@ public class Enemy : MonoBehaviour
             switch (enemyDieArgs.deathType)
             {
                 case Globals.DeathType.Normal:
+                // A hit relay's "Kill All" sends the grenade-explosion death, which ends as the
+                // normal one.
+                case Globals.DeathType.GrenadeExplosion:
                     {
                         CameraFollow.Shake(shakeAmountWhenDie);
 

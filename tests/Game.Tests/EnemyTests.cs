@@ -306,4 +306,73 @@ public class EnemyTests : GameTest
         Assert.NotEqual(0, Count("Bullet Impact"));
         Assert.Equal(Player.maxHealthCount, Player.healthCount);
     }
+
+    [Fact]
+    public void AnEnemyIsActiveOnlyWhileInTheCamerasActivatorAndFiresOnlyThen()
+    {
+        Enemy06 enemy = Place(Scenes.Enemy06Prefab(), new Vector2(40f, 1f));
+        Run(1f);
+        Assert.False(enemy.isActive);
+        Assert.Empty(Bullets());
+        enemy.transform.position = new Vector3(8f, 1f);
+        Run(0.1f);
+        Assert.True(enemy.isActive);
+        Assert.Single(Bullets());
+        enemy.transform.position = new Vector3(40f, 1f);
+        Engine.Step(FrameTime);
+        Assert.False(enemy.isActive);
+    }
+
+    [Fact]
+    public void TrapAllAndKillAllKillAnEnemyWithoutScore()
+    {
+        Enemy01 prefab = Scenes.Enemy01Prefab();
+        Enemy01 trapped = Place(prefab, new Vector2(8f, 1f));
+        Enemy01 burnt = Object.Instantiate(prefab, new Vector3(-8f, 1f), Quaternion.identity);
+        Run(0.1f);
+        Trap("Trap All", trapped.transform.position);
+        Trap("Kill All", burnt.transform.position);
+        Run(0.1f);
+        AssertDied(trapped, 0);
+        Assert.False(burnt);
+    }
+
+    static void Trap(string tag, Vector3 position)
+    {
+        GameObject trap = new GameObject(tag);
+        trap.tag = tag;
+        trap.transform.position = position;
+        trap.AddComponent<BoxCollider2D>().isTrigger = true;
+    }
+
+    [Fact]
+    public void AHitFlashesTheEnemyForItsFlashDurationAndOnlyTheLastLifeKills()
+    {
+        Enemy04 enemy = Place(Scenes.Enemy04Prefab(), new Vector2(8f, 1f));
+        Material material = enemy.spriteRenderer.material;
+        enemy.GetComponentInChildren<EnemySendMessageHitParent>().SendMessage("Hit", 3);
+        Assert.Same(enemy.flashMaterial, enemy.spriteRenderer.material);
+        Assert.Equal(1, enemy.lifeCount);
+        Run(0.1f);
+        Assert.Same(material, enemy.spriteRenderer.material);
+        Assert.True(enemy.isAlive);
+        Kill(enemy);
+        AssertDied(enemy, 100, "100");
+    }
+
+    [Fact]
+    public void EnemyCountFollowsLiveEnemiesAndKeepsOneThatIsOnlyDisabledOnDeath()
+    {
+        Enemy01 prefab = Scenes.Enemy01Prefab();
+        Enemy01 destroyed = Place(prefab, new Vector2(8f, 1f));
+        prefab.disableGameObject = true;
+        Enemy01 disabled = Object.Instantiate(prefab, new Vector3(-8f, 1f), Quaternion.identity);
+        Engine.Step(FrameTime);
+        Assert.Equal(2, Enemy.enemyCount);
+        Kill(destroyed);
+        Kill(disabled);
+        Assert.False(destroyed);
+        Assert.False(disabled.gameObject.activeSelf);
+        Assert.Equal(1, Enemy.enemyCount);
+    }
 }
