@@ -100,14 +100,14 @@ public static partial class Scenes
             e.enemyBulletPrefab = EnemyBulletPrefab("Enemy Bullet");
             e.bulletSpawnPositionOffset = new Vector3(0.75f, 0.5f);
             e.bulletSpawnPositionCrouchedOffset = new Vector3(0.75f, -0.25f);
-            Part<EnemySendMessageChangeStateParent>("Sight", e.gameObject, new Vector2(8f, 2f));
+            EnemyPart<EnemySendMessageChangeStateParent>("Sight", e.gameObject, new Vector2(8f, 2f));
         });
     }
 
     /// <summary>A fish that jumps out of the water, splashing as it crosses the water line.</summary>
     public static Enemy12 Enemy12Prefab()
     {
-        return EnemyPrefab<Enemy12>("Enemy12", new Vector2(1f, 1f), e => e.waterSplashPrefab = Effect("Water Splash"));
+        return EnemyPrefab<Enemy12>("Enemy12", new Vector2(1f, 1f), e => e.waterSplashPrefab = EnemyEffect("Water Splash"));
     }
 
     /// <summary>Enemy06 with straight shots whose sprite mirrors with it.</summary>
@@ -122,7 +122,7 @@ public static partial class Scenes
         return EnemyPrefab<EnemyBike01>("EnemyBike01", new Vector2(3f, 2f), e =>
         {
             e.enemyBulletPrefab = EnemyBulletPrefab("Enemy Bullet");
-            e.enemyBulletFirePrefab = Effect("Bullet Fire");
+            e.enemyBulletFirePrefab = EnemyEffect("Bullet Fire");
             e.bulletSpawnPositionsOffsetLeft = new Vector3(-1.5f, 1f);
             e.bulletSpawnPositionsOffsetRight = new Vector3(1.5f, 1f);
         });
@@ -138,7 +138,7 @@ public static partial class Scenes
             {
                 gun.transform.localPosition = new Vector3(1.5f, 1.5f);
                 gun.enemyBulletPrefab = EnemyBulletPrefab("Enemy Bullet");
-                gun.enemyBulletFirePrefab = Effect("Bullet Fire");
+                gun.enemyBulletFirePrefab = EnemyEffect("Bullet Fire");
             }, e.gameObject);
             e.rearGunner = EnemyPrefab<Enemy05>("Rear Gunner", new Vector2(1f, 2f), gunner =>
             {
@@ -156,7 +156,7 @@ public static partial class Scenes
     {
         EnemyFlyer01 flyer = EnemyPrefab<EnemyFlyer01>("EnemyFlyer01", new Vector2(3f, 1.5f), e =>
         {
-            Outline(e, new Vector2(3f, 1.5f));
+            EnemyOutline(e, new Vector2(3f, 1.5f));
             e.gravity = -25f;
             e.maxFallSpeed = -15f;
             e.scoreBonus = 300;
@@ -164,11 +164,11 @@ public static partial class Scenes
             EnemyPrefab<EnemyFlyer01Soldier>("Soldier", new Vector2(1f, 2f), soldier =>
             {
                 soldier.transform.localPosition = new Vector3(0f, 1.5f);
-                Outline(soldier, new Vector2(1f, 2f));
+                EnemyOutline(soldier, new Vector2(1f, 2f));
                 soldier.gravity = -25f;
                 soldier.maxFallSpeed = -15f;
                 soldier.bulletPrefab = EnemyBulletPrefab("Enemy Bullet");
-                soldier.bulletFirePrefab = Effect("Bullet Fire");
+                soldier.bulletFirePrefab = EnemyEffect("Bullet Fire");
             }, e.gameObject);
         });
         GameObject go = Root("EnemyFlyer01 Arrive");
@@ -192,7 +192,7 @@ public static partial class Scenes
         GameObject capsule = Root("EnemyCapsule");
         capsule.AddComponent<BoxCollider2D>();
         capsule.AddComponent<SpriteRenderer>();
-        capsule.AddComponent<EnemyCapsule>().gameObjectToSpawn = Effect("Capsule Content");
+        capsule.AddComponent<EnemyCapsule>().gameObjectToSpawn = EnemyEffect("Capsule Content");
         capsule.GetComponent<Controller2D>().collisionMask = EnemyGround;
         GameObject go = Root("GameObjectSpawner");
         GameObjectSpawner spawner = go.AddComponent<GameObjectSpawner>();
@@ -239,10 +239,10 @@ public static partial class Scenes
         enemy.spriteRenderer = sprite;
         enemy.localAnimator = go.AddComponent<Animator>();
         enemy.flashMaterial = new Material("Flash");
-        enemy.explosionPrefab1 = enemy.explosionPrefab2 = Explosion();
-        enemy.explosionFragmentPrefab = Fragment();
+        enemy.explosionPrefab1 = enemy.explosionPrefab2 = EnemyExplosion();
+        enemy.explosionFragmentPrefab = EnemyFragment();
         if (go.GetComponent<Controller2D>()) go.GetComponent<Controller2D>().collisionMask = EnemyGround;
-        Part<EnemySendMessageHitParent>("Hit Box", go, size).gameObject.tag = "Enemy";
+        EnemyPart<EnemySendMessageHitParent>("Hit Box", go, size).gameObject.tag = "Enemy";
         setUp?.Invoke(enemy);
         Placeholders(enemy);
         if (!parent) go.MakePrefab();
@@ -250,7 +250,7 @@ public static partial class Scenes
     }
 
     /// <summary>A child trigger box on the enemy layer with the given component.</summary>
-    static T Part<T>(string name, GameObject parent, Vector2 size) where T : Component
+    static T EnemyPart<T>(string name, GameObject parent, Vector2 size) where T : Component
     {
         GameObject go = Child(name, parent);
         go.layer = EnemyLayer;
@@ -273,7 +273,7 @@ public static partial class Scenes
         e.enemyBulletPrefab = EnemyBulletPrefab("Enemy Shell");
         e.enemyBulletPrefab.moveSpeed = 1f;
         typeof(EnemyBullet).GetField("useGravity", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(e.enemyBulletPrefab, true);
-        e.bulletFirePrefab = Effect("Bullet Fire");
+        e.bulletFirePrefab = EnemyEffect("Bullet Fire");
         e.bulletSpawnPositionOffset = new Vector2(0.5f, 1.5f);
         e.bullet01Velocity = new Vector2(4f, 8f);
         e.bullet02Velocity = new Vector2(6f, 8f);
@@ -283,12 +283,12 @@ public static partial class Scenes
     static void Shooter(Enemy06 e)
     {
         e.enemyBulletPrefab = EnemyBulletPrefab("Enemy Bullet");
-        e.bulletFirePrefab = Effect("Bullet Fire");
+        e.bulletFirePrefab = EnemyEffect("Bullet Fire");
         e.bulletSpawnPositionOffset = e.bulletFireSpawnPositionOffset = new Vector2(0.75f, 0.5f);
     }
 
     /// <summary>A sprite of the given box and a polygon collider kept fitted to it.</summary>
-    static void Outline(Enemy e, Vector2 size)
+    static void EnemyOutline(Enemy e, Vector2 size)
     {
         e.spriteRenderer.sprite = new Sprite { name = e.name, bounds = new Bounds(Vector3.zero, size) };
         e.gameObject.AddComponent<PolygonCollider2D>().isTrigger = true;
@@ -305,19 +305,19 @@ public static partial class Scenes
         box.isTrigger = true;
         EnemyBullet bullet = go.AddComponent<EnemyBullet>();
         bullet.mainCollisionMask = EnemyTargets;
-        bullet.bulletImpactPrefab = Effect("Bullet Impact");
+        bullet.bulletImpactPrefab = EnemyEffect("Bullet Impact");
         go.MakePrefab();
         return bullet;
     }
 
-    static GameObject Effect(string name)
+    static GameObject EnemyEffect(string name)
     {
         GameObject go = Root(name);
         go.AddComponent<SpriteRenderer>();
         return go.MakePrefab();
     }
 
-    static GameObject Explosion()
+    static GameObject EnemyExplosion()
     {
         GameObject go = Root("Explosion");
         go.AddComponent<SpriteRenderer>();
@@ -326,7 +326,7 @@ public static partial class Scenes
         return go.MakePrefab();
     }
 
-    static ExplosionFragment Fragment()
+    static ExplosionFragment EnemyFragment()
     {
         GameObject go = Root("Explosion Fragment");
         go.AddComponent<SpriteRenderer>();

@@ -33,6 +33,12 @@ public class EnemyTests : GameTest
         Engine.Step(FrameTime);
     }
 
+    static void Kill(Enemy enemy, int score, params string[] points)
+    {
+        Kill(enemy);
+        AssertDied(enemy, score, points);
+    }
+
     /// <summary>The enemy is gone, the player has the score, the point indicators and an explosion show.</summary>
     static void AssertDied(Enemy enemy, int score, params string[] points)
     {
@@ -71,8 +77,7 @@ public class EnemyTests : GameTest
         Assert.True(enemy.isActive);
         Assert.InRange(enemy.transform.position.x, -13f, -12f);
         Assert.Equal(1f, enemy.transform.localScale.x);
-        Kill(enemy);
-        AssertDied(enemy, 100, "100");
+        Kill(enemy, 100, "100");
     }
 
     [Fact]
@@ -84,8 +89,7 @@ public class EnemyTests : GameTest
         ClipEvent(enemy, "Attack");
         Run(0.2f);
         Assert.InRange(Bullets().Single().transform.position.x, 4f, 5f);
-        Kill(enemy);
-        AssertDied(enemy, 100, "100");
+        Kill(enemy, 100, "100");
     }
 
     [Fact]
@@ -100,8 +104,7 @@ public class EnemyTests : GameTest
         Assert.Equal(3, bullets.Length);
         Assert.All(bullets, b => Assert.True(b.transform.position.y < 6f));
         Assert.True(bullets[0].transform.position.x < 5f && bullets[2].transform.position.x > 7f);
-        Kill(enemy);
-        AssertDied(enemy, 100, "100");
+        Kill(enemy, 100, "100");
     }
 
     [Fact]
@@ -114,8 +117,7 @@ public class EnemyTests : GameTest
         Run(0.2f);
         Assert.Equal(2, Bullets().Length);
         Assert.All(Bullets(), b => Assert.InRange(b.transform.position.x, -5f, -4f));
-        Kill(enemy);
-        AssertDied(enemy, 100, "100");
+        Kill(enemy, 100, "100");
     }
 
     [Fact]
@@ -130,8 +132,7 @@ public class EnemyTests : GameTest
         EnemyBullet[] shells = Bullets();
         Assert.Equal(3, shells.Length);
         Assert.All(shells, s => Assert.True(s.transform.position.x < 8f && s.transform.position.y > 3f));
-        Kill(enemy);
-        AssertDied(enemy, 100, "100");
+        Kill(enemy, 100, "100");
         Assert.Equal(8, Object.FindObjectsOfType<ExplosionFragment>().Length);
     }
 
@@ -143,8 +144,7 @@ public class EnemyTests : GameTest
         Assert.InRange(Bullets().Single().transform.position.x, 6f, 8f);
         Run(1.2f);
         Assert.Equal(2, Count("Bullet Fire"));
-        Kill(enemy);
-        AssertDied(enemy, 100, "100");
+        Kill(enemy, 100, "100");
     }
 
     [Fact]
@@ -156,8 +156,7 @@ public class EnemyTests : GameTest
         Assert.NotEqual(x, enemy.transform.position.x);
         Assert.InRange(enemy.transform.position.x, 6f, 10f);
         Assert.NotEmpty(Bullets());
-        Kill(enemy);
-        AssertDied(enemy, 100, "100");
+        Kill(enemy, 100, "100");
     }
 
     [Fact]
@@ -172,8 +171,7 @@ public class EnemyTests : GameTest
         Run(1f);
         Assert.Equal(11f, enemy.transform.position.y);
         Assert.InRange(enemy.transform.position.x, 4f, 10f);
-        Kill(enemy);
-        AssertDied(enemy, 100);
+        Kill(enemy, 100);
     }
 
     [Fact]
@@ -184,8 +182,7 @@ public class EnemyTests : GameTest
         Assert.Equal(Enemy10.EnemyState.Attack, enemy.enemyState);
         Assert.True(enemy.transform.position.x < 4.5f);
         Assert.Equal(-1f, enemy.transform.localScale.x);
-        Kill(enemy);
-        AssertDied(enemy, 100, "100");
+        Kill(enemy, 100, "100");
     }
 
     [Fact]
@@ -200,8 +197,7 @@ public class EnemyTests : GameTest
         Assert.False(enemy.attacking);
         Assert.Equal(2, Bullets().Length);
         Assert.Equal(Enemy11.EnemyState.Attack, enemy.enemyState);
-        Kill(enemy);
-        AssertDied(enemy, 100, "100");
+        Kill(enemy, 100, "100");
     }
 
     [Fact]
@@ -212,8 +208,7 @@ public class EnemyTests : GameTest
         Assert.True(enemy.transform.position.y > 2.5f);
         Assert.True(enemy.rendererNormal.enabled && !enemy.rendererUnderwater.enabled);
         Assert.Equal(2, Count("Water Splash"));
-        Kill(enemy);
-        AssertDied(enemy, 100, "100");
+        Kill(enemy, 100, "100");
     }
 
     [Fact]
@@ -224,8 +219,7 @@ public class EnemyTests : GameTest
         EnemyBullet bullet = Bullets().Single();
         Assert.InRange(bullet.transform.position.x, 6f, 8f);
         Assert.Equal(-1f, bullet.transform.localScale.x);
-        Kill(enemy);
-        AssertDied(enemy, 100, "100");
+        Kill(enemy, 100, "100");
     }
 
     [Fact]
@@ -237,8 +231,7 @@ public class EnemyTests : GameTest
         Assert.True(bullet.transform.position.x > enemy.transform.position.x + 2f);
         Assert.InRange(enemy.transform.position.x, -10f, -5f);
         Assert.Equal(1f, enemy.transform.position.y);
-        Kill(enemy);
-        AssertDied(enemy, 100, "100");
+        Kill(enemy, 100, "100");
         Assert.Equal(8, Object.FindObjectsOfType<ExplosionFragment>().Length);
     }
 
@@ -252,8 +245,7 @@ public class EnemyTests : GameTest
         EnemyBullet[] bullets = Bullets().OrderBy(b => b.transform.position.y).ToArray();
         Assert.Equal(3, bullets.Length);
         Assert.True(bullets[0].transform.position.y < 2f && bullets[2].transform.position.y > 3f);
-        Kill(jeep);
-        AssertDied(jeep, 700, "100", "100", "500");
+        Kill(jeep, 700, "100", "100", "500");
         Assert.Equal(0, Enemy.enemyCount);
     }
 
@@ -289,8 +281,7 @@ public class EnemyTests : GameTest
         Assert.False(spawned.detectEdges);
         Run(7f);
         Assert.NotEqual(0, Count("Capsule Content"));
-        Kill(spawned);
-        AssertDied(spawned, 0);
+        Kill(spawned, 0);
     }
 
     [Fact]
@@ -356,8 +347,7 @@ public class EnemyTests : GameTest
         Run(0.1f);
         Assert.Same(material, enemy.spriteRenderer.material);
         Assert.True(enemy.isAlive);
-        Kill(enemy);
-        AssertDied(enemy, 100, "100");
+        Kill(enemy, 100, "100");
     }
 
     [Fact]
