@@ -1,0 +1,379 @@
+// The host's bosses and stage controllers, as the boss scenes and prefabs hold them: each boss with its
+// parts and hit relays, its bullets and effects as blank placeholder prefabs, and the stage scripts that
+// bring a boss in. A level is loaded first; these place the boss in it.
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+
+public static partial class Scenes
+{
+    /// <summary>Boss 01 on the floor of Level_01_04, spawning worms; its remains end the level when the player reaches them.</summary>
+    public static Boss01 Boss01()
+    {
+        Boss01 boss = BossRoot<Boss01>("Boss 01", new Vector2(8f, 2f));
+        GameObject worm = Root("Worm");
+        worm.tag = "Enemy";
+        worm.layer = EnemyLayer;
+        worm.AddComponent<BoxCollider2D>();
+        boss.enemyWormPrefab = worm.AddComponent<Enemy01>();
+        boss.enemyWormPrefab.collisionMask = worm.GetComponent<Controller2D>().collisionMask = 1 << GroundLayer;
+        worm.MakePrefab();
+        SpawnObjectOnTriggerEnter remains = BlankPrefab<SpawnObjectOnTriggerEnter>("Boss 01 Death");
+        remains.gameObject.AddComponent<BoxCollider2D>().isTrigger = true;
+        remains.GetComponent<BoxCollider2D>().size = new Vector2(2f, 4f);
+        remains.tagToTrigger = "Player";
+        remains.useTransformPosition = true;
+        remains.objectToSpawnPrefab = BlankPrefab<SpriteRenderer>("Boss 01 Remains").gameObject;
+        remains.showMissionSummary = true;
+        boss.bossDeathPrefab = remains.gameObject;
+        HitRelay(Child("Boss Hit Box", boss.gameObject), BossCanTakeDamage.Boss.Boss01, boss, new Vector2(4f, 4f));
+        return Wake(boss);
+    }
+
+    /// <summary>The Boss 02 prefab that Level02 brings in from the left; it drives to x -5 on y -7.5.</summary>
+    public static Boss02 Boss02Prefab()
+    {
+        Boss02 boss = BossRoot<Boss02>("Boss 02", new Vector2(-30f, -7.5f));
+        boss.jumpingWheelPrefab = BlankPrefab<FallingObjectRaycast>("Jumping Wheel");
+        HitRelay(Child("Boss Hit Box", boss.gameObject), BossCanTakeDamage.Boss.Boss02, boss, new Vector2(6f, 4f));
+        Fill(boss).gameObject.MakePrefab();
+        return boss;
+    }
+
+    /// <summary>
+    /// Stage 2's controller as Level_02 holds it: its three waves read from the wave files, the
+    /// item and enemy prefabs they name, and the Boss 02 prefab.
+    /// </summary>
+    public static Level02 Level02()
+    {
+        GameObject go = Root("Level 02");
+        Level02 level = go.AddComponent<Level02>();
+        level.loadObjectsFromFile = true;
+        foreach (FieldInfo field in typeof(Level02).GetFields())
+        {
+            if (field.FieldType == typeof(Collectable)) field.SetValue(level, BlankPrefab<Collectable>(field.Name));
+        }
+        level.enemyBike01Prefab = BlankPrefab<EnemyBike01>("Bike");
+        level.enemyBike01Prefab.gameObject.tag = "Enemy";
+        level.enemyJeep01Prefab = BlankPrefab<EnemyJeep01>("Jeep");
+        level.enemyFlyer01ArrivePrefab = BlankPrefab<EnemyFlyer01Arrive>("Flyer");
+        level.boss02Prefab = Boss02Prefab();
+        go.SetActive(true);
+        return level;
+    }
+
+    /// <summary>Boss 03 over Level_03_04 on its base: it fades in, sways, charges a ground blast, and in its second phase flies and shoots.</summary>
+    public static Boss03 Boss03()
+    {
+        Boss03 boss = BossRoot<Boss03>("Boss 03", new Vector2(0f, 8f));
+        boss.timeBeforeArrive = boss.timeAfterArrive = boss.timeBeforeCharge = boss.timeAfterAttack = boss.timeBeforeChangePhase = 1f;
+        boss.arriveTime = boss.attackTime = boss.timeAfterChangePhase = boss.maxMoveSpeed = 2f;
+        boss.timeBeforeMove = boss.timeAfterMove = boss.timeBeforeAttack = 0.5f;
+        boss.moveTime = 4f;
+        boss.healthCountToChangePhase = 15;
+        boss.bossBase = Child("Base", boss.gameObject).transform;
+        boss.bossBaseRenderers = new[] { Sprite(boss.bossBase.gameObject) };
+        HitRelay(Child("Boss Hit Box", boss.gameObject), BossCanTakeDamage.Boss.Boss03, boss, new Vector2(6f, 4f));
+        return Wake(boss);
+    }
+
+    /// <summary>
+    /// Stage 4-4's controller: the boat that carries the player to x 0, the scenery it starts, and
+    /// Boss 04 under the water, with its three rows of flames.
+    /// </summary>
+    public static Level0404 Level0404()
+    {
+        GameObject go = Root("Level 04-04");
+        Level0404 level = go.AddComponent<Level0404>();
+        level.boss04 = BossRoot<Boss04>("Boss 04", new Vector2(11f, -10f));
+        level.boss04.healthCountToChangePhase = 15;
+        level.boss04.flames1 = Flames(-8f);
+        level.boss04.flames2 = Flames(0f);
+        level.boss04.flames3 = Flames(8f);
+        Child("Body", level.boss04.gameObject).AddComponent<Boss04Body>().waterSplashPrefab = BlankPrefab<SpriteRenderer>("Water Splash").gameObject;
+        HitRelay(Child("Boss Hit Box", level.boss04.gameObject), BossCanTakeDamage.Boss.Boss04, level.boss04, new Vector2(4f, 6f));
+        Wake(level.boss04);
+
+        GameObject boat = Child("Boat", go);
+        boat.transform.position = new Vector2(-3f, 0f);
+        BoxCollider2D deck = boat.AddComponent<BoxCollider2D>();
+        deck.isTrigger = true;
+        deck.size = new Vector2(6f, 1f);
+        level.boat = boat.AddComponent<BoatLevel0404Controller>();
+        level.boat.maxMoveSpeed = 4f;
+        Placeholders(level.boat);
+        level.boat.playerDelimiter.SetActive(false);
+        level.clouds = Child("Clouds", go).AddComponent<Scroller>();
+        level.platform = Child("Platform", go).AddComponent<Scroller>();
+        level.sun = Child("Sun", go).AddComponent<Scroller>();
+        level.water = Child("Water", go).AddComponent<Scroller>();
+        foreach (Scroller scroller in new[] { level.clouds, level.platform, level.sun, level.water })
+        {
+            scroller.scrollDirection = Scroller.ScrollDirection.Left;
+            scroller.scrollSpeed = 1f;
+            scroller.isActive = scroller == level.clouds;
+        }
+        go.SetActive(true);
+        return level;
+    }
+
+    static List<Flame> Flames(float x)
+    {
+        GameObject row = Root("Flames");
+        for (int i = 0; i < 5; i++)
+        {
+            GameObject flame = Child("Flame", row);
+            flame.transform.position = new Vector2(x + i - 2f, -6f);
+            flame.AddComponent<Animator>();
+            flame.AddComponent<Flame>();
+        }
+        row.SetActive(true);
+        return new List<Flame>(row.GetComponentsInChildren<Flame>());
+    }
+
+    /// <summary>
+    /// Boss 05 above Level_05_04: it comes down to y 8, throws its two harpoons to the left wall,
+    /// has a monitor (its hit part and warning) and a beak that fires the laser, and calls in
+    /// companions.
+    /// </summary>
+    public static Boss05 Boss05()
+    {
+        Boss05 boss = BossRoot<Boss05>("Boss 05", new Vector2(0f, 16f));
+        boss.arriveSpeed = 4f;
+        boss.bossTargetPosition = new Vector2(0f, 8f);
+        boss.idleTime = 2f;
+        boss.timeBeforeShootHarpoon = boss.timeBeforeRetractHarpoon = 0.5f;
+        boss.timeBeforeChangePhase = boss.timeAfterChangePhase = boss.timeBeforeLaserShoot = 1f;
+        boss.healthCountToChangePhase = 15;
+        boss.shootSpeed = 20f;
+        boss.retractionSpeed = 10f;
+        boss.topHarpoon = Harpoon(boss, 1f, out boss.topHarpoonTargetAttackPosition, out boss.topHarpoonTargetRetractPosition);
+        boss.bottomHarpoon = Harpoon(boss, -1f, out boss.bottomHarpoonTargetAttackPosition, out boss.bottomHarpoonTargetRetractPosition);
+        GameObject monitor = Child("Monitor", boss.gameObject);
+        boss.monitorAnimator = monitor.AddComponent<Animator>();
+        monitor.AddComponent<Boss05Monitor>().boss05 = boss;
+        HitRelay(monitor, BossCanTakeDamage.Boss.Boss05Monitor, monitor.GetComponent<Boss05Monitor>(), new Vector2(3f, 3f));
+        GameObject beak = Child("Beak", boss.gameObject);
+        boss.beakAnimator = beak.AddComponent<Animator>();
+        beak.AddComponent<Boss05Beak>().boss05 = boss;
+        boss.boss05CompanionPrefab = BlankPrefab<Boss05Companion>("Companion");
+        boss.boss05CompanionPrefab.gameObject.tag = "Enemy";
+        return Wake(boss);
+    }
+
+    static GameObject Harpoon(Boss05 boss, float y, out Vector2 attackPosition, out Vector2 retractPosition)
+    {
+        GameObject harpoon = Child(y > 0 ? "Top Harpoon" : "Bottom Harpoon", boss.gameObject);
+        harpoon.transform.localPosition = new Vector2(-2f, y);
+        retractPosition = boss.bossTargetPosition + new Vector2(-2f, y);
+        attackPosition = retractPosition + Vector2.left * 12f;
+        return harpoon;
+    }
+
+    /// <summary>
+    /// Boss 06 walking on the floor of Level_06_04 (its body is the hit part), with the scene's
+    /// spikes, ice columns and their effects that its attacks raise.
+    /// </summary>
+    public static Boss06 Boss06()
+    {
+        Boss06 boss = BossRoot<Boss06>("Boss 06", new Vector2(5f, 2f));
+        boss.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(3f, 4f);
+        boss.gameObject.AddComponent<Controller2D>().collisionMask = 1 << GroundLayer;
+        boss.gameObject.AddComponent<PolygonCollider2D>().points = new[] { new Vector2(-1.5f, -2f), new Vector2(1.5f, 2f) };
+        CanTakeDamage(boss.gameObject, BossCanTakeDamage.Boss.Boss06, boss);
+        boss.healthCountToChangePhase = 15;
+        boss.bulletSpawnPositionsOffset = new[] { new Vector2(1.5f, 1f), new Vector2(1.5f, 2.5f) };
+        boss.bulletSpawnPositionsOffset2 = new[] { new Vector2(0f, 4f) };
+        Row("Spikes", 6).ForEach(spike => spike.AddComponent<Animator>());
+        Row("Columns", 3);
+        Row("Column FX", 6);
+        return Wake(boss);
+    }
+
+    static List<GameObject> Row(string name, int count)
+    {
+        GameObject row = Root(name);
+        List<GameObject> parts = new List<GameObject>();
+        for (int i = 0; i < count; i++)
+        {
+            parts.Add(Child(name + " " + (i + 1), row));
+            parts[i].transform.position = new Vector2(-10f + 20f * i / (count - 1), 0f);
+        }
+        row.SetActive(true);
+        return parts;
+    }
+
+    /// <summary>
+    /// Boss 07 over Level_07_04: its head (the first phase's hit part) with the laser it sweeps
+    /// across the floor, and its eye (the second phase's hit part) that opens to shoot.
+    /// </summary>
+    public static Boss07 Boss07()
+    {
+        Boss07 boss = BossRoot<Boss07>("Boss 07", new Vector2(0f, 8f));
+        boss.healthCountToChangePhase = 15;
+        boss.minHeadPosition = new Vector2(-1f, -1f);
+        boss.maxHeadPosition = new Vector2(1f, 1f);
+        boss.laserHitMask = 1 << GroundLayer;
+        Boss07Head head = Boss07Part<Boss07Head>(boss, "Boss Head", BossCanTakeDamage.Boss.Boss07Head, out boss.bossHeadRenderer, out boss.bossHeadCollider, out boss.bossHeadAnimator);
+        head.boss07 = boss;
+        boss.bossHead = head.gameObject;
+        Boss07Eye eye = Boss07Part<Boss07Eye>(boss, "Boss Eye", BossCanTakeDamage.Boss.Boss07Eye, out boss.bossEyeRenderer, out boss.bossEyeCollider, out boss.bossEyeAnimator);
+        eye.boss07 = boss;
+        boss.bossEye = eye.gameObject;
+        boss.bossLaser = Child("Laser", boss.bossHead);
+        boss.bossLaser.transform.localPosition = Vector2.down;
+        boss.bossLaser.transform.eulerAngles = new Vector3(0f, 0f, 45f);
+        boss.bossLaserTarget = Child("Laser Target", boss.bossLaser).transform;
+        boss.bossLaserTarget.localPosition = Vector2.down * 12f;
+        return Wake(boss);
+    }
+
+    static T Boss07Part<T>(Boss07 boss, string name, BossCanTakeDamage.Boss kind, out SpriteRenderer renderer, out PolygonCollider2D collider, out Animator animator) where T : MonoBehaviour
+    {
+        GameObject go = Child(name, boss.gameObject);
+        renderer = Sprite(go);
+        collider = go.AddComponent<PolygonCollider2D>();
+        collider.points = new[] { new Vector2(-2f, -1.5f), new Vector2(2f, 1.5f) };
+        animator = go.AddComponent<Animator>();
+        T part = go.AddComponent<T>();
+        HitRelay(go, kind, part, Vector2.zero);
+        return part;
+    }
+
+    /// <summary>Mini Boss 01 on the floor of Level_07_03, facing the left wall it dashes into.</summary>
+    public static MiniBoss01 MiniBoss01()
+    {
+        MiniBoss01 boss = BossRoot<MiniBoss01>("Mini Boss 01", new Vector2(-8f, 1.5f));
+        boss.transform.localScale = new Vector3(-1f, 1f, 1f);
+        boss.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(2f, 3f);
+        boss.gameObject.AddComponent<Controller2D>().collisionMask = 1 << GroundLayer;
+        CanTakeDamage(boss.gameObject, BossCanTakeDamage.Boss.MiniBoss01, boss);
+        boss.maxLifeCount = 30;
+        boss.dashTrailSpawnRate = 10f;
+        boss.targetPreAttackPosition = new Vector3(0f, 8f, 0f);
+        boss.targetAttack2Position = new Vector3(0f, 1.5f, 0f);
+        for (int i = 0; i < 3; i++) boss.debrisPrefab.Add(BlankPrefab<FallingObjectRaycast>("Debris " + (i + 1)));
+        return Wake(boss);
+    }
+
+    /// <summary>Mini Boss 02 where a map places it: it walks, stops and fires its two guns.</summary>
+    public static MiniBoss02 MiniBoss02(Vector2 position)
+    {
+        MiniBoss02 boss = BossRoot<MiniBoss02>("Mini Boss 02", position);
+        boss.gameObject.tag = "Enemy";
+        boss.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(2f, 3f);
+        boss.GetComponent<Controller2D>().collisionMask = 1 << GroundLayer;
+        boss.maxLifeCount = 20;
+        boss.bulletSpawnPositionsOffset = new[] { new Vector3(1f, 1f, 0f), new Vector3(1f, 2f, 0f) };
+        return Wake(boss);
+    }
+
+    /// <summary>Stage 7-2's laser cannon, which keeps two units past the right edge of the view.</summary>
+    public static CannonLevel0702Controller Cannon0702()
+    {
+        CannonLevel0702Controller cannon = BossRoot<CannonLevel0702Controller>("Cannon", new Vector2(20f, 4f));
+        cannon.gameObject.tag = "Enemy";
+        cannon.positionsOffset = 2f;
+        cannon.timeForNextLaserAttack = 5f;
+        cannon.maxLifeCount = 40;
+        return Wake(cannon);
+    }
+
+    /// <summary>
+    /// A boss's root, built inactive at position: tagged "Boss" on the enemy layer, with its
+    /// sprite (default, flash and death materials), an animator and its script. The HUD gets the
+    /// portraits that its boss bar shows.
+    /// </summary>
+    static T BossRoot<T>(string name, Vector2 position) where T : MonoBehaviour
+    {
+        GameObject go = Root(name);
+        go.tag = "Boss";
+        go.layer = EnemyLayer;
+        go.transform.position = position;
+        SpriteRenderer renderer = Sprite(go);
+        go.AddComponent<Animator>();
+        T boss = go.AddComponent<T>();
+        if (boss is Boss b)
+        {
+            b.spriteRenderer = renderer;
+            b.flashMaterial = new Material("Flash");
+            b.deathMaterial = new Material("Death");
+        }
+        else if (boss is Enemy e)
+        {
+            e.spriteRenderer = renderer;
+            e.flashMaterial = new Material("Flash");
+            e.deathMaterial = new Material("Death");
+        }
+        HudController hud = HudController.instance;
+        for (int i = hud.bossPortrait.Count; i < Globals.bossName.Count; i++) hud.bossPortrait.Add(new Sprite { name = "Boss Portrait " + (i + 1) });
+        if (hud.miniBossPortrait.Count == 0) hud.miniBossPortrait.Add(new Sprite { name = "Mini Boss Portrait 1" });
+        return boss;
+    }
+
+    static SpriteRenderer Sprite(GameObject go)
+    {
+        SpriteRenderer renderer = go.AddComponent<SpriteRenderer>();
+        renderer.material = new Material("Sprite");
+        return renderer;
+    }
+
+    /// <summary>
+    /// Gives the boss's remaining parts placeholders and its bullet, explosion maker and effect
+    /// prefabs blank ones.
+    /// </summary>
+    static T Fill<T>(T boss) where T : MonoBehaviour
+    {
+        Placeholders(boss);
+        foreach (FieldInfo field in boss.GetType().GetFields())
+        {
+            if (!field.Name.EndsWith("Prefab") || field.GetValue(boss) is Object value && value) continue;
+            if (field.FieldType == typeof(GameObject)) field.SetValue(boss, BlankPrefab<SpriteRenderer>(field.Name).gameObject);
+            else if (field.FieldType == typeof(EnemyBullet)) field.SetValue(boss, BlankPrefab<EnemyBullet>(field.Name));
+            else if (field.FieldType == typeof(ExplosionMaker)) field.SetValue(boss, BlankPrefab<ExplosionMaker>(field.Name));
+        }
+        return boss;
+    }
+
+    static T Wake<T>(T boss) where T : MonoBehaviour
+    {
+        Fill(boss).gameObject.SetActive(true);
+        return boss;
+    }
+
+    /// <summary>A blank prefab: an empty sprite with the script T (a bullet that hits nothing, an explosion maker that makes none).</summary>
+    static T BlankPrefab<T>(string name) where T : Component
+    {
+        GameObject go = Root(name);
+        T script = go.AddComponent<SpriteRenderer>() as T ?? go.AddComponent<T>();
+        go.MakePrefab();
+        return script;
+    }
+
+    /// <summary>
+    /// A hit relay, as a boss's parts hold them: a trigger box that passes bullet hits and grenade
+    /// impacts on to its parent boss.
+    /// </summary>
+    static void HitRelay(GameObject go, BossCanTakeDamage.Boss kind, MonoBehaviour part, Vector2 size)
+    {
+        if (size != Vector2.zero)
+        {
+            BoxCollider2D box = go.AddComponent<BoxCollider2D>();
+            box.isTrigger = true;
+            box.size = size;
+        }
+        go.AddComponent<EnemySendMessageHitParent>().enemyType = EnemySendMessageHitParent.EnemyType.Boss;
+        CanTakeDamage(go, kind, part);
+    }
+
+    /// <summary>Makes go a part that bullets hit: tagged "Boss" on the enemy layer, answering through BossCanTakeDamage for the given boss part.</summary>
+    static void CanTakeDamage(GameObject go, BossCanTakeDamage.Boss kind, MonoBehaviour part)
+    {
+        go.tag = "Boss";
+        go.layer = EnemyLayer;
+        BossCanTakeDamage check = go.AddComponent<BossCanTakeDamage>();
+        check.boss = kind;
+        string name = kind.ToString();
+        typeof(BossCanTakeDamage).GetField(char.ToLower(name[0]) + name.Substring(1)).SetValue(check, part);
+    }
+}
