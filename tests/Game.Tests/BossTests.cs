@@ -88,4 +88,38 @@ public class BossTests : GameTest
         Input.ReleaseKey(Globals.keyboardInput.keyArrowRight);
         AssertFightEnds(1000);
     }
+
+    [Fact]
+    public void Boss02DrivesInFiresNineShotsChargesUnhurtAndDrivesOffToEndTheLevel()
+    {
+        Level02.currentLevel = 4;
+        Fight(Globals.SceneName.Level_02, Scenes.Level02);
+        Run(2.1f);
+        Boss02 boss = UnityEngine.Object.FindObjectOfType<Boss02>();
+        Until(() => boss.runningOver);
+        Assert.Equal(9, Count<EnemyBullet>());
+        Assert.False(boss.canTakeDamage);
+        HitUntil(Relay(boss), () => boss.state == Boss02.State.Die);
+        Until(() => !boss);
+        AssertFightEnds(1000);
+    }
+
+    [Fact]
+    public void Level02RunsItsThreeWavesFromTheFilesWithTheirBannersThenBringsBoss02WithBossMusic()
+    {
+        Level02.currentLevel = 1;
+        Level02 level = Fight(Globals.SceneName.Level_02, Scenes.Level02);
+        Assert.Equal(new[] { 1f, 2f, 4f }, level.spawnObjectSettingsLevel1.Select(s => s.timeToSpawn));
+        for (int wave = 2; wave <= 4; wave++)
+        {
+            Until(() => level.changeLevel);
+            Assert.Equal(2, Count<EnemyBike01>());
+            foreach (EnemyBike01 bike in UnityEngine.Object.FindObjectsOfType<EnemyBike01>()) bike.gameObject.SendMessage("Hit", 99);
+            Until(() => Level02.currentLevel == wave);
+            Assert.Equal(wave < 4 ? "Level 0" + wave : "Fight!", UnityEngine.Object.FindObjectsOfType<StageLevelIndicator>().Last().textMeshLine2.text);
+        }
+        Run(2.1f);
+        Assert.NotNull(UnityEngine.Object.FindObjectOfType<Boss02>());
+        Assert.Equal(Music.AudioClipType.BossFight, Music.instance.audioClipType);
+    }
 }
