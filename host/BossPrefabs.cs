@@ -26,7 +26,7 @@ public static partial class Scenes
         remains.objectToSpawnPrefab = BlankPrefab<SpriteRenderer>("Boss 01 Remains").gameObject;
         remains.showMissionSummary = true;
         boss.bossDeathPrefab = remains.gameObject;
-        HitRelay(Child("Boss Hit Box", boss.gameObject), BossCanTakeDamage.Boss.Boss01, boss, new Vector2(4f, 4f));
+        HitRelay(Part("Boss Hit Box", boss.gameObject), BossCanTakeDamage.Boss.Boss01, boss, new Vector2(4f, 4f));
         return Wake(boss);
     }
 
@@ -35,7 +35,7 @@ public static partial class Scenes
     {
         Boss02 boss = BossRoot<Boss02>("Boss 02", new Vector2(-30f, -7.5f));
         boss.jumpingWheelPrefab = BlankPrefab<FallingObjectRaycast>("Jumping Wheel");
-        HitRelay(Child("Boss Hit Box", boss.gameObject), BossCanTakeDamage.Boss.Boss02, boss, new Vector2(6f, 4f));
+        HitRelay(Part("Boss Hit Box", boss.gameObject), BossCanTakeDamage.Boss.Boss02, boss, new Vector2(6f, 4f));
         Fill(boss).gameObject.MakePrefab();
         return boss;
     }
@@ -71,9 +71,9 @@ public static partial class Scenes
         boss.timeBeforeMove = boss.timeAfterMove = boss.timeBeforeAttack = 0.5f;
         boss.moveTime = 4f;
         boss.healthCountToChangePhase = 15;
-        boss.bossBase = Child("Base", boss.gameObject).transform;
+        boss.bossBase = Part("Base", boss.gameObject).transform;
         boss.bossBaseRenderers = new[] { Sprite(boss.bossBase.gameObject) };
-        HitRelay(Child("Boss Hit Box", boss.gameObject), BossCanTakeDamage.Boss.Boss03, boss, new Vector2(6f, 4f));
+        HitRelay(Part("Boss Hit Box", boss.gameObject), BossCanTakeDamage.Boss.Boss03, boss, new Vector2(6f, 4f));
         return Wake(boss);
     }
 
@@ -90,11 +90,11 @@ public static partial class Scenes
         level.boss04.flames1 = Flames(-8f);
         level.boss04.flames2 = Flames(0f);
         level.boss04.flames3 = Flames(8f);
-        Child("Body", level.boss04.gameObject).AddComponent<Boss04Body>().waterSplashPrefab = BlankPrefab<SpriteRenderer>("Water Splash").gameObject;
-        HitRelay(Child("Boss Hit Box", level.boss04.gameObject), BossCanTakeDamage.Boss.Boss04, level.boss04, new Vector2(4f, 6f));
+        Part("Body", level.boss04.gameObject).AddComponent<Boss04Body>().waterSplashPrefab = BlankPrefab<SpriteRenderer>("Water Splash").gameObject;
+        HitRelay(Part("Boss Hit Box", level.boss04.gameObject), BossCanTakeDamage.Boss.Boss04, level.boss04, new Vector2(4f, 6f));
         Wake(level.boss04);
 
-        GameObject boat = Child("Boat", go);
+        GameObject boat = Part("Boat", go);
         boat.transform.position = new Vector2(-3f, 0f);
         BoxCollider2D deck = boat.AddComponent<BoxCollider2D>();
         deck.isTrigger = true;
@@ -103,10 +103,10 @@ public static partial class Scenes
         level.boat.maxMoveSpeed = 4f;
         Placeholders(level.boat);
         level.boat.playerDelimiter.SetActive(false);
-        level.clouds = Child("Clouds", go).AddComponent<Scroller>();
-        level.platform = Child("Platform", go).AddComponent<Scroller>();
-        level.sun = Child("Sun", go).AddComponent<Scroller>();
-        level.water = Child("Water", go).AddComponent<Scroller>();
+        level.clouds = Part("Clouds", go).AddComponent<Scroller>();
+        level.platform = Part("Platform", go).AddComponent<Scroller>();
+        level.sun = Part("Sun", go).AddComponent<Scroller>();
+        level.water = Part("Water", go).AddComponent<Scroller>();
         foreach (Scroller scroller in new[] { level.clouds, level.platform, level.sun, level.water })
         {
             scroller.scrollDirection = Scroller.ScrollDirection.Left;
@@ -122,7 +122,7 @@ public static partial class Scenes
         GameObject row = Root("Flames");
         for (int i = 0; i < 5; i++)
         {
-            GameObject flame = Child("Flame", row);
+            GameObject flame = Part("Flame", row);
             flame.transform.position = new Vector2(x + i - 2f, -6f);
             flame.AddComponent<Animator>();
             flame.AddComponent<Flame>();
@@ -149,11 +149,11 @@ public static partial class Scenes
         boss.retractionSpeed = 10f;
         boss.topHarpoon = Harpoon(boss, 1f, out boss.topHarpoonTargetAttackPosition, out boss.topHarpoonTargetRetractPosition);
         boss.bottomHarpoon = Harpoon(boss, -1f, out boss.bottomHarpoonTargetAttackPosition, out boss.bottomHarpoonTargetRetractPosition);
-        GameObject monitor = Child("Monitor", boss.gameObject);
+        GameObject monitor = Part("Monitor", boss.gameObject);
         boss.monitorAnimator = monitor.AddComponent<Animator>();
         monitor.AddComponent<Boss05Monitor>().boss05 = boss;
         HitRelay(monitor, BossCanTakeDamage.Boss.Boss05Monitor, monitor.GetComponent<Boss05Monitor>(), new Vector2(3f, 3f));
-        GameObject beak = Child("Beak", boss.gameObject);
+        GameObject beak = Part("Beak", boss.gameObject);
         boss.beakAnimator = beak.AddComponent<Animator>();
         beak.AddComponent<Boss05Beak>().boss05 = boss;
         boss.boss05CompanionPrefab = BlankPrefab<Boss05Companion>("Companion");
@@ -163,7 +163,7 @@ public static partial class Scenes
 
     static GameObject Harpoon(Boss05 boss, float y, out Vector2 attackPosition, out Vector2 retractPosition)
     {
-        GameObject harpoon = Child(y > 0 ? "Top Harpoon" : "Bottom Harpoon", boss.gameObject);
+        GameObject harpoon = Part(y > 0 ? "Top Harpoon" : "Bottom Harpoon", boss.gameObject);
         harpoon.transform.localPosition = new Vector2(-2f, y);
         retractPosition = boss.bossTargetPosition + new Vector2(-2f, y);
         attackPosition = retractPosition + Vector2.left * 12f;
@@ -196,7 +196,7 @@ public static partial class Scenes
         List<GameObject> parts = new List<GameObject>();
         for (int i = 0; i < count; i++)
         {
-            parts.Add(Child(name + " " + (i + 1), row));
+            parts.Add(Part(name + " " + (i + 1), row));
             parts[i].transform.position = new Vector2(-10f + 20f * i / (count - 1), 0f);
         }
         row.SetActive(true);
@@ -220,17 +220,17 @@ public static partial class Scenes
         Boss07Eye eye = Boss07Part<Boss07Eye>(boss, "Boss Eye", BossCanTakeDamage.Boss.Boss07Eye, out boss.bossEyeRenderer, out boss.bossEyeCollider, out boss.bossEyeAnimator);
         eye.boss07 = boss;
         boss.bossEye = eye.gameObject;
-        boss.bossLaser = Child("Laser", boss.bossHead);
+        boss.bossLaser = Part("Laser", boss.bossHead);
         boss.bossLaser.transform.localPosition = Vector2.down;
         boss.bossLaser.transform.eulerAngles = new Vector3(0f, 0f, 45f);
-        boss.bossLaserTarget = Child("Laser Target", boss.bossLaser).transform;
+        boss.bossLaserTarget = Part("Laser Target", boss.bossLaser).transform;
         boss.bossLaserTarget.localPosition = Vector2.down * 12f;
         return Wake(boss);
     }
 
     static T Boss07Part<T>(Boss07 boss, string name, BossCanTakeDamage.Boss kind, out SpriteRenderer renderer, out PolygonCollider2D collider, out Animator animator) where T : MonoBehaviour
     {
-        GameObject go = Child(name, boss.gameObject);
+        GameObject go = Part(name, boss.gameObject);
         renderer = Sprite(go);
         collider = go.AddComponent<PolygonCollider2D>();
         collider.points = new[] { new Vector2(-2f, -1.5f), new Vector2(2f, 1.5f) };
@@ -309,6 +309,14 @@ public static partial class Scenes
         for (int i = hud.bossPortrait.Count; i < Globals.bossName.Count; i++) hud.bossPortrait.Add(new Sprite { name = "Boss Portrait " + (i + 1) });
         if (hud.miniBossPortrait.Count == 0) hud.miniBossPortrait.Add(new Sprite { name = "Mini Boss Portrait 1" });
         return boss;
+    }
+
+    /// <summary>A part of a boss, placed at its parent's position.</summary>
+    static GameObject Part(string name, GameObject parent)
+    {
+        GameObject go = Child(name, parent);
+        go.transform.localPosition = Vector3.zero;
+        return go;
     }
 
     static SpriteRenderer Sprite(GameObject go)

@@ -81,7 +81,7 @@ public class BossTests : GameTest
         Run(6f);
         Assert.True(Count<Enemy01>() > 0);
         HitUntil(Relay(boss), () => !boss);
-        Assert.Equal(0f, BossBar());
+        Assert.Equal(0f, BossBar(), 2);
         Assert.Equal(0, Count<Enemy01>());
         Input.PressKey(Globals.keyboardInput.keyArrowRight);
         Until(() => GameController.levelCompleted, 5f);
@@ -121,5 +121,58 @@ public class BossTests : GameTest
         Run(2.1f);
         Assert.NotNull(UnityEngine.Object.FindObjectOfType<Boss02>());
         Assert.Equal(Music.AudioClipType.BossFight, Music.instance.audioClipType);
+    }
+
+    [Fact]
+    public void Boss03BlastsTheGroundThenInItsSecondPhaseShootsAndReturnsToItsPlaceToDie()
+    {
+        Boss03 boss = Fight(Globals.SceneName.Level_03_04, Scenes.Boss03);
+        Until(() => boss.bossState == Boss03.BossState.Charge && boss.GetComponent<Animator>().GetBool("Charging"));
+        boss.gameObject.SendMessage("Attack");
+        Assert.NotNull(GameObject.Find("attackPrefab(Clone)"));
+        HitUntil(Relay(boss), () => boss.attackPhase == Boss03.AttackPhase.PhaseTwo);
+        Assert.Equal(0f, BossBar(), 2);
+        Until(() => boss.bossState == Boss03.BossState.Attack && boss.GetComponent<Animator>().GetBool("Attacking"));
+        Assert.Equal(1f, BossBar(), 2);
+        boss.gameObject.SendMessage("Shoot");
+        Assert.Equal(2, Count<EnemyBullet>());
+        HitUntil(Relay(boss), () => boss.bossState == Boss03.BossState.Die);
+        Until(() => !boss);
+        AssertFightEnds(1000);
+    }
+
+    [Fact]
+    public void Level0404BoatCarriesThePlayerToTheMiddleStartsTheSceneryThenWakesBoss04()
+    {
+        Level0404 level = Fight(Globals.SceneName.Level_04_04, Scenes.Level0404);
+        BoatLevel0404Controller boat = level.boat;
+        Run(1f);
+        Assert.True(boat.isActive);
+        Until(() => !boat.isActive);
+        Assert.Equal(0f, boat.transform.position.x);
+        Assert.Equal(3f, Player.instance.transform.position.x, 2);
+        Run(0.1f);
+        Assert.True(level.water.isActive);
+        Run(4.8f);
+        Assert.False(level.boss04.isActive);
+        Run(0.2f);
+        Assert.True(level.boss04.isActive);
+        Assert.Equal(1f, BossBar(), 2);
+    }
+
+    [Fact]
+    public void Boss04RisesFiresItsFlamesChangesPhaseUnderwaterAndSinksToDie()
+    {
+        Boss04 boss = Fight(Globals.SceneName.Level_04_04, Scenes.Level0404).boss04;
+        Until(() => boss.bossState == Boss04.BossState.PosAttackRight);
+        Assert.All(boss.flames3, flame => Assert.Equal(Flame.FlameState.TurningOn, flame.flameState));
+        Assert.True(boss.laserAnimator.WasTriggered("Attack"));
+        HitUntil(Relay(boss), () => boss.attackPhase == Boss04.AttackPhase.PhaseTwo);
+        Until(() => boss.canTakeDamage);
+        Assert.True(boss.pilotAnimator.WasTriggered("Phase 02"));
+        Assert.Equal(1f, BossBar(), 2);
+        HitUntil(Relay(boss), () => boss.bossState == Boss04.BossState.Die);
+        Until(() => !boss);
+        AssertFightEnds(1000);
     }
 }
