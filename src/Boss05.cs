@@ -152,6 +152,8 @@ public class Boss05 : Boss
                 // reaches the target position again.
                 canTakeDamage = false;
                 DestroyAllCompanion();
+                timeLeftBeforeChangePhase = timeBeforeChangePhase;
+                timeLeftAfterChangePhase = timeAfterChangePhase;
 
                 // The monitor animation is triggered only here, once per fight, because
                 // attackPhase is PhaseTwo from now on and the condition cannot hold again.
@@ -526,9 +528,9 @@ public class Boss05 : Boss
             }
 
             // Update Timer
-            if (timeAfterChangePhase > 0f)
+            if (timeLeftAfterChangePhase > 0f)
             {
-                timeAfterChangePhase -= Time.deltaTime;
+                timeLeftAfterChangePhase -= Time.deltaTime;
                 return;
             }
 

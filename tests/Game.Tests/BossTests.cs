@@ -175,4 +175,29 @@ public class BossTests : GameTest
         Until(() => !boss);
         AssertFightEnds(1000);
     }
+
+    [Fact]
+    public void Boss05ThrowsItsHarpoonsWarnsOnItsMonitorFiresItsBeakLaserInPhaseTwoAndRisesToDie()
+    {
+        Boss05 boss = Fight(Globals.SceneName.Level_05_04, Scenes.Boss05);
+        Until(() => boss.showingAttackWarning);
+        Assert.True(boss.monitorAnimator.WasTriggered("Attack Warning"));
+        Assert.Equal(1, Count<Boss05Companion>());
+        boss.monitorAnimator.gameObject.SendMessage("AttackWithBothArpoon");
+        Until(() => boss.bossState == Boss05.BossState.RetractBothHarpoon);
+        HitUntil(Relay(boss), () => boss.attackPhase == Boss05.AttackPhase.PhaseTwo);
+        Run(0.5f);
+        Assert.Equal(8f, boss.transform.position.y, 3);
+        Assert.Equal(0, Count<Boss05Companion>());
+        Until(() => boss.beakAnimator.WasTriggered("Attack"));
+        Assert.Equal(1f, boss.timeAfterChangePhase);
+        boss.beakAnimator.gameObject.SendMessage("StartAttack");
+        boss.beakAnimator.gameObject.SendMessage("CreateLaserAttackInstance");
+        Assert.NotNull(GameObject.Find("laserAttackPrefab(Clone)"));
+        boss.beakAnimator.gameObject.SendMessage("FinishAttack");
+        Assert.Equal(Boss05.BossState.Idle, boss.bossState);
+        HitUntil(Relay(boss), () => boss.bossState == Boss05.BossState.Die);
+        Until(() => !boss);
+        AssertFightEnds(1000);
+    }
 }
