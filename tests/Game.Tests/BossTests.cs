@@ -200,4 +200,33 @@ public class BossTests : GameTest
         Until(() => !boss);
         AssertFightEnds(1000);
     }
+
+    [Fact]
+    public void Boss06RaisesSpikesShootsAndInPhaseTwoDropsTheIceColumnsThenBlinksToDeath()
+    {
+        Boss06 boss = Fight(Globals.SceneName.Level_06_04, Scenes.Boss06);
+        Until(() => boss.state == Boss06.State.Attack1);
+        boss.gameObject.SendMessage("Attack1");
+        Run(0.5f);
+        Assert.All(GameObject.Find("Spikes").GetComponentsInChildren<Animator>(), spike => Assert.True(spike.WasTriggered("Show")));
+        boss.gameObject.SendMessage("FinishAttack1");
+        Until(() => boss.state == Boss06.State.Attack2);
+        boss.gameObject.SendMessage("Attack2");
+        Assert.Equal(2, Count<EnemyBullet>());
+        HitUntil(boss, () => boss.phase == Boss06.Phase.Two);
+        Until(() => boss.state == Boss06.State.Attack1);
+        Assert.Equal(1f, BossBar(), 2);
+        boss.gameObject.SendMessage("FinishAttack1");
+        Until(() => boss.state == Boss06.State.Attack2);
+        for (int i = 0; i < 3; i++) boss.gameObject.SendMessage("FinishAttack2");
+        Until(() => boss.state == Boss06.State.Attack3);
+        boss.gameObject.SendMessage("Attack3");
+        Run(0.5f);
+        Assert.True(GameObject.Find("Columns 1").transform.localPosition.y < 0f);
+        Assert.NotNull(GameObject.Find("Column FX 1"));
+        boss.gameObject.SendMessage("FinishAttack3");
+        HitUntil(boss, () => boss.state == Boss06.State.Die);
+        Until(() => !boss);
+        AssertFightEnds(1000);
+    }
 }
