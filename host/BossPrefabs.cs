@@ -224,7 +224,7 @@ public static partial class Scenes
         boss.bossLaser.transform.localPosition = Vector2.down;
         boss.bossLaser.transform.eulerAngles = new Vector3(0f, 0f, 45f);
         boss.bossLaserTarget = Part("Laser Target", boss.bossLaser).transform;
-        boss.bossLaserTarget.localPosition = Vector2.down * 12f;
+        boss.bossLaserTarget.localPosition = Vector2.down * 20f;
         return Wake(boss);
     }
 

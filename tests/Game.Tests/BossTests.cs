@@ -229,4 +229,26 @@ public class BossTests : GameTest
         Until(() => !boss);
         AssertFightEnds(1000);
     }
+
+    [Fact]
+    public void Boss07SweepsItsLaserThenInPhaseTwoOpensItsEyeToShootAndExplodesToEndTheLevel()
+    {
+        Boss07 boss = Fight(Globals.SceneName.Level_07_04, Scenes.Boss07);
+        Until(() => boss.statePhaseOne == Boss07.StatePhaseOne.Attack);
+        Run(1f);
+        Assert.True(boss.bossLaser.activeSelf);
+        Assert.NotNull(GameObject.Find("laserHitFxPrefab(Clone)"));
+        HitUntil(boss.bossHead.transform, () => boss.phase == Boss07.Phase.Two);
+        Until(() => boss.bossEyeAnimator.WasTriggered("Open"));
+        boss.bossEye.SendMessage("EyeOpened");
+        Until(() => boss.bossEyeAnimator.WasTriggered("Close"));
+        boss.bossEye.SendMessage("EyeClosed");
+        Until(() => boss.statePhaseTwo == Boss07.StatePhaseTwo.OpenEye);
+        boss.bossEye.SendMessage("EyeOpened");
+        Until(() => Count<EnemyBullet>() == 5);
+        Assert.Equal(1f, BossBar(), 2);
+        HitUntil(boss.bossEye.transform, () => boss.statePhaseTwo == Boss07.StatePhaseTwo.Die);
+        Until(() => GameController.levelCompleted, 6f);
+        AssertFightEnds(1000);
+    }
 }
