@@ -34,7 +34,7 @@ public static partial class Scenes
     public static Boss02 Boss02Prefab()
     {
         Boss02 boss = BossRoot<Boss02>("Boss 02", new Vector2(-30f, -7.5f));
-        boss.jumpingWheelPrefab = BlankPrefab<FallingObjectRaycast>("Jumping Wheel");
+        boss.jumpingWheelPrefab = FallingPrefab("Jumping Wheel");
         HitRelay(Part("Boss Hit Box", boss.gameObject), BossCanTakeDamage.Boss.Boss02, boss, new Vector2(6f, 4f));
         Fill(boss).gameObject.MakePrefab();
         return boss;
@@ -53,7 +53,7 @@ public static partial class Scenes
         {
             if (field.FieldType == typeof(Collectable)) field.SetValue(level, BlankPrefab<Collectable>(field.Name));
         }
-        level.enemyBike01Prefab = BlankPrefab<EnemyBike01>("Bike");
+        level.enemyBike01Prefab = BlankPrefab<Animator>("Bike").gameObject.AddComponent<EnemyBike01>();
         level.enemyBike01Prefab.gameObject.tag = "Enemy";
         level.enemyJeep01Prefab = BlankPrefab<EnemyJeep01>("Jeep");
         level.enemyFlyer01ArrivePrefab = BlankPrefab<EnemyFlyer01Arrive>("Flyer");
@@ -240,9 +240,11 @@ public static partial class Scenes
         return part;
     }
 
-    /// <summary>Mini Boss 01 on the floor of Level_07_03, facing the left wall it dashes into.</summary>
+    /// <summary>Mini Boss 01 in its arena of Level_07_03, walls at x -12 and 12, facing the left one that it dashes into.</summary>
     public static MiniBoss01 MiniBoss01()
     {
+        Box("Arena Left Wall", new Vector2(-12.5f, 7f), new Vector2(1f, 14f));
+        Box("Arena Right Wall", new Vector2(12.5f, 7f), new Vector2(1f, 14f));
         MiniBoss01 boss = BossRoot<MiniBoss01>("Mini Boss 01", new Vector2(-8f, 1.5f));
         boss.transform.localScale = new Vector3(-1f, 1f, 1f);
         boss.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(2f, 3f);
@@ -252,7 +254,7 @@ public static partial class Scenes
         boss.dashTrailSpawnRate = 10f;
         boss.targetPreAttackPosition = new Vector3(0f, 8f, 0f);
         boss.targetAttack2Position = new Vector3(0f, 1.5f, 0f);
-        for (int i = 0; i < 3; i++) boss.debrisPrefab.Add(BlankPrefab<FallingObjectRaycast>("Debris " + (i + 1)));
+        for (int i = 0; i < 3; i++) boss.debrisPrefab.Add(FallingPrefab("Debris " + (i + 1)));
         return Wake(boss);
     }
 
@@ -327,14 +329,15 @@ public static partial class Scenes
     }
 
     /// <summary>
-    /// Gives the boss's remaining parts placeholders and its bullet, explosion maker and effect
-    /// prefabs blank ones.
+    /// Gives the boss's remaining parts placeholders, its sounds a blank clip a second long, and
+    /// its bullet, explosion maker and effect prefabs blank ones.
     /// </summary>
     static T Fill<T>(T boss) where T : MonoBehaviour
     {
         Placeholders(boss);
         foreach (FieldInfo field in boss.GetType().GetFields())
         {
+            if (field.GetValue(boss) is AudioSource source && !source.clip) source.clip = new AudioClip { name = field.Name, length = 1f };
             if (!field.Name.EndsWith("Prefab") || field.GetValue(boss) is Object value && value) continue;
             if (field.FieldType == typeof(GameObject)) field.SetValue(boss, BlankPrefab<SpriteRenderer>(field.Name).gameObject);
             else if (field.FieldType == typeof(EnemyBullet)) field.SetValue(boss, BlankPrefab<EnemyBullet>(field.Name));
@@ -356,6 +359,16 @@ public static partial class Scenes
         T script = go.AddComponent<SpriteRenderer>() as T ?? go.AddComponent<T>();
         go.MakePrefab();
         return script;
+    }
+
+    /// <summary>A blank falling piece (debris, a wheel): a box that drops onto the ground and goes.</summary>
+    static FallingObjectRaycast FallingPrefab(string name)
+    {
+        FallingObjectRaycast piece = BlankPrefab<BoxCollider2D>(name).gameObject.AddComponent<FallingObjectRaycast>();
+        piece.gravity = -20f;
+        piece.maxFallSpeed = -20f;
+        piece.GetComponent<Controller2D>().collisionMask = 1 << GroundLayer;
+        return piece;
     }
 
     /// <summary>

@@ -251,4 +251,54 @@ public class BossTests : GameTest
         Until(() => GameController.levelCompleted, 6f);
         AssertFightEnds(1000);
     }
+
+    [Fact]
+    public void MiniBoss01DashesIntoTheWallThenFliesAndSlamsInPhaseTwoAndFallsThenFadesOutToTheNextLevel()
+    {
+        MiniBoss01 boss = Fight(Globals.SceneName.Level_07_03, Scenes.MiniBoss01);
+        Until(() => boss.state == MiniBoss01.State.Walk);
+        for (int i = 0; i < 3; i++) boss.gameObject.SendMessage("DecreaseStepsLeft");
+        Until(() => boss.state == MiniBoss01.State.Idle);
+        Assert.Equal(-11f, boss.transform.position.x, 1);
+        HitUntil(boss, () => boss.phase == MiniBoss01.Phase.Two);
+        Until(() => boss.state == MiniBoss01.State.Walk);
+        boss.gameObject.SendMessage("DecreaseStepsLeft");
+        Until(() => boss.state == MiniBoss01.State.Attack2 && boss.transform.position == boss.targetAttack2Position);
+        Assert.NotNull(GameObject.Find("attack2EffectPrefab(Clone)"));
+        HitUntil(boss, () => !boss.isAlive);
+        Assert.Equal(boss.scoreBonus, GameController.score);
+        Until(() => UnityEngine.Object.FindObjectOfType<FadeOut>(), 16f);
+    }
+
+    [Fact]
+    public void MiniBoss02WalksItsStepsFiresBothGunsAndDiesWithItsScore()
+    {
+        MiniBoss02 boss = Fight(Globals.SceneName.Level_07_01, () => Scenes.MiniBoss02(new Vector2(6f, 1.5f)));
+        Until(() => boss.state == MiniBoss02.State.Walk);
+        Run(0.5f);
+        Assert.True(boss.transform.position.x > 6.5f);
+        for (int i = 0; i < 4; i++) boss.gameObject.SendMessage("DecreaseStepsLeft");
+        Until(() => boss.state == MiniBoss02.State.Attack);
+        boss.gameObject.SendMessage("Attack");
+        Assert.Equal(2, Count<EnemyBullet>());
+        HitUntil(boss, () => !boss.isAlive);
+        Assert.Equal(boss.scoreBonus, GameController.score);
+    }
+
+    [Fact]
+    public void Cannon0702KeepsPastTheRightEdgeOfTheViewWarnsThenFires()
+    {
+        CannonLevel0702Controller cannon = Fight(Globals.SceneName.Level_07_02, Scenes.Cannon0702);
+        Until(() => cannon.timeForNextLaserAttack < 2.5f);
+        Assert.Equal(CameraFollow.cameraPosition.x + 14.222222f + 2f, cannon.transform.position.x, 3);
+        Assert.False(cannon.audioSourceAlarmSound.isPlaying);
+        Run(0.5f);
+        Assert.True(cannon.audioSourceAlarmSound.isPlaying);
+        Assert.False(cannon.cannonAnimator.WasTriggered("Shoot"));
+        Run(2.1f);
+        Assert.True(cannon.cannonAnimator.WasTriggered("Shoot"));
+        Player.instance.transform.position = new Vector3(60f, 1f, 0f);
+        Run(3f);
+        Assert.Equal(65f, cannon.transform.position.x);
+    }
 }
