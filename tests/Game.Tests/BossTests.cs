@@ -66,6 +66,12 @@ public class BossTests : GameTest
         return UnityEngine.Object.FindObjectsOfType<T>().Length;
     }
 
+    static bool GrenadeKillAchieved()
+    {
+        Steamworks.SteamUserStats.GetAchievement(SteamAchievements.instance.GetAchievement(2).apiName, out bool achieved);
+        return achieved;
+    }
+
     static void AssertFightEnds(int bossBonus)
     {
         Run(2.1f);
@@ -300,5 +306,48 @@ public class BossTests : GameTest
         Player.instance.transform.position = new Vector3(60f, 1f, 0f);
         Run(3f);
         Assert.Equal(65f, cannon.transform.position.x);
+    }
+
+    [Fact]
+    public void ABossIgnoresHitsUntilItWakesAndOnlyThenFillsItsBar()
+    {
+        Boss01 boss = Fight(Globals.SceneName.Level_01_04, Scenes.Boss01);
+        Relay(boss).gameObject.SendMessage("Hit", 1);
+        Assert.Equal(0f, BossBar(), 2);
+        Run(3.1f);
+        Assert.Equal(1f, BossBar(), 2);
+    }
+
+    [Fact]
+    public void ABossFlashesOnAHitAndCountsOneHitAFrame()
+    {
+        Boss01 boss = Fight(Globals.SceneName.Level_01_04, Scenes.Boss01);
+        Run(4.1f);
+        Relay(boss).gameObject.SendMessage("Hit", 1);
+        Relay(boss).gameObject.SendMessage("Hit", 1);
+        Assert.Same(boss.flashMaterial, boss.spriteRenderer.material);
+        Run(0.1f);
+        Assert.Equal("Sprite", boss.spriteRenderer.material.name);
+        Assert.Equal(34f / 35f, BossBar(), 3);
+    }
+
+    [Fact]
+    public void AGrenadeImpactDealsThreeAndAKillByGrenadeGivesItsAchievement()
+    {
+        Boss01 boss = Fight(Globals.SceneName.Level_01_04, Scenes.Boss01);
+        Run(4.1f);
+        Grenade(Relay(boss));
+        Assert.Equal(32f / 35f, BossBar(), 3);
+        for (int i = 0; i < 29; i++)
+        {
+            Relay(boss).gameObject.SendMessage("Hit", 1);
+            Engine.Step(FrameTime);
+        }
+        Assert.True(boss);
+        Assert.False(GrenadeKillAchieved());
+        Grenade(Relay(boss));
+        Run(0.1f);
+        Assert.False(boss);
+        Assert.True(GrenadeKillAchieved());
     }
 }
