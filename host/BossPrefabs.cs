@@ -11,16 +11,15 @@ public static partial class Scenes
     public static Boss01 Boss01()
     {
         Boss01 boss = BossRoot<Boss01>("Boss 01", new Vector2(8f, 2f));
-        GameObject worm = Root("Worm");
-        worm.tag = "Enemy";
-        worm.layer = EnemyLayer;
-        worm.AddComponent<BoxCollider2D>();
-        boss.enemyWormPrefab = worm.AddComponent<Enemy01>();
-        boss.enemyWormPrefab.collisionMask = worm.GetComponent<Controller2D>().collisionMask = 1 << GroundLayer;
-        worm.MakePrefab();
-        SpawnObjectOnTriggerEnter remains = BlankPrefab<SpawnObjectOnTriggerEnter>("Boss 01 Death");
-        remains.gameObject.AddComponent<BoxCollider2D>().isTrigger = true;
-        remains.GetComponent<BoxCollider2D>().size = new Vector2(2f, 4f);
+        Enemy01 worm = BlankPrefab<BoxCollider2D>("Worm").gameObject.AddComponent<Enemy01>();
+        worm.gameObject.tag = "Enemy";
+        worm.gameObject.layer = EnemyLayer;
+        worm.collisionMask = worm.GetComponent<Controller2D>().collisionMask = 1 << GroundLayer;
+        boss.enemyWormPrefab = worm;
+        BoxCollider2D death = BlankPrefab<BoxCollider2D>("Boss 01 Death");
+        death.isTrigger = true;
+        death.size = new Vector2(2f, 4f);
+        SpawnObjectOnTriggerEnter remains = death.gameObject.AddComponent<SpawnObjectOnTriggerEnter>();
         remains.tagToTrigger = "Player";
         remains.useTransformPosition = true;
         remains.objectToSpawnPrefab = BlankPrefab<SpriteRenderer>("Boss 01 Remains").gameObject;
