@@ -1,0 +1,353 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class BossTests : GameTest
+{
+    /// <summary>Loads the level with the statics its fight reads cleared, and places the boss in it.</summary>
+    static T Fight<T>(Globals.SceneName scene, Func<T> place)
+    {
+        GameController.bossBonus = 0;
+        GameController.score = 0;
+        Enemy.enemyCount = 0;
+        Load(scene);
+        if (!GameController.instance.missionSummaryPrefab)
+        {
+            GameObject summary = Scenes.Root("Mission Summary");
+            summary.AddComponent<MissionSummary>().enabled = false;
+            GameController.instance.missionSummaryPrefab = summary.MakePrefab().GetComponent<MissionSummary>();
+        }
+        return place();
+    }
+
+    /// <summary>Runs frames until the condition holds, within the time given.</summary>
+    static void Until(Func<bool> condition, float seconds = 30f)
+    {
+        for (float t = 0f; t < seconds && !condition(); t += FrameTime) Engine.Step(FrameTime);
+        Assert.True(condition());
+    }
+
+    /// <summary>A player bullet's hit on the part each frame until the condition holds.</summary>
+    static void HitUntil(Component part, Func<bool> condition)
+    {
+        Until(() =>
+        {
+            if (part) part.gameObject.SendMessage("Hit", 1);
+            return condition();
+        });
+    }
+
+    static Component Relay(Component boss)
+    {
+        return boss.GetComponentInChildren<EnemySendMessageHitParent>();
+    }
+
+    /// <summary>What a grenade leaves where it explodes: its impact, tagged "Grenade Impact", for 0.35 s.</summary>
+    static void Grenade(Component target)
+    {
+        GameObject impact = new GameObject("Grenade Impact");
+        impact.tag = "Grenade Impact";
+        impact.transform.position = target.transform.position;
+        impact.AddComponent<BoxCollider2D>().isTrigger = true;
+        UnityEngine.Object.Destroy(impact, 0.35f);
+        Engine.Step(FrameTime);
+    }
+
+    static float BossBar()
+    {
+        Run(1f);
+        return HudController.instance.bossHealthBarTransform.localScale.x;
+    }
+
+    static int Count<T>() where T : UnityEngine.Object
+    {
+        return UnityEngine.Object.FindObjectsOfType<T>().Length;
+    }
+
+    static bool GrenadeKillAchieved()
+    {
+        Steamworks.SteamUserStats.GetAchievement(SteamAchievements.instance.GetAchievement(2).apiName, out bool achieved);
+        return achieved;
+    }
+
+    static void AssertFightEnds(int bossBonus)
+    {
+        Run(2.1f);
+        Assert.Equal(bossBonus, GameController.bossBonus);
+        Assert.True(GameController.levelCompleted);
+        Assert.NotNull(UnityEngine.Object.FindObjectOfType<MissionSummary>());
+    }
+
+    [Fact]
+    public void Boss01SpawnsWormsTakesHitsOnItsBarAndItsRemainsEndTheLevel()
+    {
+        Boss01 boss = Fight(Globals.SceneName.Level_01_04, Scenes.Boss01);
+        Run(6f);
+        Assert.True(Count<Enemy01>() > 0);
+        HitUntil(Relay(boss), () => !boss);
+        Assert.Equal(0f, BossBar(), 2);
+        Assert.Equal(0, Count<Enemy01>());
+        Input.PressKey(Globals.keyboardInput.keyArrowRight);
+        Until(() => GameController.levelCompleted, 5f);
+        Input.ReleaseKey(Globals.keyboardInput.keyArrowRight);
+        AssertFightEnds(1000);
+    }
+
+    [Fact]
+    public void Boss02DrivesInFiresNineShotsChargesUnhurtAndDrivesOffToEndTheLevel()
+    {
+        Level02.currentLevel = 4;
+        Fight(Globals.SceneName.Level_02, Scenes.Level02);
+        Run(2.1f);
+        Boss02 boss = UnityEngine.Object.FindObjectOfType<Boss02>();
+        Until(() => boss.runningOver);
+        Assert.Equal(9, Count<EnemyBullet>());
+        Assert.False(boss.canTakeDamage);
+        HitUntil(Relay(boss), () => boss.state == Boss02.State.Die);
+        Until(() => !boss);
+        AssertFightEnds(1000);
+    }
+
+    [Fact]
+    public void Level02RunsItsThreeWavesFromTheFilesWithTheirBannersThenBringsBoss02WithBossMusic()
+    {
+        Level02.currentLevel = 1;
+        Level02 level = Fight(Globals.SceneName.Level_02, Scenes.Level02);
+        Assert.Equal(new[] { 1f, 2f, 4f }, level.spawnObjectSettingsLevel1.Select(s => s.timeToSpawn));
+        for (int wave = 2; wave <= 4; wave++)
+        {
+            Until(() => level.changeLevel);
+            Assert.Equal(2, Count<EnemyBike01>());
+            foreach (EnemyBike01 bike in UnityEngine.Object.FindObjectsOfType<EnemyBike01>()) bike.gameObject.SendMessage("Hit", 99);
+            Until(() => Level02.currentLevel == wave);
+            Assert.Equal(wave < 4 ? "Level 0" + wave : "Fight!", UnityEngine.Object.FindObjectsOfType<StageLevelIndicator>().Last().textMeshLine2.text);
+        }
+        Run(2.1f);
+        Assert.NotNull(UnityEngine.Object.FindObjectOfType<Boss02>());
+        Assert.Equal(Music.AudioClipType.BossFight, Music.instance.audioClipType);
+    }
+
+    [Fact]
+    public void Boss03BlastsTheGroundThenInItsSecondPhaseShootsAndReturnsToItsPlaceToDie()
+    {
+        Boss03 boss = Fight(Globals.SceneName.Level_03_04, Scenes.Boss03);
+        Until(() => boss.bossState == Boss03.BossState.Charge && boss.GetComponent<Animator>().GetBool("Charging"));
+        boss.gameObject.SendMessage("Attack");
+        Assert.NotNull(GameObject.Find("attackPrefab(Clone)"));
+        HitUntil(Relay(boss), () => boss.attackPhase == Boss03.AttackPhase.PhaseTwo);
+        Assert.Equal(0f, BossBar(), 2);
+        Until(() => boss.bossState == Boss03.BossState.Attack && boss.GetComponent<Animator>().GetBool("Attacking"));
+        Assert.Equal(1f, BossBar(), 2);
+        boss.gameObject.SendMessage("Shoot");
+        Assert.Equal(2, Count<EnemyBullet>());
+        HitUntil(Relay(boss), () => boss.bossState == Boss03.BossState.Die);
+        Until(() => !boss);
+        AssertFightEnds(1000);
+    }
+
+    [Fact]
+    public void Level0404BoatCarriesThePlayerToTheMiddleStartsTheSceneryThenWakesBoss04()
+    {
+        Level0404 level = Fight(Globals.SceneName.Level_04_04, Scenes.Level0404);
+        BoatLevel0404Controller boat = level.boat;
+        Run(1f);
+        Assert.True(boat.isActive);
+        Until(() => !boat.isActive);
+        Assert.Equal(0f, boat.transform.position.x);
+        Assert.Equal(3f, Player.instance.transform.position.x, 2);
+        Run(0.1f);
+        Assert.True(level.water.isActive);
+        Run(4.8f);
+        Assert.False(level.boss04.isActive);
+        Run(0.2f);
+        Assert.True(level.boss04.isActive);
+        Assert.Equal(1f, BossBar(), 2);
+    }
+
+    [Fact]
+    public void Boss04RisesFiresItsFlamesChangesPhaseUnderwaterAndSinksToDie()
+    {
+        Boss04 boss = Fight(Globals.SceneName.Level_04_04, Scenes.Level0404).boss04;
+        Until(() => boss.bossState == Boss04.BossState.PosAttackRight);
+        Assert.All(boss.flames3, flame => Assert.Equal(Flame.FlameState.TurningOn, flame.flameState));
+        Assert.True(boss.laserAnimator.WasTriggered("Attack"));
+        HitUntil(Relay(boss), () => boss.attackPhase == Boss04.AttackPhase.PhaseTwo);
+        Until(() => boss.canTakeDamage);
+        Assert.True(boss.pilotAnimator.WasTriggered("Phase 02"));
+        Assert.Equal(1f, BossBar(), 2);
+        HitUntil(Relay(boss), () => boss.bossState == Boss04.BossState.Die);
+        Until(() => !boss);
+        AssertFightEnds(1000);
+    }
+
+    [Fact]
+    public void Boss05ThrowsItsHarpoonsWarnsOnItsMonitorFiresItsBeakLaserInPhaseTwoAndRisesToDie()
+    {
+        Boss05 boss = Fight(Globals.SceneName.Level_05_04, Scenes.Boss05);
+        Until(() => boss.showingAttackWarning);
+        Assert.True(boss.monitorAnimator.WasTriggered("Attack Warning"));
+        Assert.Equal(1, Count<Boss05Companion>());
+        boss.monitorAnimator.gameObject.SendMessage("AttackWithBothArpoon");
+        Until(() => boss.bossState == Boss05.BossState.RetractBothHarpoon);
+        HitUntil(Relay(boss), () => boss.attackPhase == Boss05.AttackPhase.PhaseTwo);
+        Run(0.5f);
+        Assert.Equal(8f, boss.transform.position.y, 3);
+        Assert.Equal(0, Count<Boss05Companion>());
+        Until(() => boss.beakAnimator.WasTriggered("Attack"));
+        Assert.Equal(1f, boss.timeAfterChangePhase);
+        boss.beakAnimator.gameObject.SendMessage("StartAttack");
+        boss.beakAnimator.gameObject.SendMessage("CreateLaserAttackInstance");
+        Assert.NotNull(GameObject.Find("laserAttackPrefab(Clone)"));
+        boss.beakAnimator.gameObject.SendMessage("FinishAttack");
+        Assert.Equal(Boss05.BossState.Idle, boss.bossState);
+        HitUntil(Relay(boss), () => boss.bossState == Boss05.BossState.Die);
+        Until(() => !boss);
+        AssertFightEnds(1000);
+    }
+
+    [Fact]
+    public void Boss06RaisesSpikesShootsAndInPhaseTwoDropsTheIceColumnsThenBlinksToDeath()
+    {
+        Boss06 boss = Fight(Globals.SceneName.Level_06_04, Scenes.Boss06);
+        Until(() => boss.state == Boss06.State.Attack1);
+        boss.gameObject.SendMessage("Attack1");
+        Run(0.5f);
+        Assert.All(GameObject.Find("Spikes").GetComponentsInChildren<Animator>(), spike => Assert.True(spike.WasTriggered("Show")));
+        boss.gameObject.SendMessage("FinishAttack1");
+        Until(() => boss.state == Boss06.State.Attack2);
+        boss.gameObject.SendMessage("Attack2");
+        Assert.Equal(2, Count<EnemyBullet>());
+        HitUntil(boss, () => boss.phase == Boss06.Phase.Two);
+        Until(() => boss.state == Boss06.State.Attack1);
+        Assert.Equal(1f, BossBar(), 2);
+        boss.gameObject.SendMessage("FinishAttack1");
+        Until(() => boss.state == Boss06.State.Attack2);
+        for (int i = 0; i < 3; i++) boss.gameObject.SendMessage("FinishAttack2");
+        Until(() => boss.state == Boss06.State.Attack3);
+        boss.gameObject.SendMessage("Attack3");
+        Run(0.5f);
+        Assert.True(GameObject.Find("Columns 1").transform.localPosition.y < 0f);
+        Assert.NotNull(GameObject.Find("Column FX 1"));
+        boss.gameObject.SendMessage("FinishAttack3");
+        HitUntil(boss, () => boss.state == Boss06.State.Die);
+        Until(() => !boss);
+        AssertFightEnds(1000);
+    }
+
+    [Fact]
+    public void Boss07SweepsItsLaserThenInPhaseTwoOpensItsEyeToShootAndExplodesToEndTheLevel()
+    {
+        Boss07 boss = Fight(Globals.SceneName.Level_07_04, Scenes.Boss07);
+        Until(() => boss.statePhaseOne == Boss07.StatePhaseOne.Attack);
+        Run(1f);
+        Assert.True(boss.bossLaser.activeSelf);
+        Assert.NotNull(GameObject.Find("laserHitFxPrefab(Clone)"));
+        HitUntil(boss.bossHead.transform, () => boss.phase == Boss07.Phase.Two);
+        Until(() => boss.bossEyeAnimator.WasTriggered("Open"));
+        boss.bossEye.SendMessage("EyeOpened");
+        Until(() => boss.bossEyeAnimator.WasTriggered("Close"));
+        boss.bossEye.SendMessage("EyeClosed");
+        Until(() => boss.statePhaseTwo == Boss07.StatePhaseTwo.OpenEye);
+        boss.bossEye.SendMessage("EyeOpened");
+        Until(() => Count<EnemyBullet>() == 5);
+        Assert.Equal(1f, BossBar(), 2);
+        HitUntil(boss.bossEye.transform, () => boss.statePhaseTwo == Boss07.StatePhaseTwo.Die);
+        Until(() => GameController.levelCompleted, 6f);
+        AssertFightEnds(1000);
+    }
+
+    [Fact]
+    public void MiniBoss01DashesIntoTheWallThenFliesAndSlamsInPhaseTwoAndFallsThenFadesOutToTheNextLevel()
+    {
+        MiniBoss01 boss = Fight(Globals.SceneName.Level_07_03, Scenes.MiniBoss01);
+        Until(() => boss.state == MiniBoss01.State.Walk);
+        for (int i = 0; i < 3; i++) boss.gameObject.SendMessage("DecreaseStepsLeft");
+        Until(() => boss.state == MiniBoss01.State.Idle);
+        Assert.Equal(-11f, boss.transform.position.x, 1);
+        HitUntil(boss, () => boss.phase == MiniBoss01.Phase.Two);
+        Until(() => boss.state == MiniBoss01.State.Walk);
+        boss.gameObject.SendMessage("DecreaseStepsLeft");
+        Until(() => boss.state == MiniBoss01.State.Attack2 && boss.transform.position == boss.targetAttack2Position);
+        Assert.NotNull(GameObject.Find("attack2EffectPrefab(Clone)"));
+        HitUntil(boss, () => !boss.isAlive);
+        Assert.Equal(boss.scoreBonus, GameController.score);
+        Until(() => UnityEngine.Object.FindObjectOfType<FadeOut>(), 16f);
+    }
+
+    [Fact]
+    public void MiniBoss02WalksItsStepsFiresBothGunsAndDiesWithItsScore()
+    {
+        MiniBoss02 boss = Fight(Globals.SceneName.Level_07_01, () => Scenes.MiniBoss02(new Vector2(6f, 1.5f)));
+        Until(() => boss.state == MiniBoss02.State.Walk);
+        Run(0.5f);
+        Assert.True(boss.transform.position.x > 6.5f);
+        for (int i = 0; i < 4; i++) boss.gameObject.SendMessage("DecreaseStepsLeft");
+        Until(() => boss.state == MiniBoss02.State.Attack);
+        boss.gameObject.SendMessage("Attack");
+        Assert.Equal(2, Count<EnemyBullet>());
+        HitUntil(boss, () => !boss.isAlive);
+        Assert.Equal(boss.scoreBonus, GameController.score);
+    }
+
+    [Fact]
+    public void Cannon0702KeepsPastTheRightEdgeOfTheViewWarnsThenFires()
+    {
+        CannonLevel0702Controller cannon = Fight(Globals.SceneName.Level_07_02, Scenes.Cannon0702);
+        Until(() => cannon.timeForNextLaserAttack < 2.5f);
+        Assert.Equal(CameraFollow.cameraPosition.x + 14.222222f + 2f, cannon.transform.position.x, 3);
+        Assert.False(cannon.audioSourceAlarmSound.isPlaying);
+        Run(0.5f);
+        Assert.True(cannon.audioSourceAlarmSound.isPlaying);
+        Assert.False(cannon.cannonAnimator.WasTriggered("Shoot"));
+        Run(2.1f);
+        Assert.True(cannon.cannonAnimator.WasTriggered("Shoot"));
+        Player.instance.transform.position = new Vector3(60f, 1f, 0f);
+        Run(3f);
+        Assert.Equal(65f, cannon.transform.position.x);
+    }
+
+    [Fact]
+    public void ABossIgnoresHitsUntilItWakesAndOnlyThenFillsItsBar()
+    {
+        Boss01 boss = Fight(Globals.SceneName.Level_01_04, Scenes.Boss01);
+        Relay(boss).gameObject.SendMessage("Hit", 1);
+        Assert.Equal(0f, BossBar(), 2);
+        Run(3.1f);
+        Assert.Equal(1f, BossBar(), 2);
+    }
+
+    [Fact]
+    public void ABossFlashesOnAHitAndCountsOneHitAFrame()
+    {
+        Boss01 boss = Fight(Globals.SceneName.Level_01_04, Scenes.Boss01);
+        Run(4.1f);
+        Relay(boss).gameObject.SendMessage("Hit", 1);
+        Relay(boss).gameObject.SendMessage("Hit", 1);
+        Assert.Same(boss.flashMaterial, boss.spriteRenderer.material);
+        Run(0.1f);
+        Assert.Equal("Sprite", boss.spriteRenderer.material.name);
+        Assert.Equal(34f / 35f, BossBar(), 3);
+    }
+
+    [Fact]
+    public void AGrenadeImpactDealsThreeAndAKillByGrenadeGivesItsAchievement()
+    {
+        Boss01 boss = Fight(Globals.SceneName.Level_01_04, Scenes.Boss01);
+        Run(4.1f);
+        Grenade(Relay(boss));
+        Assert.Equal(32f / 35f, BossBar(), 3);
+        for (int i = 0; i < 29; i++)
+        {
+            Relay(boss).gameObject.SendMessage("Hit", 1);
+            Engine.Step(FrameTime);
+        }
+        Assert.True(boss);
+        Assert.False(GrenadeKillAchieved());
+        Grenade(Relay(boss));
+        Run(0.1f);
+        Assert.False(boss);
+        Assert.True(GrenadeKillAchieved());
+    }
+}
