@@ -13,12 +13,7 @@ public class BossTests : GameTest
         GameController.score = 0;
         Enemy.enemyCount = 0;
         Load(scene);
-        if (!GameController.instance.missionSummaryPrefab)
-        {
-            GameObject summary = Scenes.Root("Mission Summary");
-            summary.AddComponent<MissionSummary>().enabled = false;
-            GameController.instance.missionSummaryPrefab = summary.MakePrefab().GetComponent<MissionSummary>();
-        }
+        UnityEngine.Object.Destroy(GameObject.Find("Level Exit"));
         return place();
     }
 
