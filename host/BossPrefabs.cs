@@ -7,7 +7,7 @@ using UnityEngine;
 
 public static partial class Scenes
 {
-    /// <summary>Boss 01 on the floor of Level_01_04, spawning worms; its remains end the level when the player reaches them.</summary>
+    /// <summary>Boss 01 on the floor of Level_01_04, spawning worms; it leaves its remains when it dies.</summary>
     public static Boss01 Boss01()
     {
         Boss01 boss = BossRoot<Boss01>("Boss 01", new Vector2(8f, 2f));
@@ -16,15 +16,7 @@ public static partial class Scenes
         worm.gameObject.layer = EnemyLayer;
         worm.collisionMask = worm.GetComponent<Controller2D>().collisionMask = 1 << GroundLayer;
         boss.enemyWormPrefab = worm;
-        BoxCollider2D death = BlankPrefab<BoxCollider2D>("Boss 01 Death");
-        death.isTrigger = true;
-        death.size = new Vector2(2f, 4f);
-        SpawnObjectOnTriggerEnter remains = death.gameObject.AddComponent<SpawnObjectOnTriggerEnter>();
-        remains.tagToTrigger = "Player";
-        remains.useTransformPosition = true;
-        remains.objectToSpawnPrefab = BlankPrefab<SpriteRenderer>("Boss 01 Remains").gameObject;
-        remains.showMissionSummary = true;
-        boss.bossDeathPrefab = remains.gameObject;
+        boss.bossDeathPrefab = BlankPrefab<SpriteRenderer>("Boss 01 Remains").gameObject;
         HitRelay(Part("Boss Hit Box", boss.gameObject), BossCanTakeDamage.Boss.Boss01, boss, new Vector2(4f, 4f));
         return Wake(boss);
     }

@@ -7,13 +7,13 @@ using Xunit;
 public class BossTests : GameTest
 {
     /// <summary>Loads the level with the statics its fight reads cleared, and places the boss in it.</summary>
-    static T Fight<T>(Globals.SceneName scene, Func<T> place)
+    static T Fight<T>(Globals.SceneName scene, Func<T> place, bool keepExit = false)
     {
         GameController.bossBonus = 0;
         GameController.score = 0;
         Enemy.enemyCount = 0;
         Load(scene);
-        UnityEngine.Object.Destroy(GameObject.Find("Level Exit"));
+        if (!keepExit) UnityEngine.Object.Destroy(GameObject.Find("Level Exit"));
         return place();
     }
 
@@ -76,9 +76,9 @@ public class BossTests : GameTest
     }
 
     [Fact]
-    public void Boss01SpawnsWormsTakesHitsOnItsBarAndItsRemainsEndTheLevel()
+    public void Boss01SpawnsWormsTakesHitsOnItsBarAndTheLevelsExitEndsTheLevel()
     {
-        Boss01 boss = Fight(Globals.SceneName.Level_01_04, Scenes.Boss01);
+        Boss01 boss = Fight(Globals.SceneName.Level_01_04, Scenes.Boss01, keepExit: true);
         Run(6f);
         Assert.True(Count<Enemy01>() > 0);
         HitUntil(Relay(boss), () => !boss);
