@@ -44,10 +44,9 @@ public static partial class Scenes
         {
             if (field.FieldType == typeof(Collectable)) field.SetValue(level, BlankPrefab<Collectable>(field.Name));
         }
-        level.enemyBike01Prefab = BlankPrefab<Animator>("Bike").gameObject.AddComponent<EnemyBike01>();
-        level.enemyBike01Prefab.gameObject.tag = "Enemy";
-        level.enemyJeep01Prefab = BlankPrefab<EnemyJeep01>("Jeep");
-        level.enemyFlyer01ArrivePrefab = BlankPrefab<EnemyFlyer01Arrive>("Flyer");
+        level.enemyBike01Prefab = EnemyBike01Prefab();
+        level.enemyJeep01Prefab = EnemyJeep01Prefab();
+        level.enemyFlyer01ArrivePrefab = EnemyFlyer01ArrivePrefab();
         level.boss02Prefab = Boss02Prefab();
         go.SetActive(true);
         return level;

@@ -32,9 +32,8 @@ public static partial class Scenes
         spawner.playerChar01Prefab = PlayerPrefab(1);
         spawner.playerChar02Prefab = PlayerPrefab(2);
         spawner.playerChar03Prefab = PlayerPrefab(3);
-        spawner.enemy06Prefab = MapEnemy<Enemy06>("Enemy06");
-        spawner.enemy07Prefab = MapEnemy<Enemy07>("Enemy07");
-        spawner.enemy07Prefab.gameObject.AddComponent<PingPong>();
+        spawner.enemy06Prefab = Enemy06Prefab();
+        spawner.enemy07Prefab = Enemy07Prefab();
         spawner.doorBio07Prefab = DoorPrefab().gameObject;
         spawner.floatingPlatform01Prefab = FloatingPlatformPrefab();
         spawner.movingPlatform01Prefab = MovingPlatformPrefab("Moving Platform 01");
@@ -44,18 +43,6 @@ public static partial class Scenes
         spawner.unstablePlatform02Prefab = UnstablePlatform02Prefab();
         go.SetActive(true);
         return spawner;
-    }
-
-    /// <summary>A plain enemy of the given kind: its box on the enemy layer and a sprite.</summary>
-    static T MapEnemy<T>(string name) where T : Enemy
-    {
-        GameObject go = Root(name);
-        go.layer = EnemyLayer;
-        go.AddComponent<BoxCollider2D>().size = new Vector2(1f, 2f);
-        go.AddComponent<SpriteRenderer>();
-        T enemy = go.AddComponent<T>();
-        go.MakePrefab();
-        return enemy;
     }
 
     /// <summary>

@@ -23,6 +23,7 @@ public abstract class GameTest : IDisposable
         PlayerPrefs.path = Path.Combine(folder, "PlayerPrefs.txt");
         Globals.fading = false;
         PersistentData.isDataInitialized = false;
+        Globals.selectedChar = 1;
     }
 
     public void Dispose()

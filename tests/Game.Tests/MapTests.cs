@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using SuperTiled2Unity;
 using UnityEngine;
 using Xunit;
@@ -19,10 +20,15 @@ public class MapTests : GameTest
         Load(Globals.SceneName.Level_01_01);
         Run(1.5f);
         foreach (Action placeObject in objects) placeObject();
-        int before = UnityEngine.Object.FindObjectsOfType<Transform>().Length;
+        int before = Roots();
         Scenes.MapSpawner();
         Engine.Step(FrameTime);
-        return UnityEngine.Object.FindObjectsOfType<Transform>().Length - before - 1;
+        return Roots() - before - 1;
+    }
+
+    static int Roots()
+    {
+        return UnityEngine.Object.FindObjectsOfType<Transform>().Count(t => t.parent == null);
     }
 
     static Action At(string name, string type, float x, float y, params CustomProperty[] properties)
