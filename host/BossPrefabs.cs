@@ -16,7 +16,7 @@ public static partial class Scenes
         worm.gameObject.layer = EnemyLayer;
         worm.collisionMask = worm.GetComponent<Controller2D>().collisionMask = 1 << GroundLayer;
         boss.enemyWormPrefab = worm;
-        boss.bossDeathPrefab = BlankPrefab<SpriteRenderer>("Boss 01 Remains").gameObject;
+        boss.bossDeathPrefab = Effect("Boss 01 Remains");
         HitRelay(Part("Boss Hit Box", boss.gameObject), BossCanTakeDamage.Boss.Boss01, boss, new Vector2(4f, 4f));
         return Wake(boss);
     }
@@ -80,7 +80,7 @@ public static partial class Scenes
         level.boss04.flames1 = Flames(-8f);
         level.boss04.flames2 = Flames(0f);
         level.boss04.flames3 = Flames(8f);
-        Part("Body", level.boss04.gameObject).AddComponent<Boss04Body>().waterSplashPrefab = BlankPrefab<SpriteRenderer>("Water Splash").gameObject;
+        Part("Body", level.boss04.gameObject).AddComponent<Boss04Body>().waterSplashPrefab = Effect("Water Splash");
         HitRelay(Part("Boss Hit Box", level.boss04.gameObject), BossCanTakeDamage.Boss.Boss04, level.boss04, new Vector2(4f, 6f));
         Wake(level.boss04);
 
@@ -329,7 +329,7 @@ public static partial class Scenes
         {
             if (field.GetValue(boss) is AudioSource source && !source.clip) source.clip = new AudioClip { name = field.Name, length = 1f };
             if (!field.Name.EndsWith("Prefab") || field.GetValue(boss) is Object value && value) continue;
-            if (field.FieldType == typeof(GameObject)) field.SetValue(boss, BlankPrefab<SpriteRenderer>(field.Name).gameObject);
+            if (field.FieldType == typeof(GameObject)) field.SetValue(boss, Effect(field.Name));
             else if (field.FieldType == typeof(EnemyBullet)) field.SetValue(boss, BlankPrefab<EnemyBullet>(field.Name));
             else if (field.FieldType == typeof(ExplosionMaker)) field.SetValue(boss, BlankPrefab<ExplosionMaker>(field.Name));
         }

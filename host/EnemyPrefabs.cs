@@ -107,7 +107,7 @@ public static partial class Scenes
     /// <summary>A fish that jumps out of the water, splashing as it crosses the water line.</summary>
     public static Enemy12 Enemy12Prefab()
     {
-        return EnemyPrefab<Enemy12>("Enemy12", new Vector2(1f, 1f), e => e.waterSplashPrefab = EnemyEffect("Water Splash"));
+        return EnemyPrefab<Enemy12>("Enemy12", new Vector2(1f, 1f), e => e.waterSplashPrefab = Effect("Water Splash"));
     }
 
     /// <summary>Enemy06 with straight shots whose sprite mirrors with it.</summary>
@@ -122,7 +122,7 @@ public static partial class Scenes
         return EnemyPrefab<EnemyBike01>("EnemyBike01", new Vector2(3f, 2f), e =>
         {
             e.enemyBulletPrefab = EnemyBulletPrefab("Enemy Bullet");
-            e.enemyBulletFirePrefab = EnemyEffect("Bullet Fire");
+            e.enemyBulletFirePrefab = Effect("Bullet Fire");
             e.bulletSpawnPositionsOffsetLeft = new Vector3(-1.5f, 1f);
             e.bulletSpawnPositionsOffsetRight = new Vector3(1.5f, 1f);
         });
@@ -138,7 +138,7 @@ public static partial class Scenes
             {
                 gun.transform.localPosition = new Vector3(1.5f, 1.5f);
                 gun.enemyBulletPrefab = EnemyBulletPrefab("Enemy Bullet");
-                gun.enemyBulletFirePrefab = EnemyEffect("Bullet Fire");
+                gun.enemyBulletFirePrefab = Effect("Bullet Fire");
             }, e.gameObject);
             e.rearGunner = EnemyPrefab<Enemy05>("Rear Gunner", new Vector2(1f, 2f), gunner =>
             {
@@ -168,7 +168,7 @@ public static partial class Scenes
                 soldier.gravity = -25f;
                 soldier.maxFallSpeed = -15f;
                 soldier.bulletPrefab = EnemyBulletPrefab("Enemy Bullet");
-                soldier.bulletFirePrefab = EnemyEffect("Bullet Fire");
+                soldier.bulletFirePrefab = Effect("Bullet Fire");
             }, e.gameObject);
         });
         GameObject go = Root("EnemyFlyer01 Arrive");
@@ -192,7 +192,7 @@ public static partial class Scenes
         GameObject capsule = Root("EnemyCapsule");
         capsule.AddComponent<BoxCollider2D>();
         capsule.AddComponent<SpriteRenderer>();
-        capsule.AddComponent<EnemyCapsule>().gameObjectToSpawn = EnemyEffect("Capsule Content");
+        capsule.AddComponent<EnemyCapsule>().gameObjectToSpawn = Effect("Capsule Content");
         capsule.GetComponent<Controller2D>().collisionMask = EnemyGround;
         GameObject go = Root("GameObjectSpawner");
         GameObjectSpawner spawner = go.AddComponent<GameObjectSpawner>();
@@ -273,7 +273,7 @@ public static partial class Scenes
         e.enemyBulletPrefab = EnemyBulletPrefab("Enemy Shell");
         e.enemyBulletPrefab.moveSpeed = 1f;
         typeof(EnemyBullet).GetField("useGravity", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(e.enemyBulletPrefab, true);
-        e.bulletFirePrefab = EnemyEffect("Bullet Fire");
+        e.bulletFirePrefab = Effect("Bullet Fire");
         e.bulletSpawnPositionOffset = new Vector2(0.5f, 1.5f);
         e.bullet01Velocity = new Vector2(4f, 8f);
         e.bullet02Velocity = new Vector2(6f, 8f);
@@ -283,7 +283,7 @@ public static partial class Scenes
     static void Shooter(Enemy06 e)
     {
         e.enemyBulletPrefab = EnemyBulletPrefab("Enemy Bullet");
-        e.bulletFirePrefab = EnemyEffect("Bullet Fire");
+        e.bulletFirePrefab = Effect("Bullet Fire");
         e.bulletSpawnPositionOffset = e.bulletFireSpawnPositionOffset = new Vector2(0.75f, 0.5f);
     }
 
@@ -305,16 +305,9 @@ public static partial class Scenes
         box.isTrigger = true;
         EnemyBullet bullet = go.AddComponent<EnemyBullet>();
         bullet.mainCollisionMask = EnemyTargets;
-        bullet.bulletImpactPrefab = EnemyEffect("Bullet Impact");
+        bullet.bulletImpactPrefab = Effect("Bullet Impact");
         go.MakePrefab();
         return bullet;
-    }
-
-    static GameObject EnemyEffect(string name)
-    {
-        GameObject go = Root(name);
-        go.AddComponent<SpriteRenderer>();
-        return go.MakePrefab();
     }
 
     static GameObject EnemyExplosion()

@@ -76,12 +76,13 @@ public static partial class Scenes
         flash.AddComponent<SpriteRenderer>();
         flash.AddComponent<ScreenFlash>();
         // Not tagged "Level Exit": the player loads the next level at once at an exit so tagged.
-        SpawnObjectOnTriggerEnter exit = Trigger("Level Exit", new Vector2(4f, 1.5f), "Untagged").AddComponent<SpawnObjectOnTriggerEnter>();
+        BoxCollider2D exitBox = Area("Untagged", new Vector2(4f, 1.5f), new Vector2(1f, 3f));
+        exitBox.name = "Level Exit";
+        SpawnObjectOnTriggerEnter exit = exitBox.gameObject.AddComponent<SpawnObjectOnTriggerEnter>();
         exit.tagToTrigger = "Player";
         exit.objectToSpawnPrefab = flash.MakePrefab();
         exit.useTransformPosition = true;
         exit.showMissionSummary = true;
-        exit.gameObject.SetActive(true);
         if (scene == Globals.SceneName.Scene_0003_HowToPlay)
         {
             InfoSign(new Vector2(2f, 1f), InfoSignTrigger.WhosTalking.General, "Placeholder line: press [[jump]] to jump.");
@@ -99,18 +100,6 @@ public static partial class Scenes
         if (scene == Globals.SceneName.Level_07_04) return Globals.SceneName.Scene_0010_Epilogue;
         Globals.SceneName[] scenes = Enum.GetValues<Globals.SceneName>();
         return scenes[Array.IndexOf(scenes, scene) + 1];
-    }
-
-    /// <summary>An inactive trigger box of 1 by 3 with the given tag, for the caller to finish.</summary>
-    static GameObject Trigger(string name, Vector2 position, string tag)
-    {
-        GameObject go = Root(name);
-        go.tag = tag;
-        go.transform.position = position;
-        BoxCollider2D box = go.AddComponent<BoxCollider2D>();
-        box.size = new Vector2(1f, 3f);
-        box.isTrigger = true;
-        return go;
     }
 
     /// <summary>The pause menu: its title and the Resume, Restart and Exit entries, linked up and down.</summary>

@@ -42,9 +42,9 @@ public static partial class Scenes
     {
         Service<InputMapper>("InputMapper");
         Music music = Service<Music>("Music", go => go.GetComponent<Music>().audioSource = go.AddComponent<AudioSource>());
-        Blank(music);
+        Placeholders(music);
         Sound sound = Service<Sound>("Sound", go => go.GetComponent<Sound>().audioSource = go.AddComponent<AudioSource>());
-        Blank(sound);
+        Placeholders(sound);
         Service<SteamManager>("SteamManager");
         Service<SteamAchievements>("SteamAchievements");
         Service<SteamLeaderboards>("SteamLeaderboards");
@@ -83,18 +83,6 @@ public static partial class Scenes
         UnityEngine.Object.DontDestroyOnLoad(go);
         go.SetActive(true);
         return service;
-    }
-
-    /// <summary>Gives every AudioClip field a blank clip, a minute long.</summary>
-    public static void Blank(MonoBehaviour target)
-    {
-        foreach (FieldInfo field in target.GetType().GetFields())
-        {
-            if (field.FieldType == typeof(AudioClip))
-            {
-                field.SetValue(target, new AudioClip { name = field.Name, length = 60f });
-            }
-        }
     }
 
     /// <summary>
