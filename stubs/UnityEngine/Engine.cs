@@ -71,7 +71,7 @@ namespace UnityEngine {
             }
         }
 
-        /// <summary>Destroys every object and clears time, input and scene state, for a fresh run.</summary>
+        /// <summary>Destroys every object and clears time, input, random and scene state, for a fresh run.</summary>
         public static void Reset() {
             foreach (GameObject root in roots.ToArray()) DestroyNow(root);
             roots.Clear();
@@ -85,6 +85,7 @@ namespace UnityEngine {
             Time.time = Time.deltaTime = Time.unscaledDeltaTime = Time.unscaledTime = 0f;
             Time.timeScale = 1f;
             Input.ResetAll();
+            Random.Reset();
             Application.quitRequested = false;
             SceneManager.ClearHandlers();
         }

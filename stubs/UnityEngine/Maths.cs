@@ -523,7 +523,12 @@ namespace UnityEngine {
     }
 
     public static class Random {
-        private static readonly System.Random rng = new System.Random();
+        private static System.Random rng = new System.Random();
+
+        // A fresh run draws the same numbers each time, so a test's run can be repeated.
+        internal static void Reset() {
+            rng = new System.Random(0);
+        }
 
         public static float value { get { return rng.Next(0, (1 << 24) + 1) / (float)(1 << 24); } }
 
