@@ -153,12 +153,8 @@ public static partial class Scenes
             new DialogMessage { character = DialogMessage.Character.General, dialogText = "Soldier, the aliens have landed in the city." },
             new DialogMessage { character = DialogMessage.Character.Soldier, dialogText = "Then we go in and stop them, sir." }
         };
-        cutscene.generalDialog = Child("General Dialog", go).transform;
-        cutscene.generalText = DialogText("General Text", cutscene.generalDialog.gameObject);
-        cutscene.generalNextIndicator = Text("General Next", cutscene.generalDialog.gameObject, ">");
-        cutscene.soldierDialog = Child("Soldier Dialog", go).transform;
-        cutscene.soldierText = DialogText("Soldier Text", cutscene.soldierDialog.gameObject);
-        cutscene.soldierNextIndicator = Text("Soldier Next", cutscene.soldierDialog.gameObject, ">");
+        cutscene.generalDialog = Speaker(go, "General", out cutscene.generalText, out cutscene.generalNextIndicator);
+        cutscene.soldierDialog = Speaker(go, "Soldier", out cutscene.soldierText, out cutscene.soldierNextIndicator);
         cutscene.controllerInstructionNext = Text("Next Prompt", go, "NEXT").transform;
         cutscene.controllerInstructionNext.gameObject.SetActive(false);
         cutscene.controllerInstructionSkip = Text("Skip Prompt", go, "SKIP").transform;
