@@ -56,11 +56,6 @@ public class BossTests : GameTest
         return HudController.instance.bossHealthBarTransform.localScale.x;
     }
 
-    static int Count<T>() where T : UnityEngine.Object
-    {
-        return UnityEngine.Object.FindObjectsOfType<T>().Length;
-    }
-
     static bool GrenadeKillAchieved()
     {
         Steamworks.SteamUserStats.GetAchievement(SteamAchievements.instance.GetAchievement(2).apiName, out bool achieved);

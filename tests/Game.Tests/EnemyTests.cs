@@ -13,8 +13,7 @@ public class EnemyTests : GameTest
     /// <summary>Loads the level, lets its fade-in end and puts a copy of the prefab at the position.</summary>
     static T Place<T>(T prefab, Vector2 position, float facing = 1f) where T : Component
     {
-        Load(Globals.SceneName.Level_01_01);
-        Run(1.6f);
+        Open(Globals.SceneName.Level_01_01);
         UserInterface.instance.pointIndicatorPrefab = Scenes.PointIndicatorPrefab();
         GameController.score = 0;
         GameController.levelCompleted = false;

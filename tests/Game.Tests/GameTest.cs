@@ -41,6 +41,20 @@ public abstract class GameTest : IDisposable
         Engine.Step(FrameTime);
     }
 
+    /// <summary>Loads the scene and waits for its fade-in, which holds menus, the timer and the player's input.</summary>
+    protected static void Open(Globals.SceneName scene)
+    {
+        Load(scene);
+        Run(1.6f);
+    }
+
+    protected static string Scene => SceneManager.GetActiveScene().name;
+
+    protected static int Count<T>() where T : UnityEngine.Object
+    {
+        return UnityEngine.Object.FindObjectsOfType<T>().Length;
+    }
+
     protected static void Run(float seconds)
     {
         for (int i = 0; i < Mathf.RoundToInt(seconds / FrameTime); i++) Engine.Step(FrameTime);

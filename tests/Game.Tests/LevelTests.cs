@@ -21,15 +21,6 @@ public class LevelTests : GameTest
         SteamAPI.userId = ++user;
     }
 
-    static string Scene => SceneManager.GetActiveScene().name;
-
-    /// <summary>Loads the level and waits for its fade-in, which holds the timer and the player's input.</summary>
-    static void Start(Globals.SceneName level)
-    {
-        Load(level);
-        Run(1.6f);
-    }
-
     /// <summary>Holds the right arrow for a second: the player walks into the level exit.</summary>
     static void WalkToTheExit()
     {
@@ -61,7 +52,7 @@ public class LevelTests : GameTest
     public void LevelStartShowsTheStageBannerPlaysTheStageMusicSpawnsTheChosenCharacterAndCountsDown()
     {
         Globals.selectedChar = 2;
-        Start(Globals.SceneName.Level_03_02);
+        Open(Globals.SceneName.Level_03_02);
         Assert.Equal("Stage 03", TextOf("Line 1"));
         Assert.Equal("Level 02", TextOf("Line 2"));
         Assert.Equal("Player 2(Clone)", Player.instance.name);
@@ -75,7 +66,7 @@ public class LevelTests : GameTest
     [Fact]
     public void EscapePausesTimeSoundsAndTheHudWithOneMenuAndResumeGoesOn()
     {
-        Start(Globals.SceneName.Level_01_01);
+        Open(Globals.SceneName.Level_01_01);
         Press(KeyCode.Escape);
         Assert.Equal(0f, Time.timeScale);
         Assert.False(Music.instance.audioSource.isPlaying);
@@ -93,7 +84,7 @@ public class LevelTests : GameTest
     [Fact]
     public void PauseMenuRestartReplaysTheLevelWithItsRestartDataAndExitGoesToStageSelect()
     {
-        Start(Globals.SceneName.Level_01_02);
+        Open(Globals.SceneName.Level_01_02);
         GameController level = GameController.instance;
         GameController.score = 700;
         Choose(2);
@@ -110,7 +101,7 @@ public class LevelTests : GameTest
     {
         Player.lifeCount = 3;
         GameController.score = 5000;
-        Start(Globals.SceneName.Level_03_04);
+        Open(Globals.SceneName.Level_03_04);
         WalkToTheExit();
         Run(6f);
         Assert.Equal("Level_04_01", Scene);
@@ -182,7 +173,7 @@ public class LevelTests : GameTest
     [Fact]
     public void HowToPlayIsATutorialAndItsPauseExitGoesToTheTitle()
     {
-        Start(Globals.SceneName.Scene_0003_HowToPlay);
+        Open(Globals.SceneName.Scene_0003_HowToPlay);
         Assert.Equal("Tutorial", TextOf("Line 1"));
         Assert.Equal("How to Play", TextOf("Line 2"));
         Choose(3);
@@ -192,7 +183,7 @@ public class LevelTests : GameTest
     [Fact]
     public void LevelTwoWithItsTwoPartNameShowsItsWaveBannerAndItsExitUnlocksStageThree()
     {
-        Start(Globals.SceneName.Level_02);
+        Open(Globals.SceneName.Level_02);
         Assert.Equal("Stage 02", TextOf("Line 1"));
         Assert.Equal("Level 01", TextOf("Line 2"));
         Assert.Equal(Music.AudioClipType.Stage02, Music.instance.audioClipType);
@@ -207,7 +198,7 @@ public class LevelTests : GameTest
     [Fact]
     public void WhenTimeRunsOutTheTimerStopsAtZeroAndTheExitStoresNoTimeBonus()
     {
-        Start(Globals.SceneName.Level_01_01);
+        Open(Globals.SceneName.Level_01_01);
         GameController.instance.SetLevelTimeLeft(1f);
         Run(2f);
         Assert.Equal("00:00", TextOf("textTime"));
@@ -221,7 +212,7 @@ public class LevelTests : GameTest
     public void ALostLifeReplaysTheLevelAndTheLastOneShowsGameOverThenTheTitle()
     {
         Player.lifeCount = 2;
-        Start(Globals.SceneName.Level_01_03);
+        Open(Globals.SceneName.Level_01_03);
         GameController level = GameController.instance;
         Die();
         Run(3f);

@@ -48,8 +48,6 @@ public class PlayerTests : GameTest
         return top;
     }
 
-    static int Count<T>() where T : Object => Object.FindObjectsOfType<T>().Length;
-
     // J18
     [Fact]
     public void PlayerLandsRunsToAWallAndStopsThereAndAJumpRisesAndComesDown()

@@ -8,13 +8,6 @@ using Xunit;
 
 public class ScreenTests : GameTest
 {
-    /// <summary>Loads the scene and waits for its fade-in, after which its menu reads input.</summary>
-    internal static void Open(Globals.SceneName scene)
-    {
-        Load(scene);
-        Run(1.6f);
-    }
-
     /// <summary>Moves down the menu, one press a step, and presses Return on the entry reached.</summary>
     internal static void Choose(int steps, KeyCode confirm = KeyCode.Return)
     {
@@ -26,8 +19,6 @@ public class ScreenTests : GameTest
         Press(confirm);
         Engine.Step(FrameTime);
     }
-
-    internal static string Scene => SceneManager.GetActiveScene().name;
 
     [Fact]
     public void PrologueTypesEachLineWrappedGoesOnWithConfirmAndEndsOnTheTitle()
