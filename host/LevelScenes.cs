@@ -72,21 +72,24 @@ public static partial class Scenes
         controller.gameOverPrefab = gameOver.MakePrefab();
         go.SetActive(true);
 
+        // How to play's exit is tagged "Level Exit": the player loads the next scene at once there. A
+        // level's is not: it shows the mission summary first.
+        bool howToPlay = scene == Globals.SceneName.Scene_0003_HowToPlay;
+        BoxCollider2D exitBox = Area(howToPlay ? "Level Exit" : "Untagged", new Vector2(4f, 1.5f), new Vector2(1f, 3f));
+        exitBox.name = "Level Exit";
+        if (howToPlay)
+        {
+            InfoSign(new Vector2(2f, 1f), InfoSignTrigger.WhosTalking.General, "Placeholder line: press [[jump]] to jump.");
+            return controller;
+        }
         GameObject flash = Root("Screen Flash");
         flash.AddComponent<SpriteRenderer>();
         flash.AddComponent<ScreenFlash>();
-        // Not tagged "Level Exit": the player loads the next level at once at an exit so tagged.
-        BoxCollider2D exitBox = Area("Untagged", new Vector2(4f, 1.5f), new Vector2(1f, 3f));
-        exitBox.name = "Level Exit";
         SpawnObjectOnTriggerEnter exit = exitBox.gameObject.AddComponent<SpawnObjectOnTriggerEnter>();
         exit.tagToTrigger = "Player";
         exit.objectToSpawnPrefab = flash.MakePrefab();
         exit.useTransformPosition = true;
         exit.showMissionSummary = true;
-        if (scene == Globals.SceneName.Scene_0003_HowToPlay)
-        {
-            InfoSign(new Vector2(2f, 1f), InfoSignTrigger.WhosTalking.General, "Placeholder line: press [[jump]] to jump.");
-        }
         return controller;
     }
 

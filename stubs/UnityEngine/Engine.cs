@@ -49,6 +49,11 @@ namespace UnityEngine {
                 if (!c.done && c.lastFrame < frameCount && Time.time >= c.resumeTime && (c.waitingFor == null || c.waitingFor.done)) Advance(c);
             }
             coroutines.RemoveAll(c => c.done);
+            foreach (GameObject go in LiveObjects()) {
+                foreach (Component c in go.components.ToArray()) {
+                    if (c is Animator a && a.enableCalled && !a.destroyed && go.activeInHierarchy) a.Advance(Time.deltaTime);
+                }
+            }
             foreach (MonoBehaviour b in Behaviours()) {
                 if (b.started && b.enableCalled && !b.destroyed) Call(b, "LateUpdate");
             }

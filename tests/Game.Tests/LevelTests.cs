@@ -171,11 +171,21 @@ public class LevelTests : GameTest
     }
 
     [Fact]
-    public void HowToPlayIsATutorialAndItsPauseExitGoesToTheTitle()
+    public void HowToPlayIsATutorialWhoseExitLoadsTheTitleWithNoSummary()
     {
         Open(Globals.SceneName.Scene_0003_HowToPlay);
         Assert.Equal("Tutorial", TextOf("Line 1"));
         Assert.Equal("How to Play", TextOf("Line 2"));
+        WalkToTheExit();
+        Run(1f);
+        Assert.Equal(0, Count<MissionSummary>());
+        Assert.Equal("Scene_0002_TitleScreen", Scene);
+    }
+
+    [Fact]
+    public void HowToPlaysPauseExitGoesToTheTitle()
+    {
+        Open(Globals.SceneName.Scene_0003_HowToPlay);
         Choose(3);
         Assert.Equal("Scene_0002_TitleScreen", Scene);
     }
