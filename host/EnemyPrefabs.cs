@@ -265,6 +265,7 @@ public static partial class Scenes
         e.animator = e.localAnimator;
         e.enemyBulletPrefab = EnemyBulletPrefab("Enemy Bullet");
         e.bulletSpawnPositionsOffset = muzzles;
+        e.animator.AddClip("attack", Clip(0.5f, ("PlayAttackSound", 0.25f), ("Attack", 0.25f)));
     }
 
     static void Mortar(Enemy05 e)

@@ -1,6 +1,7 @@
 // The host's level scenes: one plain placeholder level each, since the maps can't be had: the main
 // camera following the player, the HUD, a GameController that spawns the chosen character, a floor
-// and walls on the ground layer, and a level exit that shows the mission summary.
+// and walls on the ground layer, a boss level's boss or stage script, and a level exit that shows the
+// mission summary.
 using System;
 using System.Reflection;
 using UnityEngine;
@@ -22,8 +23,8 @@ public static partial class Scenes
     /// <summary>
     /// The level's own objects: the camera's follow within the level's bounds and its Activator
     /// box, the HUD, the ground (a floor from x -15 to 65 with its top at y 0, walls at both ends),
-    /// the GameController with the scene's next scene, music and prefabs, and the level exit 4
-    /// metres right of the spawn; the how-to-play scene also holds an info sign.
+    /// the GameController with the scene's next scene, music and prefabs, a boss level's boss, and
+    /// the level exit 4 metres right of the spawn; the how-to-play scene also holds an info sign.
     /// </summary>
     public static GameController FillLevel()
     {
@@ -72,6 +73,9 @@ public static partial class Scenes
         controller.gameOverPrefab = gameOver.MakePrefab();
         go.SetActive(true);
 
+        // A boss's death ends its level, but where the level ends at its exit.
+        if (PlaceBoss(scene) && scene != Globals.SceneName.Level_01_04 && scene != Globals.SceneName.Level_07_01 && scene != Globals.SceneName.Level_07_02) return controller;
+
         // How to play's exit is tagged "Level Exit": the player loads the next scene at once there. A
         // level's is not: it shows the mission summary first.
         bool howToPlay = scene == Globals.SceneName.Scene_0003_HowToPlay;
@@ -91,6 +95,25 @@ public static partial class Scenes
         exit.useTransformPosition = true;
         exit.showMissionSummary = true;
         return controller;
+    }
+
+    /// <summary>The boss or stage script that a boss or stage level's scene holds, placed in it; else null.</summary>
+    static MonoBehaviour PlaceBoss(Globals.SceneName scene)
+    {
+        switch (scene)
+        {
+            case Globals.SceneName.Level_01_04: return Boss01();
+            case Globals.SceneName.Level_02: return Level02();
+            case Globals.SceneName.Level_03_04: return Boss03();
+            case Globals.SceneName.Level_04_04: return Level0404();
+            case Globals.SceneName.Level_05_04: return Boss05();
+            case Globals.SceneName.Level_06_04: return Boss06();
+            case Globals.SceneName.Level_07_01: return MiniBoss02(new Vector2(6f, 1.5f));
+            case Globals.SceneName.Level_07_02: return Cannon0702();
+            case Globals.SceneName.Level_07_03: return MiniBoss01();
+            case Globals.SceneName.Level_07_04: return Boss07();
+            default: return null;
+        }
     }
 
     /// <summary>

@@ -241,6 +241,15 @@ public static partial class Scenes
         return source;
     }
 
+    /// <summary>
+    /// A blank clip of the given length, as an animator's state plays it: it calls each named method
+    /// on the animator's object at its time, as the clip's animation events do.
+    /// </summary>
+    public static AnimationClip Clip(float length, params (string method, float time)[] events)
+    {
+        return new AnimationClip { length = length, events = Array.ConvertAll(events, e => new AnimationEvent { functionName = e.method, time = e.time }) };
+    }
+
     /// <summary>A root object built inactive, so its fields are set before it wakes.</summary>
     public static GameObject Root(string name)
     {

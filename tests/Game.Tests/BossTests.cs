@@ -6,15 +6,14 @@ using Xunit;
 
 public class BossTests : GameTest
 {
-    /// <summary>Loads the level with the statics its fight reads cleared, and places the boss in it.</summary>
-    static T Fight<T>(Globals.SceneName scene, Func<T> place, bool keepExit = false)
+    /// <summary>Loads the level with the statics its fight reads cleared, and takes the boss or stage script that it holds.</summary>
+    static T Fight<T>(Globals.SceneName scene) where T : UnityEngine.Object
     {
         GameController.bossBonus = 0;
         GameController.score = 0;
         Enemy.enemyCount = 0;
         Load(scene);
-        if (!keepExit) UnityEngine.Object.Destroy(GameObject.Find("Level Exit"));
-        return place();
+        return UnityEngine.Object.FindObjectOfType<T>();
     }
 
     /// <summary>Runs frames until the condition holds, within the time given.</summary>
@@ -73,7 +72,7 @@ public class BossTests : GameTest
     [Fact]
     public void Boss01SpawnsWormsTakesHitsOnItsBarAndTheLevelsExitEndsTheLevel()
     {
-        Boss01 boss = Fight(Globals.SceneName.Level_01_04, Scenes.Boss01, keepExit: true);
+        Boss01 boss = Fight<Boss01>(Globals.SceneName.Level_01_04);
         Run(6f);
         Assert.True(Count<Enemy01>() > 0);
         HitUntil(Relay(boss), () => !boss);
@@ -89,7 +88,7 @@ public class BossTests : GameTest
     public void Boss02DrivesInFiresNineShotsChargesUnhurtAndDrivesOffToEndTheLevel()
     {
         Level02.currentLevel = 4;
-        Fight(Globals.SceneName.Level_02, Scenes.Level02);
+        Fight<Level02>(Globals.SceneName.Level_02);
         Run(2.1f);
         Boss02 boss = UnityEngine.Object.FindObjectOfType<Boss02>();
         Until(() => boss.runningOver);
@@ -104,7 +103,7 @@ public class BossTests : GameTest
     public void Level02RunsItsThreeWavesFromTheFilesWithTheirBannersThenBringsBoss02WithBossMusic()
     {
         Level02.currentLevel = 1;
-        Level02 level = Fight(Globals.SceneName.Level_02, Scenes.Level02);
+        Level02 level = Fight<Level02>(Globals.SceneName.Level_02);
         Assert.Equal(new[] { 1f, 2f, 4f }, level.spawnObjectSettingsLevel1.Select(s => s.timeToSpawn));
         for (int wave = 2; wave <= 4; wave++)
         {
@@ -122,7 +121,7 @@ public class BossTests : GameTest
     [Fact]
     public void Boss03BlastsTheGroundThenInItsSecondPhaseShootsAndReturnsToItsPlaceToDie()
     {
-        Boss03 boss = Fight(Globals.SceneName.Level_03_04, Scenes.Boss03);
+        Boss03 boss = Fight<Boss03>(Globals.SceneName.Level_03_04);
         Until(() => boss.bossState == Boss03.BossState.Charge && boss.GetComponent<Animator>().GetBool("Charging"));
         boss.gameObject.SendMessage("Attack");
         Assert.NotNull(GameObject.Find("attackPrefab(Clone)"));
@@ -140,7 +139,7 @@ public class BossTests : GameTest
     [Fact]
     public void Level0404BoatCarriesThePlayerToTheMiddleStartsTheSceneryThenWakesBoss04()
     {
-        Level0404 level = Fight(Globals.SceneName.Level_04_04, Scenes.Level0404);
+        Level0404 level = Fight<Level0404>(Globals.SceneName.Level_04_04);
         BoatLevel0404Controller boat = level.boat;
         Run(1f);
         Assert.True(boat.isActive);
@@ -159,7 +158,7 @@ public class BossTests : GameTest
     [Fact]
     public void Boss04RisesFiresItsFlamesChangesPhaseUnderwaterAndSinksToDie()
     {
-        Boss04 boss = Fight(Globals.SceneName.Level_04_04, Scenes.Level0404).boss04;
+        Boss04 boss = Fight<Level0404>(Globals.SceneName.Level_04_04).boss04;
         Until(() => boss.bossState == Boss04.BossState.PosAttackRight);
         Assert.All(boss.flames3, flame => Assert.Equal(Flame.FlameState.TurningOn, flame.flameState));
         Assert.True(boss.laserAnimator.WasTriggered("Attack"));
@@ -175,7 +174,7 @@ public class BossTests : GameTest
     [Fact]
     public void Boss05ThrowsItsHarpoonsWarnsOnItsMonitorFiresItsBeakLaserInPhaseTwoAndRisesToDie()
     {
-        Boss05 boss = Fight(Globals.SceneName.Level_05_04, Scenes.Boss05);
+        Boss05 boss = Fight<Boss05>(Globals.SceneName.Level_05_04);
         Until(() => boss.showingAttackWarning);
         Assert.True(boss.monitorAnimator.WasTriggered("Attack Warning"));
         Assert.Equal(1, Count<Boss05Companion>());
@@ -200,7 +199,7 @@ public class BossTests : GameTest
     [Fact]
     public void Boss06RaisesSpikesShootsAndInPhaseTwoDropsTheIceColumnsThenBlinksToDeath()
     {
-        Boss06 boss = Fight(Globals.SceneName.Level_06_04, Scenes.Boss06);
+        Boss06 boss = Fight<Boss06>(Globals.SceneName.Level_06_04);
         Until(() => boss.state == Boss06.State.Attack1);
         boss.gameObject.SendMessage("Attack1");
         Run(0.5f);
@@ -229,7 +228,7 @@ public class BossTests : GameTest
     [Fact]
     public void Boss07SweepsItsLaserThenInPhaseTwoOpensItsEyeToShootAndExplodesToEndTheLevel()
     {
-        Boss07 boss = Fight(Globals.SceneName.Level_07_04, Scenes.Boss07);
+        Boss07 boss = Fight<Boss07>(Globals.SceneName.Level_07_04);
         Until(() => boss.statePhaseOne == Boss07.StatePhaseOne.Attack);
         Run(1f);
         Assert.True(boss.bossLaser.activeSelf);
@@ -251,7 +250,7 @@ public class BossTests : GameTest
     [Fact]
     public void MiniBoss01DashesIntoTheWallThenFliesAndSlamsInPhaseTwoAndFallsThenFadesOutToTheNextLevel()
     {
-        MiniBoss01 boss = Fight(Globals.SceneName.Level_07_03, Scenes.MiniBoss01);
+        MiniBoss01 boss = Fight<MiniBoss01>(Globals.SceneName.Level_07_03);
         Until(() => boss.state == MiniBoss01.State.Walk);
         for (int i = 0; i < 3; i++) boss.gameObject.SendMessage("DecreaseStepsLeft");
         Until(() => boss.state == MiniBoss01.State.Idle);
@@ -269,7 +268,7 @@ public class BossTests : GameTest
     [Fact]
     public void MiniBoss02WalksItsStepsFiresBothGunsAndDiesWithItsScore()
     {
-        MiniBoss02 boss = Fight(Globals.SceneName.Level_07_01, () => Scenes.MiniBoss02(new Vector2(6f, 1.5f)));
+        MiniBoss02 boss = Fight<MiniBoss02>(Globals.SceneName.Level_07_01);
         Until(() => boss.state == MiniBoss02.State.Walk);
         Run(0.5f);
         Assert.True(boss.transform.position.x > 6.5f);
@@ -284,7 +283,7 @@ public class BossTests : GameTest
     [Fact]
     public void Cannon0702KeepsPastTheRightEdgeOfTheViewWarnsThenFires()
     {
-        CannonLevel0702Controller cannon = Fight(Globals.SceneName.Level_07_02, Scenes.Cannon0702);
+        CannonLevel0702Controller cannon = Fight<CannonLevel0702Controller>(Globals.SceneName.Level_07_02);
         Until(() => cannon.timeForNextLaserAttack < 2.5f);
         Assert.Equal(CameraFollow.cameraPosition.x + 14.222222f + 2f, cannon.transform.position.x, 3);
         Assert.False(cannon.audioSourceAlarmSound.isPlaying);
@@ -301,7 +300,7 @@ public class BossTests : GameTest
     [Fact]
     public void ABossIgnoresHitsUntilItWakesAndOnlyThenFillsItsBar()
     {
-        Boss01 boss = Fight(Globals.SceneName.Level_01_04, Scenes.Boss01);
+        Boss01 boss = Fight<Boss01>(Globals.SceneName.Level_01_04);
         Relay(boss).gameObject.SendMessage("Hit", 1);
         Assert.Equal(0f, BossBar(), 2);
         Run(3.1f);
@@ -311,7 +310,7 @@ public class BossTests : GameTest
     [Fact]
     public void ABossFlashesOnAHitAndCountsOneHitAFrame()
     {
-        Boss01 boss = Fight(Globals.SceneName.Level_01_04, Scenes.Boss01);
+        Boss01 boss = Fight<Boss01>(Globals.SceneName.Level_01_04);
         Run(4.1f);
         Relay(boss).gameObject.SendMessage("Hit", 1);
         Relay(boss).gameObject.SendMessage("Hit", 1);
@@ -324,7 +323,7 @@ public class BossTests : GameTest
     [Fact]
     public void AGrenadeImpactDealsThreeAndAKillByGrenadeGivesItsAchievement()
     {
-        Boss01 boss = Fight(Globals.SceneName.Level_01_04, Scenes.Boss01);
+        Boss01 boss = Fight<Boss01>(Globals.SceneName.Level_01_04);
         Run(4.1f);
         Grenade(Relay(boss));
         Assert.Equal(32f / 35f, BossBar(), 3);

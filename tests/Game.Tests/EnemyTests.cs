@@ -85,7 +85,6 @@ public class EnemyTests : GameTest
         Enemy02 enemy = Place(Scenes.Enemy02Prefab(), new Vector2(8f, 1f), -1f);
         Run(0.5f);
         Assert.True(enemy.animator.WasTriggered("attack"));
-        ClipEvent(enemy, "Attack");
         Run(0.2f);
         Assert.InRange(Bullets().Single().transform.position.x, 4f, 5f);
         Kill(enemy, 100, "100");
