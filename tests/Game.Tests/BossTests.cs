@@ -23,6 +23,24 @@ public class BossTests : GameTest
         Assert.True(condition());
     }
 
+    /// <summary>
+    /// Plays by keys until the condition holds, within the time given: fire pressed every 0.15 s, a
+    /// full jump every 2 s and a grenade thrown every 2 s while the player has any.
+    /// </summary>
+    static void Play(Func<bool> condition, float seconds = 150f)
+    {
+        KeyCode fire = Globals.keyboardInput.keyFire, jump = Globals.keyboardInput.keyJump, grenade = Globals.keyboardInput.keyGrenade;
+        for (int frame = 0; frame < seconds / FrameTime && !condition(); frame++)
+        {
+            if (frame % 9 == 0) Input.PressKey(fire); else Input.ReleaseKey(fire);
+            if (frame % 120 == 60) Input.PressKey(jump); else if (frame % 120 == 80) Input.ReleaseKey(jump);
+            if (frame % 120 == 0) Input.PressKey(grenade); else Input.ReleaseKey(grenade);
+            Engine.Step(FrameTime);
+        }
+        Input.ReleaseKey(jump);
+        Assert.True(condition());
+    }
+
     /// <summary>A player bullet's hit on the part each frame until the condition holds.</summary>
     static void HitUntil(Component part, Func<bool> condition)
     {
