@@ -14,30 +14,31 @@ public static partial class Scenes
         return EnemyPrefab<Enemy01>("Enemy01", new Vector2(1f, 2f), e => e.collisionMask = EnemyGround);
     }
 
-    /// <summary>A gunner whose clip fires one bullet from its muzzle (Enemy04's code).</summary>
+    /// <summary>A gunner whose attack clip fires one bullet from its muzzle (Enemy04's code).</summary>
     public static Enemy02 Enemy02Prefab()
     {
         return EnemyPrefab<Enemy02>("Enemy02", new Vector2(1f, 2f), e => Gunner(e, new Vector3(0.75f, 1.25f)));
     }
 
-    /// <summary>A ceiling turret that fires three bullets downwards from its clip.</summary>
+    /// <summary>A ceiling turret whose attack clip fires three bullets downwards.</summary>
     public static Enemy03 Enemy03Prefab()
     {
         return EnemyPrefab<Enemy03>("Enemy03", new Vector2(1f, 1f), e =>
         {
             e.animator = e.localAnimator;
+            e.animator.AddClip("attack", Clip(0.5f, ("Attack", 0.25f)));
             e.enemyBulletPrefab = EnemyBulletPrefab("Enemy Bullet");
             e.bulletSpawnPositionOffset = new Vector2(0f, -0.5f);
         });
     }
 
-    /// <summary>A gunner whose clip fires from two muzzles.</summary>
+    /// <summary>A gunner whose attack clip fires from two muzzles.</summary>
     public static Enemy04 Enemy04Prefab()
     {
         return EnemyPrefab<Enemy04>("Enemy04", new Vector2(1f, 2f), e => Gunner(e, new Vector3(0.75f, 1.25f), new Vector3(0.75f, 0.75f)));
     }
 
-    /// <summary>A mortar that lobs bursts of three falling shells from its clip.</summary>
+    /// <summary>A mortar that lobs bursts of three falling shells, each fired by its attack clip.</summary>
     public static Enemy05 Enemy05Prefab()
     {
         return EnemyPrefab<Enemy05>("Enemy05", new Vector2(1f, 2f), Mortar);
@@ -90,13 +91,17 @@ public static partial class Scenes
         });
     }
 
-    /// <summary>A patrolling soldier that stops to fire pairs of shots at the player in sight.</summary>
+    /// <summary>
+    /// A patrolling soldier that stops to fire pairs of shots at the player in sight, the second at
+    /// the end of its attack clip.
+    /// </summary>
     public static Enemy11 Enemy11Prefab()
     {
         return EnemyPrefab<Enemy11>("Enemy11", new Vector2(1f, 2f), e =>
         {
             e.collisionMask = EnemyGround;
             e.sightMask = EnemyTargets;
+            e.localAnimator.AddClip("Attacking", Clip(0.4f, ("SetAttackingOff", 0.4f)));
             e.enemyBulletPrefab = EnemyBulletPrefab("Enemy Bullet");
             e.bulletSpawnPositionOffset = new Vector3(0.75f, 0.5f);
             e.bulletSpawnPositionCrouchedOffset = new Vector3(0.75f, -0.25f);
@@ -271,6 +276,7 @@ public static partial class Scenes
     static void Mortar(Enemy05 e)
     {
         e.animator = e.localAnimator;
+        e.animator.AddClip("attack", Clip(0.2f, ("Attack", 0.1f)));
         e.enemyBulletPrefab = EnemyBulletPrefab("Enemy Shell");
         e.enemyBulletPrefab.moveSpeed = 1f;
         typeof(EnemyBullet).GetField("useGravity", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(e.enemyBulletPrefab, true);

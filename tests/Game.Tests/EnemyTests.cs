@@ -47,12 +47,6 @@ public class EnemyTests : GameTest
         Assert.NotEmpty(Object.FindObjectsOfType<Explosion16px>());
     }
 
-    /// <summary>Calls the method that the enemy's clip names in an animation event, as the clip would.</summary>
-    static void ClipEvent(Component enemy, string method)
-    {
-        enemy.SendMessage(method, null);
-    }
-
     static string[] Points()
     {
         return Object.FindObjectsOfType<TextMesh>().Where(t => t.name == "Points").Select(t => t.text).OrderBy(t => t).ToArray();
@@ -83,9 +77,10 @@ public class EnemyTests : GameTest
     public void Enemy02FacingLeftFiresLeftFromItsClipAndDies()
     {
         Enemy02 enemy = Place(Scenes.Enemy02Prefab(), new Vector2(8f, 1f), -1f);
-        Run(0.5f);
-        Assert.True(enemy.animator.WasTriggered("attack"));
         Run(0.2f);
+        Assert.True(enemy.animator.WasTriggered("attack"));
+        Assert.Empty(Bullets());
+        Run(0.25f);
         Assert.InRange(Bullets().Single().transform.position.x, 4f, 5f);
         Kill(enemy, 100, "100");
     }
@@ -94,10 +89,8 @@ public class EnemyTests : GameTest
     public void Enemy03FiresThreeBulletsDownwardsFromItsClipAndDies()
     {
         Enemy03 enemy = Place(Scenes.Enemy03Prefab(), new Vector2(6f, 8f));
-        Run(0.5f);
+        Run(0.45f);
         Assert.True(enemy.animator.WasTriggered("attack"));
-        ClipEvent(enemy, "Attack");
-        Run(0.2f);
         EnemyBullet[] bullets = Bullets();
         Assert.Equal(3, bullets.Length);
         Assert.All(bullets, b => Assert.True(b.transform.position.y < 6f));
@@ -109,10 +102,8 @@ public class EnemyTests : GameTest
     public void Enemy04FiresRightFromBothMuzzlesAndDies()
     {
         Enemy04 enemy = Place(Scenes.Enemy04Prefab(), new Vector2(-8f, 1f));
-        Run(0.5f);
+        Run(0.45f);
         Assert.True(enemy.animator.WasTriggered("attack"));
-        ClipEvent(enemy, "Attack");
-        Run(0.2f);
         Assert.Equal(2, Bullets().Length);
         Assert.All(Bullets(), b => Assert.InRange(b.transform.position.x, -5f, -4f));
         Kill(enemy, 100, "100");
@@ -122,11 +113,10 @@ public class EnemyTests : GameTest
     public void Enemy05LobsABurstOfThreeShellsAndDiesInFragments()
     {
         Enemy05 enemy = Place(Scenes.Enemy05Prefab(), new Vector2(8f, 1f), -1f);
-        Run(0.3f);
+        Run(0.05f);
         Assert.True(enemy.attacking && enemy.animator.WasTriggered("attack"));
-        for (int i = 0; i < 3; i++) ClipEvent(enemy, "Attack");
+        Run(0.8f);
         Assert.False(enemy.attacking);
-        Run(0.3f);
         EnemyBullet[] shells = Bullets();
         Assert.Equal(3, shells.Length);
         Assert.All(shells, s => Assert.True(s.transform.position.x < 8f && s.transform.position.y > 3f));
@@ -186,12 +176,12 @@ public class EnemyTests : GameTest
     [Fact]
     public void Enemy11SpotsThePlayerFiresAPairFromItsClipAndDies()
     {
-        Enemy11 enemy = Place(Scenes.Enemy11Prefab(), new Vector2(6f, 1f));
+        Enemy11 enemy = Place(Scenes.Enemy11Prefab(), new Vector2(9f, 1f));
         Run(0.3f);
         Assert.Equal(Enemy11.EnemyState.Attack, enemy.enemyState);
         Assert.True(enemy.attacking);
-        Assert.True(Bullets().Single().transform.position.x < 3f);
-        ClipEvent(enemy, "SetAttackingOff");
+        Assert.True(Bullets().Single().transform.position.x < 6f);
+        Run(0.15f);
         Assert.False(enemy.attacking);
         Assert.Equal(2, Bullets().Length);
         Assert.Equal(Enemy11.EnemyState.Attack, enemy.enemyState);
