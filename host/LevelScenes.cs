@@ -22,17 +22,19 @@ public static partial class Scenes
 
     /// <summary>
     /// The level's own objects: the camera's follow within the level's bounds and its Activator
-    /// box, the HUD, the ground (a floor from x -15 to 65 with its top at y 0, walls at both ends),
-    /// the GameController with the scene's next scene, music and prefabs, a boss level's boss, and
-    /// the level exit 4 metres right of the spawn; the how-to-play scene also holds an info sign.
+    /// box, the HUD, the ground (a floor from x -15 to 65 with its top at y 0, walls at both ends;
+    /// Level_02's lies 8 lower, on the row its bikes and Boss 02 ride), the GameController with the
+    /// scene's next scene, music and prefabs, a boss level's boss, and the level exit 4 metres right
+    /// of the spawn; the how-to-play scene also holds an info sign.
     /// </summary>
     public static GameController FillLevel()
     {
+        float ground = SceneManager.GetActiveScene().name == Globals.SceneName.Level_02.ToString() ? -8f : 0f;
         GameObject camera = Camera.main.gameObject;
-        camera.transform.position = new Vector3(0f, 6f, -10f);
+        camera.transform.position = new Vector3(0f, ground + 6f, -10f);
         camera.GetComponent<Camera>().orthographicSize = 8f;
         CameraFollow follow = camera.AddComponent<CameraFollow>();
-        follow.minPosition = new Vector2(-15f, -2f);
+        follow.minPosition = new Vector2(-15f, ground - 2f);
         follow.maxPosition = new Vector2(65f, 14f);
         BoxCollider2D activator = Child("Activator", camera).AddComponent<BoxCollider2D>();
         activator.gameObject.tag = "Activator";
@@ -49,9 +51,9 @@ public static partial class Scenes
         }
         hud.SetActive(true);
 
-        Box("Floor", new Vector2(25f, -1f), new Vector2(80f, 2f));
-        Box("Left Wall", new Vector2(-15.5f, 7f), new Vector2(1f, 14f));
-        Box("Right Wall", new Vector2(65.5f, 7f), new Vector2(1f, 14f));
+        Box("Floor", new Vector2(25f, ground - 1f), new Vector2(80f, 2f));
+        Box("Left Wall", new Vector2(-15.5f, ground + 7f), new Vector2(1f, 14f));
+        Box("Right Wall", new Vector2(65.5f, ground + 7f), new Vector2(1f, 14f));
 
         GameObject go = Root("GameController");
         GameController controller = go.AddComponent<GameController>();
@@ -59,7 +61,7 @@ public static partial class Scenes
         controller.playerChar01Prefab = PlayerPrefab(1);
         controller.playerChar02Prefab = PlayerPrefab(2);
         controller.playerChar03Prefab = PlayerPrefab(3);
-        controller.playerSpawnPosition = new Vector2(0f, 1f);
+        controller.playerSpawnPosition = new Vector2(0f, ground + 1f);
         Globals.SceneName scene = Enum.Parse<Globals.SceneName>(SceneManager.GetActiveScene().name);
         controller.sceneToLoad = NextScene(scene);
         // The stage's track; a boss level's is the boss fight.
