@@ -21,10 +21,11 @@ public static partial class Scenes
         return Wake(boss);
     }
 
-    /// <summary>The Boss 02 prefab that Level02 brings in from the left; it drives to x -5 on y -7.5.</summary>
+    /// <summary>The Boss 02 prefab that Level02 brings in from the left; it drives to x -5 on y -7.5 and takes hits once there.</summary>
     public static Boss02 Boss02Prefab()
     {
         Boss02 boss = BossRoot<Boss02>("Boss 02", new Vector2(-30f, -7.5f));
+        boss.canTakeDamage = false;
         boss.jumpingWheelPrefab = FallingPrefab("Jumping Wheel");
         HitRelay(Part("Boss Hit Box", boss.gameObject), BossCanTakeDamage.Boss.Boss02, boss, new Vector2(6f, 4f));
         Fill(boss).gameObject.MakePrefab();
@@ -52,15 +53,23 @@ public static partial class Scenes
         return level;
     }
 
-    /// <summary>Boss 03 over Level_03_04 on its base: it fades in, sways, charges a ground blast, and in its second phase flies and shoots.</summary>
+    /// <summary>
+    /// Boss 03 over Level_03_04 on its base: it fades in, takes hits once arrived, sways from x 4 to 20 at
+    /// the height of the player's fire, charges a ground blast (its clip's Attack event), and in its
+    /// second phase flies and shoots (the Attacking clip's Shoot events).
+    /// </summary>
     public static Boss03 Boss03()
     {
-        Boss03 boss = BossRoot<Boss03>("Boss 03", new Vector2(0f, 8f));
+        Boss03 boss = BossRoot<Boss03>("Boss 03", new Vector2(12f, 2.5f));
         boss.timeBeforeArrive = boss.timeAfterArrive = boss.timeBeforeCharge = boss.timeAfterAttack = boss.timeBeforeChangePhase = 1f;
         boss.arriveTime = boss.attackTime = boss.timeAfterChangePhase = boss.maxMoveSpeed = 2f;
         boss.timeBeforeMove = boss.timeAfterMove = boss.timeBeforeAttack = 0.5f;
         boss.moveTime = 4f;
         boss.healthCountToChangePhase = 15;
+        boss.canTakeDamage = false;
+        Animator animator = boss.GetComponent<Animator>();
+        animator.AddClip("Charging", Clip(1f, ("Attack", 1f)));
+        animator.AddClip("Attacking", Clip(0.5f, ("Shoot", 0.5f)), "Phase", 2);
         boss.bossBase = Part("Base", boss.gameObject).transform;
         boss.bossBaseRenderers = new[] { Sprite(boss.bossBase.gameObject) };
         HitRelay(Part("Boss Hit Box", boss.gameObject), BossCanTakeDamage.Boss.Boss03, boss, new Vector2(6f, 4f));
