@@ -90,10 +90,9 @@ public class BossTests : GameTest
     [Fact]
     public void Boss01SpawnsWormsTakesHitsOnItsBarAndTheLevelsExitEndsTheLevel()
     {
-        Boss01 boss = Fight<Boss01>(Globals.SceneName.Level_01_04);
-        Run(6f);
-        Assert.True(Count<Enemy01>() > 0);
-        HitUntil(Relay(boss), () => !boss);
+        Boss01 boss = FreshFight<Boss01>(Globals.SceneName.Level_01_04);
+        Play(() => Count<Enemy01>() > 0);
+        Play(() => !boss);
         Assert.Equal(0f, BossBar(), 2);
         Assert.Equal(0, Count<Enemy01>());
         Input.PressKey(Globals.keyboardInput.keyArrowRight);
@@ -106,31 +105,32 @@ public class BossTests : GameTest
     public void Boss02DrivesInFiresNineShotsChargesUnhurtAndDrivesOffToEndTheLevel()
     {
         Level02.currentLevel = 4;
-        Fight<Level02>(Globals.SceneName.Level_02);
+        FreshFight<Level02>(Globals.SceneName.Level_02);
         Run(2.1f);
         Boss02 boss = UnityEngine.Object.FindObjectOfType<Boss02>();
-        Until(() => boss.runningOver);
+        Play(() => Face<Boss02>() && boss.runningOver);
         Assert.Equal(9, Count<EnemyBullet>());
         Assert.False(boss.canTakeDamage);
-        HitUntil(Relay(boss), () => boss.state == Boss02.State.Die);
-        Until(() => !boss);
+        Assert.InRange(BossBar(), 0.05f, 0.95f);
+        Play(() => Face<Boss02>() && !boss);
         AssertFightEnds(1000);
+        Assert.Equal("STAGE <color=\"yellow\">02</color> CLEAR", TextOf("Summary Title"));
+        Until(() => Scene == "Level_03_01", 10f);
+        Assert.False(LevelUtils.IsLevelLocked(3));
     }
 
     [Fact]
     public void Level02RunsItsThreeWavesFromTheFilesWithTheirBannersThenBringsBoss02WithBossMusic()
     {
         Level02.currentLevel = 1;
-        Level02 level = Fight<Level02>(Globals.SceneName.Level_02);
+        Level02 level = FreshFight<Level02>(Globals.SceneName.Level_02);
         Assert.Equal(new[] { 1f, 2f, 4f }, level.spawnObjectSettingsLevel1.Select(s => s.timeToSpawn));
         for (int wave = 2; wave <= 4; wave++)
         {
-            Until(() => level.changeLevel);
-            Assert.Equal(2, Count<EnemyBike01>());
-            foreach (EnemyBike01 bike in UnityEngine.Object.FindObjectsOfType<EnemyBike01>()) bike.gameObject.SendMessage("Hit", 99);
-            Until(() => Level02.currentLevel == wave);
+            Play(() => Face<EnemyBike01>() && Level02.currentLevel == wave);
             Assert.Equal(wave < 4 ? "Level 0" + wave : "Fight!", UnityEngine.Object.FindObjectsOfType<StageLevelIndicator>().Last().textMeshLine2.text);
         }
+        Assert.Equal(6 * 100, GameController.score);
         Run(2.1f);
         Assert.NotNull(UnityEngine.Object.FindObjectOfType<Boss02>());
         Assert.Equal(Music.AudioClipType.BossFight, Music.instance.audioClipType);
@@ -139,18 +139,15 @@ public class BossTests : GameTest
     [Fact]
     public void Boss03BlastsTheGroundThenInItsSecondPhaseShootsAndReturnsToItsPlaceToDie()
     {
-        Boss03 boss = Fight<Boss03>(Globals.SceneName.Level_03_04);
-        Until(() => boss.bossState == Boss03.BossState.Charge && boss.GetComponent<Animator>().GetBool("Charging"));
-        boss.gameObject.SendMessage("Attack");
-        Assert.NotNull(GameObject.Find("attackPrefab(Clone)"));
-        HitUntil(Relay(boss), () => boss.attackPhase == Boss03.AttackPhase.PhaseTwo);
+        Boss03 boss = FreshFight<Boss03>(Globals.SceneName.Level_03_04);
+        Play(() => GameObject.Find("attackPrefab(Clone)"));
+        Assert.Equal(Boss03.BossState.Attack, boss.bossState);
+        Assert.Equal(0, Count<EnemyBullet>());
+        Play(() => boss.attackPhase == Boss03.AttackPhase.PhaseTwo);
         Assert.Equal(0f, BossBar(), 2);
-        Until(() => boss.bossState == Boss03.BossState.Attack && boss.GetComponent<Animator>().GetBool("Attacking"));
-        Assert.Equal(1f, BossBar(), 2);
-        boss.gameObject.SendMessage("Shoot");
-        Assert.Equal(2, Count<EnemyBullet>());
-        HitUntil(Relay(boss), () => boss.bossState == Boss03.BossState.Die);
-        Until(() => !boss);
+        Play(() => Count<EnemyBullet>() == 2);
+        Assert.Equal(Boss03.BossState.Attack, boss.bossState);
+        Play(() => !boss);
         AssertFightEnds(1000);
     }
 
@@ -176,17 +173,44 @@ public class BossTests : GameTest
     [Fact]
     public void Boss04RisesFiresItsFlamesChangesPhaseUnderwaterAndSinksToDie()
     {
-        Boss04 boss = Fight<Level0404>(Globals.SceneName.Level_04_04).boss04;
-        Until(() => boss.bossState == Boss04.BossState.PosAttackRight);
+        Boss04 boss = FreshFight<Level0404>(Globals.SceneName.Level_04_04).boss04;
+        Play(() => boss.bossState == Boss04.BossState.PosAttackRight);
         Assert.All(boss.flames3, flame => Assert.Equal(Flame.FlameState.TurningOn, flame.flameState));
         Assert.True(boss.laserAnimator.WasTriggered("Attack"));
-        HitUntil(Relay(boss), () => boss.attackPhase == Boss04.AttackPhase.PhaseTwo);
+        Play(() => boss.attackPhase == Boss04.AttackPhase.PhaseTwo);
         Until(() => boss.canTakeDamage);
         Assert.True(boss.pilotAnimator.WasTriggered("Phase 02"));
         Assert.Equal(1f, BossBar(), 2);
-        HitUntil(Relay(boss), () => boss.bossState == Boss04.BossState.Die);
-        Until(() => !boss);
+        Play(() => !boss);
         AssertFightEnds(1000);
+    }
+
+    /// <summary>
+    /// The fight as a stage started afresh: no stored bonuses, and a fresh player (full health,
+    /// three lives, the first gun, no grenades and no companion).
+    /// </summary>
+    static T FreshFight<T>(Globals.SceneName scene) where T : UnityEngine.Object
+    {
+        GameController.ResetStageBonus();
+        Player.ResetPlayerStaticData(true);
+        return Fight<T>(scene);
+    }
+
+    /// <summary>
+    /// Turns the player towards the nearest T while it faces away, the arrow held for a frame, as a
+    /// player turns to shoot; true, so that it runs within a Play condition.
+    /// </summary>
+    static bool Face<T>() where T : Component
+    {
+        KeyCode left = Globals.keyboardInput.keyArrowLeft, right = Globals.keyboardInput.keyArrowRight;
+        Input.ReleaseKey(left);
+        Input.ReleaseKey(right);
+        Player player = Player.instance;
+        if (!player) return true;
+        float x = player.transform.position.x;
+        T target = UnityEngine.Object.FindObjectsOfType<T>().OrderBy(t => Mathf.Abs(t.transform.position.x - x)).FirstOrDefault();
+        if (target && target.transform.position.x < x != player.flipX) Input.PressKey(player.flipX ? right : left);
+        return true;
     }
 
     [Fact]
