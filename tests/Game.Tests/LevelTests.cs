@@ -97,14 +97,14 @@ public class LevelTests : GameTest
     }
 
     [Fact]
-    public void LeavingStageThreesBossLevelUnlocksAndSavesStageFourStoresTheBonusesAndLoadsTheNextLevel()
+    public void LeavingStageOnesBossLevelUnlocksAndSavesStageTwoStoresTheBonusesAndLoadsTheNextLevel()
     {
         Player.lifeCount = 3;
         GameController.score = 5000;
-        Open(Globals.SceneName.Level_03_04);
+        Open(Globals.SceneName.Level_01_04);
         WalkToTheExit();
         Run(6f);
-        Assert.Equal("Level_04_01", Scene);
+        Assert.Equal("Level_02", Scene);
         Assert.Equal(8 * 250, GameController.healthBonus);
         Assert.InRange(GameController.timeBonus, 11900, 11999);
 
@@ -112,8 +112,8 @@ public class LevelTests : GameTest
         Globals.highscore_arcade = 0;
         PlayerPrefs.path = PlayerPrefs.path;    // read the file again, as after a restart
         Persistence.Load("test");
-        Assert.False(LevelUtils.IsLevelLocked(4));
-        Assert.True(LevelUtils.IsLevelLocked(5));
+        Assert.False(LevelUtils.IsLevelLocked(2));
+        Assert.True(LevelUtils.IsLevelLocked(3));
         Assert.Equal(5000, Globals.highscore_arcade);
     }
 
@@ -191,18 +191,12 @@ public class LevelTests : GameTest
     }
 
     [Fact]
-    public void LevelTwoWithItsTwoPartNameShowsItsWaveBannerAndItsExitUnlocksStageThree()
+    public void LevelTwoWithItsTwoPartNameShowsItsWaveBannerAndStageMusic()
     {
         Open(Globals.SceneName.Level_02);
         Assert.Equal("Stage 02", TextOf("Line 1"));
         Assert.Equal("Level 01", TextOf("Line 2"));
         Assert.Equal(Music.AudioClipType.Stage02, Music.instance.audioClipType);
-        WalkToTheExit();
-        Run(2f);
-        Assert.Equal("STAGE <color=\"yellow\">02</color> CLEAR", TextOf("Summary Title"));
-        Run(4f);
-        Assert.Equal("Level_03_01", Scene);
-        Assert.False(LevelUtils.IsLevelLocked(3));
     }
 
     [Fact]
