@@ -122,15 +122,16 @@ public static partial class Scenes
     }
 
     /// <summary>
-    /// Boss 05 above Level_05_04: it comes down to y 8, throws its two harpoons to the left wall,
-    /// has a monitor (its hit part and warning) and a beak that fires the laser, and calls in
-    /// companions.
+    /// Boss 05 over Level_05_04: it comes down to (8, 4.5), where the player's fire from the top of a
+    /// jump reaches its monitor, throws its two harpoons to the left wall, has a monitor (its hit part
+    /// and warning, whose clip ends in the double throw) and a beak whose clip fires the laser, and
+    /// calls in companions.
     /// </summary>
     public static Boss05 Boss05()
     {
-        Boss05 boss = BossRoot<Boss05>("Boss 05", new Vector2(0f, 16f));
+        Boss05 boss = BossRoot<Boss05>("Boss 05", new Vector2(8f, 16f));
         boss.arriveSpeed = 4f;
-        boss.bossTargetPosition = new Vector2(0f, 8f);
+        boss.bossTargetPosition = new Vector2(8f, 4.5f);
         boss.idleTime = 2f;
         boss.timeBeforeShootHarpoon = boss.timeBeforeRetractHarpoon = 0.5f;
         boss.timeBeforeChangePhase = boss.timeAfterChangePhase = boss.timeBeforeLaserShoot = 1f;
@@ -141,10 +142,12 @@ public static partial class Scenes
         boss.bottomHarpoon = Harpoon(boss, -1f, out boss.bottomHarpoonTargetAttackPosition, out boss.bottomHarpoonTargetRetractPosition);
         GameObject monitor = Part("Monitor", boss.gameObject);
         boss.monitorAnimator = monitor.AddComponent<Animator>();
+        boss.monitorAnimator.AddClip("Attack Warning", Clip(1.5f, ("AttackWithBothArpoon", 1.5f)));
         monitor.AddComponent<Boss05Monitor>().boss05 = boss;
         HitRelay(monitor, BossCanTakeDamage.Boss.Boss05Monitor, monitor.GetComponent<Boss05Monitor>(), new Vector2(3f, 3f));
         GameObject beak = Part("Beak", boss.gameObject);
         boss.beakAnimator = beak.AddComponent<Animator>();
+        boss.beakAnimator.AddClip("Attack", Clip(3f, ("StartAttack", 0.25f), ("CreateLaserAttackInstance", 1f), ("DestroyLaserAttackInstance", 2.5f), ("FinishAttack", 3f)));
         beak.AddComponent<Boss05Beak>().boss05 = boss;
         boss.boss05CompanionPrefab = BlankPrefab<Boss05Companion>("Companion");
         boss.boss05CompanionPrefab.gameObject.tag = "Enemy";
@@ -156,13 +159,14 @@ public static partial class Scenes
         GameObject harpoon = Part(y > 0 ? "Top Harpoon" : "Bottom Harpoon", boss.gameObject);
         harpoon.transform.localPosition = new Vector2(-2f, y);
         retractPosition = boss.bossTargetPosition + new Vector2(-2f, y);
-        attackPosition = retractPosition + Vector2.left * 12f;
+        attackPosition = retractPosition + Vector2.left * 20f;
         return harpoon;
     }
 
     /// <summary>
     /// Boss 06 walking on the floor of Level_06_04 (its body is the hit part), with the scene's
-    /// spikes, ice columns and their effects that its attacks raise.
+    /// spikes, ice columns and their effects that its attacks raise, and the clips that call its
+    /// steps, attacks and their ends.
     /// </summary>
     public static Boss06 Boss06()
     {
@@ -174,6 +178,11 @@ public static partial class Scenes
         boss.healthCountToChangePhase = 15;
         boss.bulletSpawnPositionsOffset = new[] { new Vector2(1.5f, 1f), new Vector2(1.5f, 2.5f) };
         boss.bulletSpawnPositionsOffset2 = new[] { new Vector2(0f, 4f) };
+        Animator animator = boss.GetComponent<Animator>();
+        animator.AddClip("Walk", Clip(0.5f, ("PlayStepSound", 0.25f), ("PlayStepSound", 0.5f)));
+        animator.AddClip("Attack1", Clip(1f, ("Attack1", 0.25f), ("FinishAttack1", 1f)));
+        animator.AddClip("Attack2", Clip(0.75f, ("Attack2", 0.25f), ("FinishAttack2", 0.75f)));
+        animator.AddClip("Attack3", Clip(2f, ("Attack3", 0.25f), ("Attack3Shot", 0.5f), ("FinishAttack3", 2f)));
         Row("Spikes", 6).ForEach(spike => spike.AddComponent<Animator>());
         Row("Columns", 3);
         Row("Column FX", 6);
@@ -194,12 +203,13 @@ public static partial class Scenes
     }
 
     /// <summary>
-    /// Boss 07 over Level_07_04: its head (the first phase's hit part) with the laser it sweeps
-    /// across the floor, and its eye (the second phase's hit part) that opens to shoot.
+    /// Boss 07 at the right of Level_07_04, low enough that the player's fire reaches its head (the
+    /// first phase's hit part) with the laser it sweeps across the floor, and its eye (the second
+    /// phase's hit part), whose clips open it to shoot and close it.
     /// </summary>
     public static Boss07 Boss07()
     {
-        Boss07 boss = BossRoot<Boss07>("Boss 07", new Vector2(0f, 8f));
+        Boss07 boss = BossRoot<Boss07>("Boss 07", new Vector2(8f, 2f));
         boss.healthCountToChangePhase = 15;
         boss.minHeadPosition = new Vector2(-1f, -1f);
         boss.maxHeadPosition = new Vector2(1f, 1f);
@@ -209,6 +219,8 @@ public static partial class Scenes
         boss.bossHead = head.gameObject;
         Boss07Eye eye = Boss07Part<Boss07Eye>(boss, "Boss Eye", BossCanTakeDamage.Boss.Boss07Eye, out boss.bossEyeRenderer, out boss.bossEyeCollider, out boss.bossEyeAnimator);
         eye.boss07 = boss;
+        boss.bossEyeAnimator.AddClip("Open", Clip(0.5f, ("EyeOpened", 0.5f)));
+        boss.bossEyeAnimator.AddClip("Close", Clip(0.5f, ("EyeClosed", 0.5f)));
         boss.bossEye = eye.gameObject;
         boss.bossLaser = Part("Laser", boss.bossHead);
         boss.bossLaser.transform.localPosition = Vector2.down;
@@ -230,12 +242,15 @@ public static partial class Scenes
         return part;
     }
 
-    /// <summary>Mini Boss 01 in its arena of Level_07_03, walls at x -12 and 12, facing the left one that it dashes into.</summary>
+    /// <summary>
+    /// Mini Boss 01 in its arena of Level_07_03, walls at x -12 and 12: it starts right of the
+    /// player, in its fire, facing the left wall that it walks its three steps toward and dashes into.
+    /// </summary>
     public static MiniBoss01 MiniBoss01()
     {
         Box("Arena Left Wall", new Vector2(-12.5f, 7f), new Vector2(1f, 14f));
         Box("Arena Right Wall", new Vector2(12.5f, 7f), new Vector2(1f, 14f));
-        MiniBoss01 boss = BossRoot<MiniBoss01>("Mini Boss 01", new Vector2(-8f, 1.5f));
+        MiniBoss01 boss = BossRoot<MiniBoss01>("Mini Boss 01", new Vector2(8f, 1.5f));
         boss.transform.localScale = new Vector3(-1f, 1f, 1f);
         boss.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(2f, 3f);
         boss.gameObject.AddComponent<Controller2D>().collisionMask = 1 << GroundLayer;
@@ -245,10 +260,14 @@ public static partial class Scenes
         boss.targetPreAttackPosition = new Vector3(0f, 8f, 0f);
         boss.targetAttack2Position = new Vector3(0f, 1.5f, 0f);
         for (int i = 0; i < 3; i++) boss.debrisPrefab.Add(FallingPrefab("Debris " + (i + 1)));
+        Animator animator = boss.GetComponent<Animator>();
+        animator.AddClip("Walk", Clip(0.75f, ("DecreaseStepsLeft", 0.25f), ("DecreaseStepsLeft", 0.5f), ("DecreaseStepsLeft", 0.75f)));
+        // The dash's clip ends the walk's, so that a walk of fewer steps calls no more.
+        animator.AddClip("Attack1", Clip(0.5f));
         return Wake(boss);
     }
 
-    /// <summary>Mini Boss 02 where a map places it: it walks, stops and fires its two guns.</summary>
+    /// <summary>Mini Boss 02 where a map places it: it walks its four steps, stops and fires its two guns.</summary>
     public static MiniBoss02 MiniBoss02(Vector2 position)
     {
         MiniBoss02 boss = BossRoot<MiniBoss02>("Mini Boss 02", position);
@@ -257,6 +276,9 @@ public static partial class Scenes
         boss.GetComponent<Controller2D>().collisionMask = 1 << GroundLayer;
         boss.maxLifeCount = 20;
         boss.bulletSpawnPositionsOffset = new[] { new Vector3(1f, 1f, 0f), new Vector3(1f, 2f, 0f) };
+        Animator animator = boss.GetComponent<Animator>();
+        animator.AddClip("Walk", Clip(2f, ("DecreaseStepsLeft", 0.5f), ("DecreaseStepsLeft", 1f), ("DecreaseStepsLeft", 1.5f), ("DecreaseStepsLeft", 2f)));
+        animator.AddClip("Attack", Clip(1f, ("Attack", 0.5f), ("SetStateIdle", 1f)));
         return Wake(boss);
     }
 

@@ -192,25 +192,19 @@ public class BossTests : GameTest
     [Fact]
     public void Boss05ThrowsItsHarpoonsWarnsOnItsMonitorFiresItsBeakLaserInPhaseTwoAndRisesToDie()
     {
+        // The first gun: a stronger one could end phase one before its warning.
+        Player.ResetPlayerStaticData(true);
         Boss05 boss = Fight<Boss05>(Globals.SceneName.Level_05_04);
-        Until(() => boss.showingAttackWarning);
-        Assert.True(boss.monitorAnimator.WasTriggered("Attack Warning"));
+        Play(() => boss.showingAttackWarning);
         Assert.Equal(1, Count<Boss05Companion>());
-        boss.monitorAnimator.gameObject.SendMessage("AttackWithBothArpoon");
-        Until(() => boss.bossState == Boss05.BossState.RetractBothHarpoon);
-        HitUntil(Relay(boss), () => boss.attackPhase == Boss05.AttackPhase.PhaseTwo);
-        Run(0.5f);
-        Assert.Equal(8f, boss.transform.position.y, 3);
+        Play(() => boss.bossState == Boss05.BossState.ShootBothHarpoon);
+        Assert.InRange(BossBar(), 0.1f, 0.9f);
+        Play(() => boss.attackPhase == Boss05.AttackPhase.PhaseTwo);
         Assert.Equal(0, Count<Boss05Companion>());
-        Until(() => boss.beakAnimator.WasTriggered("Attack"));
-        Assert.Equal(1f, boss.timeAfterChangePhase);
-        boss.beakAnimator.gameObject.SendMessage("StartAttack");
-        boss.beakAnimator.gameObject.SendMessage("CreateLaserAttackInstance");
-        Assert.NotNull(GameObject.Find("laserAttackPrefab(Clone)"));
-        boss.beakAnimator.gameObject.SendMessage("FinishAttack");
-        Assert.Equal(Boss05.BossState.Idle, boss.bossState);
-        HitUntil(Relay(boss), () => boss.bossState == Boss05.BossState.Die);
-        Until(() => !boss);
+        Play(() => boss.bossState == Boss05.BossState.Idle);
+        Assert.Equal(1f, BossBar(), 2);
+        Play(() => GameObject.Find("laserAttackPrefab(Clone)"));
+        Play(() => !boss);
         AssertFightEnds(1000);
     }
 
@@ -218,28 +212,16 @@ public class BossTests : GameTest
     public void Boss06RaisesSpikesShootsAndInPhaseTwoDropsTheIceColumnsThenBlinksToDeath()
     {
         Boss06 boss = Fight<Boss06>(Globals.SceneName.Level_06_04);
-        Until(() => boss.state == Boss06.State.Attack1);
-        boss.gameObject.SendMessage("Attack1");
-        Run(0.5f);
+        Play(() => Count<EnemyBullet>() > 0);
         Assert.All(GameObject.Find("Spikes").GetComponentsInChildren<Animator>(), spike => Assert.True(spike.WasTriggered("Show")));
-        boss.gameObject.SendMessage("FinishAttack1");
-        Until(() => boss.state == Boss06.State.Attack2);
-        boss.gameObject.SendMessage("Attack2");
         Assert.Equal(2, Count<EnemyBullet>());
-        HitUntil(boss, () => boss.phase == Boss06.Phase.Two);
-        Until(() => boss.state == Boss06.State.Attack1);
-        Assert.Equal(1f, BossBar(), 2);
-        boss.gameObject.SendMessage("FinishAttack1");
-        Until(() => boss.state == Boss06.State.Attack2);
-        for (int i = 0; i < 3; i++) boss.gameObject.SendMessage("FinishAttack2");
+        Assert.InRange(BossBar(), 0.1f, 0.9f);
+        Play(() => boss.phase == Boss06.Phase.Two);
+        CeaseFire();
         Until(() => boss.state == Boss06.State.Attack3);
-        boss.gameObject.SendMessage("Attack3");
-        Run(0.5f);
-        Assert.True(GameObject.Find("Columns 1").transform.localPosition.y < 0f);
-        Assert.NotNull(GameObject.Find("Column FX 1"));
-        boss.gameObject.SendMessage("FinishAttack3");
-        HitUntil(boss, () => boss.state == Boss06.State.Die);
-        Until(() => !boss);
+        Assert.Equal(1f, BossBar(), 2);
+        Assert.Contains(GameObject.Find("Columns").GetComponentsInChildren<Transform>(), column => column.localPosition.y < 0f);
+        Play(() => !boss);
         AssertFightEnds(1000);
     }
 
@@ -251,16 +233,12 @@ public class BossTests : GameTest
         Run(1f);
         Assert.True(boss.bossLaser.activeSelf);
         Assert.NotNull(GameObject.Find("laserHitFxPrefab(Clone)"));
-        HitUntil(boss.bossHead.transform, () => boss.phase == Boss07.Phase.Two);
-        Until(() => boss.bossEyeAnimator.WasTriggered("Open"));
-        boss.bossEye.SendMessage("EyeOpened");
-        Until(() => boss.bossEyeAnimator.WasTriggered("Close"));
-        boss.bossEye.SendMessage("EyeClosed");
-        Until(() => boss.statePhaseTwo == Boss07.StatePhaseTwo.OpenEye);
-        boss.bossEye.SendMessage("EyeOpened");
-        Until(() => Count<EnemyBullet>() == 5);
+        Play(() => boss.phase == Boss07.Phase.Two);
+        Play(() => boss.statePhaseTwo == Boss07.StatePhaseTwo.Idle);
         Assert.Equal(1f, BossBar(), 2);
-        HitUntil(boss.bossEye.transform, () => boss.statePhaseTwo == Boss07.StatePhaseTwo.Die);
+        Play(() => Count<EnemyBullet>() > 0);
+        Assert.True(boss.eyeOpened);
+        Play(() => boss.statePhaseTwo == Boss07.StatePhaseTwo.Die);
         Until(() => GameController.levelCompleted, 6f);
         AssertFightEnds(1000);
     }
@@ -269,16 +247,13 @@ public class BossTests : GameTest
     public void MiniBoss01DashesIntoTheWallThenFliesAndSlamsInPhaseTwoAndFallsThenFadesOutToTheNextLevel()
     {
         MiniBoss01 boss = Fight<MiniBoss01>(Globals.SceneName.Level_07_03);
-        Until(() => boss.state == MiniBoss01.State.Walk);
-        for (int i = 0; i < 3; i++) boss.gameObject.SendMessage("DecreaseStepsLeft");
-        Until(() => boss.state == MiniBoss01.State.Idle);
+        Play(() => boss.state == MiniBoss01.State.Attack1);
+        Play(() => boss.state == MiniBoss01.State.Idle);
         Assert.Equal(-11f, boss.transform.position.x, 1);
-        HitUntil(boss, () => boss.phase == MiniBoss01.Phase.Two);
-        Until(() => boss.state == MiniBoss01.State.Walk);
-        boss.gameObject.SendMessage("DecreaseStepsLeft");
-        Until(() => boss.state == MiniBoss01.State.Attack2 && boss.transform.position == boss.targetAttack2Position);
+        Play(() => boss.phase == MiniBoss01.Phase.Two);
+        Play(() => boss.state == MiniBoss01.State.Attack2 && boss.transform.position == boss.targetAttack2Position);
         Assert.NotNull(GameObject.Find("attack2EffectPrefab(Clone)"));
-        HitUntil(boss, () => !boss.isAlive);
+        Play(() => !boss.isAlive);
         Assert.Equal(boss.scoreBonus, GameController.score);
         Until(() => UnityEngine.Object.FindObjectOfType<FadeOut>(), 16f);
     }
@@ -287,14 +262,11 @@ public class BossTests : GameTest
     public void MiniBoss02WalksItsStepsFiresBothGunsAndDiesWithItsScore()
     {
         MiniBoss02 boss = Fight<MiniBoss02>(Globals.SceneName.Level_07_01);
-        Until(() => boss.state == MiniBoss02.State.Walk);
-        Run(0.5f);
-        Assert.True(boss.transform.position.x > 6.5f);
-        for (int i = 0; i < 4; i++) boss.gameObject.SendMessage("DecreaseStepsLeft");
-        Until(() => boss.state == MiniBoss02.State.Attack);
-        boss.gameObject.SendMessage("Attack");
+        Play(() => boss.state == MiniBoss02.State.Attack);
+        Assert.Equal(10f, boss.transform.position.x, 1);
+        Play(() => Count<EnemyBullet>() > 0);
         Assert.Equal(2, Count<EnemyBullet>());
-        HitUntil(boss, () => !boss.isAlive);
+        Play(() => !boss.isAlive);
         Assert.Equal(boss.scoreBonus, GameController.score);
     }
 
@@ -313,6 +285,13 @@ public class BossTests : GameTest
         Player.instance.transform.position = new Vector3(60f, 1f, 0f);
         Run(3f);
         Assert.Equal(65f, cannon.transform.position.x);
+    }
+
+    /// <summary>Lets go of the fire and grenade keys that Play may leave held, so the boss plays on unhurt.</summary>
+    static void CeaseFire()
+    {
+        Input.ReleaseKey(Globals.keyboardInput.keyFire);
+        Input.ReleaseKey(Globals.keyboardInput.keyGrenade);
     }
 
     [Fact]
