@@ -326,11 +326,12 @@ public static partial class Scenes
         return go.MakePrefab();
     }
 
+    /// <summary>A fragment that flies off and lands: a box of half a metre, so that its Controller2D casts two rays a side.</summary>
     static ExplosionFragment EnemyFragment()
     {
         GameObject go = Root("Explosion Fragment");
         go.AddComponent<SpriteRenderer>();
-        go.AddComponent<BoxCollider2D>().size = new Vector2(0.25f, 0.25f);
+        go.AddComponent<BoxCollider2D>().size = new Vector2(0.5f, 0.5f);
         ExplosionFragment fragment = go.AddComponent<ExplosionFragment>();
         fragment.GetComponent<Controller2D>().collisionMask = EnemyGround;
         go.MakePrefab();

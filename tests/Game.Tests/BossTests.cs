@@ -6,11 +6,14 @@ using Xunit;
 
 public class BossTests : GameTest
 {
-    /// <summary>Loads the level with the statics its fight reads cleared, and takes the boss or stage script that it holds.</summary>
+    /// <summary>
+    /// Loads the level as a stage started afresh (no stored bonuses, a fresh player with the first
+    /// gun, full health and three lives), and takes the boss or stage script that it holds.
+    /// </summary>
     static T Fight<T>(Globals.SceneName scene) where T : UnityEngine.Object
     {
-        GameController.bossBonus = 0;
-        GameController.score = 0;
+        GameController.ResetStageBonus();
+        Player.ResetPlayerStaticData(true);
         Enemy.enemyCount = 0;
         Load(scene);
         return UnityEngine.Object.FindObjectOfType<T>();
@@ -37,18 +40,25 @@ public class BossTests : GameTest
             if (frame % 120 == 0) Input.PressKey(grenade); else Input.ReleaseKey(grenade);
             Engine.Step(FrameTime);
         }
-        Input.ReleaseKey(jump);
+        foreach (KeyCode key in new[] { fire, jump, grenade }) Input.ReleaseKey(key);
         Assert.True(condition());
     }
 
-    /// <summary>A player bullet's hit on the part each frame until the condition holds.</summary>
-    static void HitUntil(Component part, Func<bool> condition)
+    /// <summary>
+    /// Turns the player towards the nearest T while it faces away, the arrow held for a frame, as a
+    /// player turns to shoot; true, so that it runs within a Play condition.
+    /// </summary>
+    static bool Face<T>() where T : Component
     {
-        Until(() =>
-        {
-            if (part) part.gameObject.SendMessage("Hit", 1);
-            return condition();
-        });
+        KeyCode left = Globals.keyboardInput.keyArrowLeft, right = Globals.keyboardInput.keyArrowRight;
+        Input.ReleaseKey(left);
+        Input.ReleaseKey(right);
+        Player player = Player.instance;
+        if (!player) return true;
+        float x = player.transform.position.x;
+        T target = UnityEngine.Object.FindObjectsOfType<T>().OrderBy(t => Mathf.Abs(t.transform.position.x - x)).FirstOrDefault();
+        if (target && target.transform.position.x < x != player.flipX) Input.PressKey(player.flipX ? right : left);
+        return true;
     }
 
     static Component Relay(Component boss)
@@ -90,7 +100,7 @@ public class BossTests : GameTest
     [Fact]
     public void Boss01SpawnsWormsTakesHitsOnItsBarAndTheLevelsExitEndsTheLevel()
     {
-        Boss01 boss = FreshFight<Boss01>(Globals.SceneName.Level_01_04);
+        Boss01 boss = Fight<Boss01>(Globals.SceneName.Level_01_04);
         Play(() => Count<Enemy01>() > 0);
         Play(() => !boss);
         Assert.Equal(0f, BossBar(), 2);
@@ -105,7 +115,7 @@ public class BossTests : GameTest
     public void Boss02DrivesInFiresNineShotsChargesUnhurtAndDrivesOffToEndTheLevel()
     {
         Level02.currentLevel = 4;
-        FreshFight<Level02>(Globals.SceneName.Level_02);
+        Fight<Level02>(Globals.SceneName.Level_02);
         Run(2.1f);
         Boss02 boss = UnityEngine.Object.FindObjectOfType<Boss02>();
         Play(() => Face<Boss02>() && boss.runningOver);
@@ -123,7 +133,7 @@ public class BossTests : GameTest
     public void Level02RunsItsThreeWavesFromTheFilesWithTheirBannersThenBringsBoss02WithBossMusic()
     {
         Level02.currentLevel = 1;
-        Level02 level = FreshFight<Level02>(Globals.SceneName.Level_02);
+        Level02 level = Fight<Level02>(Globals.SceneName.Level_02);
         Assert.Equal(new[] { 1f, 2f, 4f }, level.spawnObjectSettingsLevel1.Select(s => s.timeToSpawn));
         for (int wave = 2; wave <= 4; wave++)
         {
@@ -139,7 +149,7 @@ public class BossTests : GameTest
     [Fact]
     public void Boss03BlastsTheGroundThenInItsSecondPhaseShootsAndReturnsToItsPlaceToDie()
     {
-        Boss03 boss = FreshFight<Boss03>(Globals.SceneName.Level_03_04);
+        Boss03 boss = Fight<Boss03>(Globals.SceneName.Level_03_04);
         Play(() => GameObject.Find("attackPrefab(Clone)"));
         Assert.Equal(Boss03.BossState.Attack, boss.bossState);
         Assert.Equal(0, Count<EnemyBullet>());
@@ -173,7 +183,7 @@ public class BossTests : GameTest
     [Fact]
     public void Boss04RisesFiresItsFlamesChangesPhaseUnderwaterAndSinksToDie()
     {
-        Boss04 boss = FreshFight<Level0404>(Globals.SceneName.Level_04_04).boss04;
+        Boss04 boss = Fight<Level0404>(Globals.SceneName.Level_04_04).boss04;
         Play(() => boss.bossState == Boss04.BossState.PosAttackRight);
         Assert.All(boss.flames3, flame => Assert.Equal(Flame.FlameState.TurningOn, flame.flameState));
         Assert.True(boss.laserAnimator.WasTriggered("Attack"));
@@ -185,39 +195,9 @@ public class BossTests : GameTest
         AssertFightEnds(1000);
     }
 
-    /// <summary>
-    /// The fight as a stage started afresh: no stored bonuses, and a fresh player (full health,
-    /// three lives, the first gun, no grenades and no companion).
-    /// </summary>
-    static T FreshFight<T>(Globals.SceneName scene) where T : UnityEngine.Object
-    {
-        GameController.ResetStageBonus();
-        Player.ResetPlayerStaticData(true);
-        return Fight<T>(scene);
-    }
-
-    /// <summary>
-    /// Turns the player towards the nearest T while it faces away, the arrow held for a frame, as a
-    /// player turns to shoot; true, so that it runs within a Play condition.
-    /// </summary>
-    static bool Face<T>() where T : Component
-    {
-        KeyCode left = Globals.keyboardInput.keyArrowLeft, right = Globals.keyboardInput.keyArrowRight;
-        Input.ReleaseKey(left);
-        Input.ReleaseKey(right);
-        Player player = Player.instance;
-        if (!player) return true;
-        float x = player.transform.position.x;
-        T target = UnityEngine.Object.FindObjectsOfType<T>().OrderBy(t => Mathf.Abs(t.transform.position.x - x)).FirstOrDefault();
-        if (target && target.transform.position.x < x != player.flipX) Input.PressKey(player.flipX ? right : left);
-        return true;
-    }
-
     [Fact]
     public void Boss05ThrowsItsHarpoonsWarnsOnItsMonitorFiresItsBeakLaserInPhaseTwoAndRisesToDie()
     {
-        // The first gun: a stronger one could end phase one before its warning.
-        Player.ResetPlayerStaticData(true);
         Boss05 boss = Fight<Boss05>(Globals.SceneName.Level_05_04);
         Play(() => boss.showingAttackWarning);
         Assert.Equal(1, Count<Boss05Companion>());
@@ -241,7 +221,6 @@ public class BossTests : GameTest
         Assert.Equal(2, Count<EnemyBullet>());
         Assert.InRange(BossBar(), 0.1f, 0.9f);
         Play(() => boss.phase == Boss06.Phase.Two);
-        CeaseFire();
         Until(() => boss.state == Boss06.State.Attack3);
         Assert.Equal(1f, BossBar(), 2);
         Assert.Contains(GameObject.Find("Columns").GetComponentsInChildren<Transform>(), column => column.localPosition.y < 0f);
@@ -309,13 +288,6 @@ public class BossTests : GameTest
         Player.instance.transform.position = new Vector3(60f, 1f, 0f);
         Run(3f);
         Assert.Equal(65f, cannon.transform.position.x);
-    }
-
-    /// <summary>Lets go of the fire and grenade keys that Play may leave held, so the boss plays on unhurt.</summary>
-    static void CeaseFire()
-    {
-        Input.ReleaseKey(Globals.keyboardInput.keyFire);
-        Input.ReleaseKey(Globals.keyboardInput.keyGrenade);
     }
 
     [Fact]
