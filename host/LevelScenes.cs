@@ -29,7 +29,8 @@ public static partial class Scenes
     /// </summary>
     public static GameController FillLevel()
     {
-        float ground = SceneManager.GetActiveScene().name == Globals.SceneName.Level_02.ToString() ? -8f : 0f;
+        Globals.SceneName scene = Enum.Parse<Globals.SceneName>(SceneManager.GetActiveScene().name);
+        float ground = scene == Globals.SceneName.Level_02 ? -8f : 0f;
         GameObject camera = Camera.main.gameObject;
         camera.transform.position = new Vector3(0f, ground + 6f, -10f);
         camera.GetComponent<Camera>().orthographicSize = 8f;
@@ -62,7 +63,6 @@ public static partial class Scenes
         controller.playerChar02Prefab = PlayerPrefab(2);
         controller.playerChar03Prefab = PlayerPrefab(3);
         controller.playerSpawnPosition = new Vector2(0f, ground + 1f);
-        Globals.SceneName scene = Enum.Parse<Globals.SceneName>(SceneManager.GetActiveScene().name);
         controller.sceneToLoad = NextScene(scene);
         // The stage's track; a boss level's is the boss fight.
         string[] parts = scene.ToString().Split('_');
