@@ -50,6 +50,15 @@ public abstract class GameTest : IDisposable
 
     protected static string Scene => SceneManager.GetActiveScene().name;
 
+    /// <summary>Forgets the progress held in memory and loads it from PlayerPrefs' file, as after a restart of the program.</summary>
+    protected static void LoadAfterRestart()
+    {
+        PersistentData.InitializeData();
+        Globals.highscore_arcade = 0;
+        PlayerPrefs.path = PlayerPrefs.path;    // read the file again
+        Persistence.Load("test");
+    }
+
     protected static int Count<T>() where T : UnityEngine.Object
     {
         return UnityEngine.Object.FindObjectsOfType<T>().Length;

@@ -108,10 +108,7 @@ public class LevelTests : GameTest
         Assert.Equal(8 * 250, GameController.healthBonus);
         Assert.InRange(GameController.timeBonus, 11900, 11999);
 
-        PersistentData.InitializeData();
-        Globals.highscore_arcade = 0;
-        PlayerPrefs.path = PlayerPrefs.path;    // read the file again, as after a restart
-        Persistence.Load("test");
+        LoadAfterRestart();
         Assert.False(LevelUtils.IsLevelLocked(2));
         Assert.True(LevelUtils.IsLevelLocked(3));
         Assert.Equal(5000, Globals.highscore_arcade);

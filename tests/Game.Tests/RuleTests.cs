@@ -29,10 +29,7 @@ public class RuleTests : GameTest
         LevelUtils.UnlockLevel(2);
         Globals.highscore_arcade = 4321;
         Persistence.Save("test");
-        Globals.highscore_arcade = 0;
-        PersistentData.InitializeData();
-        PlayerPrefs.path = PlayerPrefs.path;    // read the file again, as after a restart
-        Persistence.Load("test");
+        LoadAfterRestart();
         Assert.False(LevelUtils.IsLevelLocked(2));
         Assert.True(LevelUtils.IsLevelLocked(3));
         Assert.Equal(4321, Globals.highscore_arcade);
