@@ -17,7 +17,7 @@ public static partial class Scenes
     /// <summary>A gunner whose attack clip fires one bullet from its muzzle (Enemy04's code).</summary>
     public static Enemy02 Enemy02Prefab()
     {
-        return EnemyPrefab<Enemy02>("Enemy02", new Vector2(1f, 2f), e => Gunner(e, new Vector3(0.75f, 1.25f)));
+        return EnemyPrefab<Enemy02>("Enemy02", new Vector2(1f, 2f), e => Gunner(e, new Vector3(0.75f, 0.75f)));
     }
 
     /// <summary>A ceiling turret whose attack clip fires three bullets downwards.</summary>

@@ -74,7 +74,7 @@ public class EnemyTests : GameTest
     }
 
     [Fact]
-    public void Enemy02FacingLeftFiresLeftFromItsClipAndDies()
+    public void Enemy02FacingLeftFiresLeftFromItsClipHitsTheStandingPlayerAndDies()
     {
         Enemy02 enemy = Place(Scenes.Enemy02Prefab(), new Vector2(8f, 1f), -1f);
         Run(0.2f);
@@ -82,6 +82,8 @@ public class EnemyTests : GameTest
         Assert.Empty(Bullets());
         Run(0.25f);
         Assert.InRange(Bullets().Single().transform.position.x, 4f, 5f);
+        Run(0.5f);
+        Assert.Equal(Player.maxHealthCount - 1, Player.healthCount);
         Kill(enemy, 100, "100");
     }
 
