@@ -192,6 +192,7 @@ public static partial class Scenes
         animator.AddClip("Attack1", Clip(1f, ("Attack1", 0.25f), ("FinishAttack1", 1f)));
         animator.AddClip("Attack2", Clip(0.75f, ("Attack2", 0.25f), ("FinishAttack2", 0.75f)));
         animator.AddClip("Attack3", Clip(2f, ("Attack3", 0.25f), ("Attack3Shot", 0.5f), ("FinishAttack3", 2f)));
+        boss.enemyBulletPrefab2 = EnemyBulletPrefab("Enemy Bullet 2");
         Row("Spikes", 6).ForEach(spike => spike.AddComponent<Animator>());
         Row("Columns", 3);
         Row("Column FX", 6);
@@ -214,7 +215,8 @@ public static partial class Scenes
     /// <summary>
     /// Boss 07 at the right of Level_07_04, low enough that the player's fire reaches its head (the
     /// first phase's hit part) with the laser it sweeps across the floor, and its eye (the second
-    /// phase's hit part), whose clips open it to shoot and close it.
+    /// phase's hit part), whose clips open it to shoot its diving Boss07Bullets and close it; the
+    /// level's two worm spawners and its item spawner wait for its second phase.
     /// </summary>
     public static Boss07 Boss07()
     {
@@ -236,7 +238,48 @@ public static partial class Scenes
         boss.bossLaser.transform.eulerAngles = new Vector3(0f, 0f, 45f);
         boss.bossLaserTarget = Part("Laser Target", boss.bossLaser).transform;
         boss.bossLaserTarget.localPosition = Vector2.down * 20f;
+        boss.enemyBulletPrefab = EnemyBulletPrefab<Boss07Bullet>("Boss07 Bullet");
+        boss.gameObjectSpawnerLeft = Boss07Spawner(-13f, true);
+        boss.gameObjectSpawnerRight = Boss07Spawner(13f, false);
+        boss.itemsSpawner = ItemsSpawner();
         return Wake(boss);
+    }
+
+    /// <summary>A worm spawner as the host's prefab builds one, on the floor at x, disabled until Boss 07's phase two enables it.</summary>
+    static GameObjectSpawner Boss07Spawner(float x, bool invertMoveSpeed)
+    {
+        GameObjectSpawner spawner = Object.Instantiate(GameObjectSpawnerPrefab(), new Vector2(x, 1f), Quaternion.identity);
+        spawner.enabled = false;
+        spawner.invertMoveSpeedForEnemy = invertMoveSpeed;
+        return spawner;
+    }
+
+    /// <summary>
+    /// Level_07_04's item spawner: crates that fall from its top corners, each holding a pickup and
+    /// going once the pickup has been taken.
+    /// </summary>
+    static GameObjectSpawner2 ItemsSpawner()
+    {
+        GameObject crate = Root("Crate");
+        crate.AddComponent<SpriteRenderer>();
+        crate.AddComponent<BoxCollider2D>();
+        RigidbodyContainer container = crate.AddComponent<RigidbodyContainer>();
+        container.boxColliderSize = new Vector2(1f, 1f);
+        container.GetComponent<Controller2D>().collisionMask = EnemyGround;
+        crate.MakePrefab();
+        GameObject go = Root("Items Spawner");
+        GameObjectSpawner2 spawner = go.AddComponent<GameObjectSpawner2>();
+        spawner.rigidbodyContainerPrefab = container;
+        foreach ((global::Collectable.CollectableType type, SpawnObjectSettings.SpawnPosition corner, float time) in new[] {
+            (global::Collectable.CollectableType.HealthBox, SpawnObjectSettings.SpawnPosition.TopLeft, 1f),
+            (global::Collectable.CollectableType.Grenade, SpawnObjectSettings.SpawnPosition.TopRight, 3f),
+            (global::Collectable.CollectableType.HealthBox, SpawnObjectSettings.SpawnPosition.TopRight, 6f) })
+        {
+            GameObject pickup = Collectable(type, Vector2.zero).gameObject.MakePrefab();
+            spawner.spawnObjectSettingsPhase1.Add(new SpawnObjectSettings { timeToSpawn = time, objectToSpawn = pickup, spawnPosition = corner });
+        }
+        go.SetActive(true);
+        return spawner;
     }
 
     static T Boss07Part<T>(Boss07 boss, string name, BossCanTakeDamage.Boss kind, out SpriteRenderer renderer, out PolygonCollider2D collider, out Animator animator) where T : MonoBehaviour
@@ -361,7 +404,7 @@ public static partial class Scenes
             if (field.GetValue(boss) is AudioSource source && !source.clip) source.clip = new AudioClip { name = field.Name, length = 1f };
             if (!field.Name.EndsWith("Prefab") || field.GetValue(boss) is Object value && value) continue;
             if (field.FieldType == typeof(GameObject)) field.SetValue(boss, Effect(field.Name));
-            else if (field.FieldType == typeof(EnemyBullet)) field.SetValue(boss, BlankPrefab<EnemyBullet>(field.Name));
+            else if (field.FieldType == typeof(EnemyBullet)) field.SetValue(boss, EnemyBulletPrefab(field.Name));
             else if (field.FieldType == typeof(ExplosionMaker)) field.SetValue(boss, BlankPrefab<ExplosionMaker>(field.Name));
         }
         return boss;

@@ -302,15 +302,20 @@ public static partial class Scenes
         e.gameObject.AddComponent<UpdatePolygonCollider2DSpriteShape>();
     }
 
-    /// <summary>An enemy bullet that hits the ground and the player, with a blank impact.</summary>
     static EnemyBullet EnemyBulletPrefab(string name)
+    {
+        return EnemyBulletPrefab<EnemyBullet>(name);
+    }
+
+    /// <summary>An enemy bullet (of the script T) that hits the ground and the player, with a blank impact.</summary>
+    static T EnemyBulletPrefab<T>(string name) where T : EnemyBullet
     {
         GameObject go = Root(name);
         go.AddComponent<SpriteRenderer>();
         BoxCollider2D box = go.AddComponent<BoxCollider2D>();
         box.size = new Vector2(0.25f, 0.25f);
         box.isTrigger = true;
-        EnemyBullet bullet = go.AddComponent<EnemyBullet>();
+        T bullet = go.AddComponent<T>();
         bullet.mainCollisionMask = EnemyTargets;
         bullet.bulletImpactPrefab = Effect("Bullet Impact");
         go.MakePrefab();

@@ -37,7 +37,7 @@ public static partial class Scenes
         CameraFollow follow = camera.AddComponent<CameraFollow>();
         follow.minPosition = new Vector2(-15f, ground - 2f);
         follow.maxPosition = new Vector2(65f, 14f);
-        BoxCollider2D activator = Child("Activator", camera).AddComponent<BoxCollider2D>();
+        BoxCollider2D activator = Part("Activator", camera).AddComponent<BoxCollider2D>();
         activator.gameObject.tag = "Activator";
         activator.isTrigger = true;
         activator.size = new Vector2(30f, 18f);

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -45,8 +46,9 @@ public class BossTests : GameTest
     }
 
     /// <summary>
-    /// Turns the player towards the nearest T while it faces away, the arrow held for a frame, as a
-    /// player turns to shoot; true, so that it runs within a Play condition.
+    /// Turns the player towards the nearest T while it faces away, and walks towards it while it is
+    /// over 10 m away, the arrow held for a frame, as a player turns to shoot and keeps in range;
+    /// true, so that it runs within a Play condition.
     /// </summary>
     static bool Face<T>() where T : Component
     {
@@ -57,7 +59,14 @@ public class BossTests : GameTest
         if (!player) return true;
         float x = player.transform.position.x;
         T target = UnityEngine.Object.FindObjectsOfType<T>().OrderBy(t => Mathf.Abs(t.transform.position.x - x)).FirstOrDefault();
-        if (target && target.transform.position.x < x != player.flipX) Input.PressKey(player.flipX ? right : left);
+        if (target && (target.transform.position.x < x != player.flipX || Mathf.Abs(target.transform.position.x - x) > 10f)) Input.PressKey(target.transform.position.x < x ? left : right);
+        return true;
+    }
+
+    /// <summary>Adds the enemy bullets now alive to those seen; true, so that it runs within a Play condition.</summary>
+    static bool Seen(HashSet<EnemyBullet> seen)
+    {
+        seen.UnionWith(UnityEngine.Object.FindObjectsOfType<EnemyBullet>());
         return true;
     }
 
@@ -112,14 +121,17 @@ public class BossTests : GameTest
     }
 
     [Fact]
-    public void Boss02DrivesInFiresNineShotsChargesUnhurtAndDrivesOffToEndTheLevel()
+    public void Boss02DrivesInFiresNineShotsThatHitThePlayerChargesUnhurtAndDrivesOffToEndTheLevel()
     {
         Level02.currentLevel = 4;
         Fight<Level02>(Globals.SceneName.Level_02);
         Run(2.1f);
         Boss02 boss = UnityEngine.Object.FindObjectOfType<Boss02>();
-        Play(() => Face<Boss02>() && boss.runningOver);
-        Assert.Equal(9, Count<EnemyBullet>());
+        HashSet<EnemyBullet> shots = new HashSet<EnemyBullet>(ReferenceEqualityComparer.Instance);
+        Until(() => Seen(shots) && Player.healthCount < Player.maxHealthCount);
+        Assert.False(boss.runningOver);
+        Play(() => Face<Boss02>() && Seen(shots) && boss.runningOver);
+        Assert.Equal(9, shots.Count);
         Assert.False(boss.canTakeDamage);
         Assert.InRange(BossBar(), 0.05f, 0.95f);
         Play(() => Face<Boss02>() && !boss);
@@ -222,6 +234,7 @@ public class BossTests : GameTest
         Assert.InRange(BossBar(), 0.1f, 0.9f);
         Play(() => boss.phase == Boss06.Phase.Two);
         Until(() => boss.state == Boss06.State.Attack3);
+        Until(() => UnityEngine.Object.FindObjectsOfType<EnemyBullet>().Any(bullet => bullet.transform.position.y > boss.transform.position.y + 3.5f), 1f);
         Assert.Equal(1f, BossBar(), 2);
         Assert.Contains(GameObject.Find("Columns").GetComponentsInChildren<Transform>(), column => column.localPosition.y < 0f);
         Play(() => !boss);
@@ -241,9 +254,44 @@ public class BossTests : GameTest
         Assert.Equal(1f, BossBar(), 2);
         Play(() => Count<EnemyBullet>() > 0);
         Assert.True(boss.eyeOpened);
-        Play(() => boss.statePhaseTwo == Boss07.StatePhaseTwo.Die);
+        Enemy01[] worms = null;
+        Play(() => (worms = UnityEngine.Object.FindObjectsOfType<Enemy01>()).Any(worm => worm.transform.position.x < -10f && worm.moveSpeed > 0f)
+            && worms.Any(worm => worm.transform.position.x > 10f && worm.moveSpeed < 0f));
+        Play(() => Count<RigidbodyContainer>() > 0 && UnityEngine.Object.FindObjectOfType<RigidbodyContainer>().transform.position.y < 1f);
+        RigidbodyContainer crate = UnityEngine.Object.FindObjectOfType<RigidbodyContainer>();
+        Collectable pickup = crate.GetComponentInChildren<Collectable>();
+        Assert.Equal(Collectable.CollectableType.HealthBox, pickup.collectableType);
+        Input.PressKey(Globals.keyboardInput.keyArrowRight);
+        Until(() => !pickup, 3f);
+        Input.ReleaseKey(Globals.keyboardInput.keyArrowRight);
+        Run(0.1f);
+        Assert.False(crate);
+        Play(() => boss.statePhaseTwo == Boss07.StatePhaseTwo.Die || (worms = UnityEngine.Object.FindObjectsOfType<Enemy01>()) == null);
+        Assert.NotEmpty(worms);
+        Assert.All(worms, worm => Assert.False(worm));
         Until(() => GameController.levelCompleted, 6f);
         AssertFightEnds(1000);
+    }
+
+    [Fact]
+    public void ABoss07BulletRisesHoversHalfASecondThenDivesAtWhereThePlayerStoodAndHitsHim()
+    {
+        Boss07 boss = Fight<Boss07>(Globals.SceneName.Level_07_04);
+        EnemyBullet bullet = UnityEngine.Object.Instantiate(boss.enemyBulletPrefab, new Vector3(-4f, 2f), Quaternion.identity);
+        bullet.SetBulletDirection(Vector2.up);
+        Vector2 top = bullet.transform.position;
+        Until(() => bullet.transform.position.y < top.y || (top = bullet.transform.position) == default, 3f);
+        Assert.InRange(top.y, 9f, 11f);
+        Run(0.45f);
+        Assert.InRange(top.y - bullet.transform.position.y, 0f, 0.05f);
+        Vector2 stood = Player.instance.transform.position;
+        Until(() => Vector2.Distance(bullet.transform.position, top) > 1f, 0.2f);
+        Vector2 from = bullet.transform.position;
+        Engine.Step(FrameTime);
+        Assert.Equal(20f * FrameTime, Vector2.Distance(from, bullet.transform.position), 3);
+        Assert.InRange(Vector2.Angle(stood - top, (Vector2)bullet.transform.position - from), 0f, 0.1f);
+        Until(() => !bullet, 1f);
+        Assert.Equal(Player.maxHealthCount - 1, Player.healthCount);
     }
 
     [Fact]
