@@ -242,7 +242,7 @@ public class BossTests : GameTest
     }
 
     [Fact]
-    public void Boss07SweepsItsLaserThenInPhaseTwoOpensItsEyeToShootAndExplodesToEndTheLevel()
+    public void Boss07SweepsItsLaserThenInPhaseTwoOpensItsEyeToShootBringsWormsAndCratesAndExplodesKillingTheWorms()
     {
         Boss07 boss = Fight<Boss07>(Globals.SceneName.Level_07_04);
         Until(() => boss.statePhaseOne == Boss07.StatePhaseOne.Attack);
@@ -266,6 +266,7 @@ public class BossTests : GameTest
         Input.ReleaseKey(Globals.keyboardInput.keyArrowRight);
         Run(0.1f);
         Assert.False(crate);
+        // The worms alive on the frame before its death are gone with it.
         Play(() => boss.statePhaseTwo == Boss07.StatePhaseTwo.Die || (worms = UnityEngine.Object.FindObjectsOfType<Enemy01>()) == null);
         Assert.NotEmpty(worms);
         Assert.All(worms, worm => Assert.False(worm));
