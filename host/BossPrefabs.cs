@@ -215,8 +215,9 @@ public static partial class Scenes
     /// <summary>
     /// Boss 07 at the right of Level_07_04, low enough that the player's fire reaches its head (the
     /// first phase's hit part) with the laser it sweeps across the floor, and its eye (the second
-    /// phase's hit part), whose clips open it to shoot its diving Boss07Bullets and close it; the
-    /// level's two worm spawners and its item spawner wait for its second phase.
+    /// phase's hit part), whose clips open it to shoot its diving Boss07Bullets (their trail idle
+    /// until the dive) and close it; the level's two worm spawners and its item spawner wait for its
+    /// second phase.
     /// </summary>
     public static Boss07 Boss07()
     {
@@ -238,7 +239,10 @@ public static partial class Scenes
         boss.bossLaser.transform.eulerAngles = new Vector3(0f, 0f, 45f);
         boss.bossLaserTarget = Part("Laser Target", boss.bossLaser).transform;
         boss.bossLaserTarget.localPosition = Vector2.down * 20f;
-        boss.enemyBulletPrefab = EnemyBulletPrefab<Boss07Bullet>("Boss07 Bullet");
+        Boss07Bullet bullet = EnemyBulletPrefab<Boss07Bullet>("Boss07 Bullet");
+        bullet.spriteTrail = bullet.gameObject.AddComponent<SpriteTrailStandAlone>();
+        bullet.spriteTrail.active = false;
+        boss.enemyBulletPrefab = bullet;
         boss.gameObjectSpawnerLeft = Boss07Spawner(-13f, true);
         boss.gameObjectSpawnerRight = Boss07Spawner(13f, false);
         boss.itemsSpawner = ItemsSpawner();

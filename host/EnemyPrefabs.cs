@@ -1,5 +1,5 @@
 // The host's enemy prefabs, as the engine keeps them among the game's assets: each kind with its
-// colliders, its hit relay, and blank placeholder bullets, effects and explosions.
+// colliders, its hit relay, and blank placeholder bullets, effects and explosions (16 and 48 px).
 using System;
 using System.Reflection;
 using UnityEngine;
@@ -218,11 +218,12 @@ public static partial class Scenes
         return rain;
     }
 
-    /// <summary>What UserInterface.ShowPointIndicator shows: a text that it fills with the points.</summary>
-    public static GameObject PointIndicatorPrefab()
+    /// <summary>What UserInterface.ShowPointIndicator shows: a text that it fills with the points, rising 1.5 m.</summary>
+    static GameObject PointIndicatorPrefab()
     {
         GameObject go = Root("Point Indicator");
         Text("Points", go, "");
+        go.AddComponent<LerpAndDestroy>();
         return go.MakePrefab();
     }
 
@@ -244,7 +245,9 @@ public static partial class Scenes
         enemy.spriteRenderer = sprite;
         enemy.localAnimator = go.AddComponent<Animator>();
         enemy.flashMaterial = new Material("Flash");
-        enemy.explosionPrefab1 = enemy.explosionPrefab2 = EnemyExplosion();
+        enemy.explosionPrefab1 = Explosion<Explosion16px>();
+        enemy.explosionPrefab2 = Explosion<Explosion48px>();
+        enemy.deathMaterial = new Material("Death");
         enemy.explosionFragmentPrefab = EnemyFragment();
         if (go.GetComponent<Controller2D>()) go.GetComponent<Controller2D>().collisionMask = EnemyGround;
         EnemyPart<EnemySendMessageHitParent>("Hit Box", go, size).gameObject.tag = "Enemy";
@@ -322,12 +325,13 @@ public static partial class Scenes
         return bullet;
     }
 
-    static GameObject EnemyExplosion()
+    /// <summary>An explosion of the kind T (16 or 48 px), with its blank sound.</summary>
+    static GameObject Explosion<T>() where T : PlayAudioSource
     {
-        GameObject go = Root("Explosion");
+        GameObject go = Root(typeof(T).Name);
         go.AddComponent<SpriteRenderer>();
         go.AddComponent<AudioSource>().clip = new AudioClip { name = "Explosion", length = 1f };
-        go.AddComponent<Explosion16px>();
+        go.AddComponent<T>();
         return go.MakePrefab();
     }
 

@@ -117,12 +117,13 @@ public static partial class Scenes
     {
         UnstablePlatform02 platform = Solid<UnstablePlatform02>("Unstable Platform 02", new Vector2(3f, 1f), true);
         platform.passengerMask = 1 << PlayerLayer;
+        platform.waterSplashPrefab = Effect("Water Splash");
         Placeholders(platform);
         platform.gameObject.MakePrefab();
         return platform;
     }
 
-    /// <summary>A door 1 by 6 standing on its position, with a flash and a damaged sprite.</summary>
+    /// <summary>A door 1 by 6 standing on its position, with a flash, a damaged sprite and the enemies' explosions.</summary>
     public static DestructibleDoor DoorPrefab()
     {
         DestructibleDoor door = Solid<DestructibleDoor>("Door - Bio-07", new Vector2(1f, 6f), false);
@@ -130,6 +131,8 @@ public static partial class Scenes
         door.gameObject.AddComponent<SpriteRenderer>().material = new Material("Default");
         door.flashMaterial = new Material("Flash");
         door.sprite = new Sprite { name = "Door Damaged" };
+        door.explosionPrefab1 = Explosion<Explosion16px>();
+        door.explosionPrefab2 = Explosion<Explosion48px>();
         door.gameObject.MakePrefab();
         return door;
     }

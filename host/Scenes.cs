@@ -8,6 +8,9 @@ using UnityEngine.SceneManagement;
 
 public static partial class Scenes
 {
+    /// <summary>The host's setting for the FPS indicator, off by default: the scenes loaded after it is set show it or not.</summary>
+    public static bool showFpsIndicator;
+
     /// <summary>Builds the cross-scene services and loads the first scene.</summary>
     public static void Start()
     {
@@ -52,8 +55,9 @@ public static partial class Scenes
     }
 
     /// <summary>
-    /// The main camera, the UserInterface with its prefabs and the fade-in, which each scene holds:
-    /// what the interface parents to the camera (a fade) goes with the scene.
+    /// The main camera, the UserInterface with its prefabs and the host's FPS setting, and the
+    /// fade-in, which each scene holds: what the interface parents to the camera (a fade) goes with
+    /// the scene.
     /// </summary>
     public static void BuildSceneBasics()
     {
@@ -67,6 +71,9 @@ public static partial class Scenes
         ui.fadeOutPrefab = FadeOutPrefab();
         ui.notificationPrefab = NotificationPrefab();
         ui.stageLevelIndicatorPrefab = StageLevelIndicatorPrefab();
+        ui.pointIndicatorPrefab = PointIndicatorPrefab();
+        ui.fpsIndicatorPrefab = FpsIndicatorPrefab();
+        ui.showFpsIndicator = showFpsIndicator;
         go.SetActive(true);
 
         GameObject fadeIn = Root("FadeIn");
@@ -139,12 +146,31 @@ public static partial class Scenes
         return indicator;
     }
 
-    /// <summary>The prologue: the caption, then the two speakers' dialog boxes and the prompts.</summary>
+    /// <summary>The frames-per-second text with one shadow, which UserInterface puts at the camera's corner.</summary>
+    static FpsIndicator FpsIndicatorPrefab()
+    {
+        GameObject go = Root("FpsIndicator");
+        FpsIndicator indicator = go.AddComponent<FpsIndicator>();
+        indicator.textFpsIndicator = Text("Fps", go, "");
+        indicator.textShadows.Add(Text("Fps Shadow", go, ""));
+        go.MakePrefab();
+        return indicator;
+    }
+
+    /// <summary>
+    /// The prologue: the alien ship, whose entry clip removes it at 4 s while the explosions go off
+    /// over it from 2 s, the caption, then the two speakers' dialog boxes and the prompts.
+    /// </summary>
     public static CutscenePrologueController FillPrologue()
     {
         GameObject go = Root("Cutscene");
         CutscenePrologueController cutscene = go.AddComponent<CutscenePrologueController>();
         cutscene.backgroundHolder = Child("Background", go);
+        cutscene.alienShip = Child("Alien Ship", cutscene.backgroundHolder);
+        cutscene.alienShip.AddComponent<SpriteRenderer>();
+        cutscene.alienShip.AddComponent<DestroyAnimation>();
+        cutscene.alienShip.AddComponent<Animator>().entryClip = Clip(4f, ("Destroy", 4f));
+        cutscene.explosionPrefab = Explosion<Explosion16px>().GetComponent<Explosion16px>();
         cutscene.textNewYork1985 = Text("Caption", go, "NEW YORK, 1985").gameObject;
         cutscene.fadeOutPrefab = UserInterface.instance.fadeOutPrefab;
         // The scene file's own dialog lines can't be had: two placeholder lines stand in for them.
@@ -159,6 +185,7 @@ public static partial class Scenes
         cutscene.controllerInstructionNext.gameObject.SetActive(false);
         cutscene.controllerInstructionSkip = Text("Skip Prompt", go, "SKIP").transform;
         cutscene.controllerInstructionSkip.gameObject.SetActive(false);
+        cutscene.audioSourceTextBlip = Sfx(go, "Text Blip");
         go.SetActive(true);
         return cutscene;
     }

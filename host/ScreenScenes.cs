@@ -151,14 +151,24 @@ public static partial class Scenes
     }
 
     /// <summary>
-    /// The epilogue: the characters walk in, the three speakers' dialog boxes, the credits titles
-    /// that scroll up, the logo and the prompts.
+    /// The epilogue: the characters walk in over two background layers that scroll left and loop,
+    /// the three speakers' dialog boxes, the credits titles that scroll up, the logo and the prompts.
     /// </summary>
     static void FillEpilogue()
     {
         GameObject go = Root("Epilogue");
         CutsceneEpilogueController cutscene = go.AddComponent<CutsceneEpilogueController>();
         cutscene.chars = Child("Characters", go).transform;
+        ScrollerLayered scroller = Child("Background", go).AddComponent<ScrollerLayered>();
+        scroller.scrollDirection = ScrollerLayered.ScrollDirection.Left;
+        scroller.scrollSpeed = 2f;
+        for (int i = 1; i <= 2; i++)
+        {
+            Transform layer = Child("Layer " + i, scroller.gameObject).transform;
+            layer.gameObject.AddComponent<SpriteRenderer>();
+            scroller.scrollerLayers.Add(new ScrollerLayer { transform = layer, limitPosition = -32f, jumpToPosition = 32f, speedMultiplier = i });
+        }
+        cutscene.scrollerLayered = scroller;
         // The scene file's own dialog lines can't be had: three placeholder lines stand in for them.
         cutscene.dialogMessages = new List<DialogMessage>
         {

@@ -85,6 +85,12 @@ namespace UnityEngine
             states.Add(new State { name = name, clip = clip, integerName = integerName, integerValue = integerValue });
         }
 
+        /// <summary>Host-facing: the clip of the controller's default state, played once from the object's start.</summary>
+        public AnimationClip entryClip
+        {
+            set { AddClip("Entry", value); Begin("Entry", false); }
+        }
+
         // A trigger or state plays its clip once, a bool loops it; the clip that is already playing goes on.
         private void Begin(string name, bool loop)
         {

@@ -275,7 +275,7 @@ public class BossTests : GameTest
     }
 
     [Fact]
-    public void ABoss07BulletRisesHoversHalfASecondThenDivesAtWhereThePlayerStoodAndHitsHim()
+    public void ABoss07BulletRisesHoversHalfASecondThenDivesAtWhereThePlayerStoodLeavingFadingCopiesAndHitsHim()
     {
         Boss07 boss = Fight<Boss07>(Globals.SceneName.Level_07_04);
         EnemyBullet bullet = UnityEngine.Object.Instantiate(boss.enemyBulletPrefab, new Vector3(-4f, 2f), Quaternion.identity);
@@ -285,14 +285,18 @@ public class BossTests : GameTest
         Assert.InRange(top.y, 9f, 11f);
         Run(0.45f);
         Assert.InRange(top.y - bullet.transform.position.y, 0f, 0.05f);
+        Assert.Equal(0, Count<FadeOutAndDestroy>());
         Vector2 stood = Player.instance.transform.position;
         Until(() => Vector2.Distance(bullet.transform.position, top) > 1f, 0.2f);
         Vector2 from = bullet.transform.position;
         Engine.Step(FrameTime);
         Assert.Equal(20f * FrameTime, Vector2.Distance(from, bullet.transform.position), 3);
         Assert.InRange(Vector2.Angle(stood - top, (Vector2)bullet.transform.position - from), 0f, 0.1f);
+        Assert.InRange(UnityEngine.Object.FindObjectOfType<FadeOutAndDestroy>().GetComponent<SpriteRenderer>().color.a, 0.5f, 0.95f);
         Until(() => !bullet, 1f);
         Assert.Equal(Player.maxHealthCount - 1, Player.healthCount);
+        Run(0.6f);
+        Assert.Equal(0, Count<FadeOutAndDestroy>());
     }
 
     [Fact]

@@ -14,7 +14,6 @@ public class EnemyTests : GameTest
     static T Place<T>(T prefab, Vector2 position, float facing = 1f) where T : Component
     {
         Open(Globals.SceneName.Level_01_01);
-        UserInterface.instance.pointIndicatorPrefab = Scenes.PointIndicatorPrefab();
         GameController.score = 0;
         GameController.levelCompleted = false;
         Enemy.enemyCount = 0;
@@ -32,19 +31,21 @@ public class EnemyTests : GameTest
         Engine.Step(FrameTime);
     }
 
+    /// <summary>Kills the enemy by hits, and it dies as AssertDied checks, with the small explosion too.</summary>
     static void Kill(Enemy enemy, int score, params string[] points)
     {
         Kill(enemy);
         AssertDied(enemy, score, points);
+        Assert.NotEmpty(Object.FindObjectsOfType<Explosion16px>());
     }
 
-    /// <summary>The enemy is gone, the player has the score, the point indicators and an explosion show.</summary>
+    /// <summary>The enemy is gone, the player has the score, the point indicators and the big explosion show.</summary>
     static void AssertDied(Enemy enemy, int score, params string[] points)
     {
         Assert.False(enemy);
         Assert.Equal(score, GameController.score);
         Assert.Equal(points, Points());
-        Assert.NotEmpty(Object.FindObjectsOfType<Explosion16px>());
+        Assert.NotEmpty(Object.FindObjectsOfType<Explosion48px>());
     }
 
     static string[] Points()
@@ -71,6 +72,29 @@ public class EnemyTests : GameTest
         Assert.InRange(enemy.transform.position.x, -13f, -12f);
         Assert.Equal(1f, enemy.transform.localScale.x);
         Kill(enemy, 100, "100");
+    }
+
+    [Fact]
+    public void AnEnemyShotDeadShowsItsPointsWhereItDiedAndTheyRiseThenGo()
+    {
+        Enemy01 enemy = Place(Scenes.Enemy01Prefab(), new Vector2(8f, 1f));
+        KeyCode fire = Globals.keyboardInput.keyFire;
+        Vector3 at = enemy.transform.position;
+        for (int frame = 0; enemy && frame < 120; frame++)
+        {
+            at = enemy.transform.position;
+            if (frame % 9 == 0) Input.PressKey(fire); else Input.ReleaseKey(fire);
+            Engine.Step(FrameTime);
+        }
+        Input.ReleaseKey(fire);
+        TextMesh points = Object.FindObjectsOfType<TextMesh>().Single(t => t.name == "Points");
+        Assert.Equal("100", points.text);
+        Assert.InRange(Vector2.Distance(at + Vector3.down * 0.5f, points.transform.position), 0f, 0.1f);
+        float y = points.transform.position.y;
+        Run(0.5f);
+        Assert.InRange(points.transform.position.y - y, 1.2f, 1.5f);
+        Run(0.6f);
+        Assert.False(points);
     }
 
     [Fact]

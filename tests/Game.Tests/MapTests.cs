@@ -146,6 +146,7 @@ public class MapTests : GameTest
         Run(1f);
         Assert.InRange(platform.transform.position.y, 1.8f, 2.2f);
         Assert.Equal(1.5f, player.transform.position.y - platform.transform.position.y, 2);
+        Assert.NotNull(GameObject.Find("Water Splash(Clone)"));
 
         Run(5f);
         Assert.False(platform);
@@ -177,5 +178,6 @@ public class MapTests : GameTest
         Engine.Step(FrameTime);
         Assert.False(door);
         Assert.Equal(100, GameController.score);
+        Assert.Equal((4, 4), (Count<Explosion16px>(), Count<Explosion48px>()));
     }
 }

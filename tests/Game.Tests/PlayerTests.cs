@@ -226,7 +226,6 @@ public class PlayerTests : GameTest
     public void LaserOnTheLastLifeLeavesTheBodyThenGameOverThenTheTitle()
     {
         Player player = StartLevel(() => Player.lifeCount = 1);
-        if (!GameController.instance.gameOverPrefab) GameController.instance.gameOverPrefab = new GameObject("Game Over").MakePrefab();
         Scenes.Area("Kill All", new Vector2(0f, 1f), new Vector2(1f, 4f));
         Run(0.1f);
         Assert.False(player.isAlive);

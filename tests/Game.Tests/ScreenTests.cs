@@ -25,7 +25,7 @@ public class ScreenTests : GameTest
     {
         Load(Globals.SceneName.Scene_0001_Prologue);
         CutscenePrologueController cutscene = UnityEngine.Object.FindObjectOfType<CutscenePrologueController>();
-        Run(14f);
+        Run(18f);
         Assert.Equal(TextMeshController.ResolveTextSize(cutscene.dialogMessages[0].dialogText, 24), TextOf("General Text"));
         Assert.Contains("\n", TextOf("General Text"));
 
@@ -36,6 +36,41 @@ public class ScreenTests : GameTest
         Press(KeyCode.Return);
         Run(1f);
         Assert.Equal("Scene_0002_TitleScreen", SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
+    public void PrologueShipExplodesThenGoesThenTheCaptionShows()
+    {
+        Load(Globals.SceneName.Scene_0001_Prologue);
+        CutscenePrologueController cutscene = UnityEngine.Object.FindObjectOfType<CutscenePrologueController>();
+        GameObject ship = cutscene.alienShip;
+        Run(1.9f);
+        Assert.Equal(0, Count<Explosion16px>());
+        Run(1.9f);
+        Assert.True(ship);
+        Assert.InRange(Count<Explosion16px>(), 3, 10);
+        Run(0.3f);
+        Assert.False(ship);
+        int explosions = Count<Explosion16px>();
+        Run(1.7f);
+        Assert.False(cutscene.textNewYork1985.activeSelf);
+        Run(0.3f);
+        Assert.True(cutscene.textNewYork1985.activeSelf);
+        Assert.Equal(explosions, Count<Explosion16px>());
+    }
+
+    [Fact]
+    public void WithTheHostsSettingOnTheFpsTextUnderTheCameraReadsSixtyAtSixtyFramesASecondAndOffItIsNotMade()
+    {
+        Scenes.showFpsIndicator = true;
+        Load(Globals.SceneName.Scene_0002_TitleScreen);
+        Scenes.showFpsIndicator = false;
+        Run(3f);
+        FpsIndicator fps = Camera.main.GetComponentInChildren<FpsIndicator>();
+        Assert.Equal(("060", "060"), (fps.textFpsIndicator.text, fps.textShadows.Single().text));
+        SceneManager.LoadScene(Globals.SceneName.Scene_0005_Options.ToString());
+        Run(0.1f);
+        Assert.Equal(0, Count<FpsIndicator>());
     }
 
     [Fact]
@@ -197,6 +232,22 @@ public class ScreenTests : GameTest
         Assert.StartsWith("CREATED BY\n\nGAME DESIGN", TextOf("Credits Titles"));
         Run(30f);
         Assert.Equal("Scene_0002_TitleScreen", Scene);
+    }
+
+    [Fact]
+    public void EpilogueBackgroundScrollsLeftUntilTheCharactersArriveThenStays()
+    {
+        Load(Globals.SceneName.Scene_0010_Epilogue);
+        CutsceneEpilogueController cutscene = UnityEngine.Object.FindObjectOfType<CutsceneEpilogueController>();
+        Transform layer1 = cutscene.scrollerLayered.scrollerLayers[0].transform, layer2 = cutscene.scrollerLayered.scrollerLayers[1].transform;
+        Run(1f);
+        Assert.InRange(layer1.localPosition.x, -2.1f, -1.9f);
+        Assert.InRange(layer2.localPosition.x, -4.2f, -3.8f);
+        Run(8f);
+        Assert.Equal(Vector3.zero, cutscene.chars.position);
+        float x = layer1.localPosition.x;
+        Run(1f);
+        Assert.Equal(x, layer1.localPosition.x);
     }
 
     [Fact]
