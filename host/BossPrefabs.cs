@@ -21,13 +21,19 @@ public static partial class Scenes
         return Wake(boss);
     }
 
-    /// <summary>The Boss 02 prefab that Level02 brings in from the left; it drives to x -5 on y -7.5 and takes hits once there.</summary>
+    /// <summary>
+    /// The Boss 02 prefab that Level02 brings in from the left; it drives to x -5 on y -7.5 and takes
+    /// hits once there. Its box is on its own object, which the player's run-over check reads.
+    /// </summary>
     public static Boss02 Boss02Prefab()
     {
         Boss02 boss = BossRoot<Boss02>("Boss 02", new Vector2(-30f, -7.5f));
         boss.canTakeDamage = false;
         boss.jumpingWheelPrefab = FallingPrefab("Jumping Wheel");
-        HitRelay(Part("Boss Hit Box", boss.gameObject), BossCanTakeDamage.Boss.Boss02, boss, new Vector2(6f, 4f));
+        BoxCollider2D box = boss.gameObject.AddComponent<BoxCollider2D>();
+        box.isTrigger = true;
+        box.size = new Vector2(6f, 4f);
+        CanTakeDamage(boss.gameObject, BossCanTakeDamage.Boss.Boss02, boss);
         Fill(boss).gameObject.MakePrefab();
         return boss;
     }

@@ -24,7 +24,7 @@ public static partial class Scenes
     /// The level's own objects: the camera's follow within the level's bounds and its Activator
     /// box, the HUD, the ground (a floor from x -15 to 65 with its top at y 0, walls at both ends;
     /// Level_02's lies 8 lower, on the row its bikes and Boss 02 ride), the GameController with the
-    /// scene's next scene, music and prefabs, a boss level's boss, and the level exit 4 metres right
+    /// scene's next scene, music and prefabs (Level_02's player on the bike), a boss level's boss, and the level exit 4 metres right
     /// of the spawn; the how-to-play scene also holds an info sign.
     /// </summary>
     public static GameController FillLevel()
@@ -59,9 +59,11 @@ public static partial class Scenes
         GameObject go = Root("GameController");
         GameController controller = go.AddComponent<GameController>();
         controller.spawnPlayer = true;
-        controller.playerChar01Prefab = PlayerPrefab(1);
-        controller.playerChar02Prefab = PlayerPrefab(2);
-        controller.playerChar03Prefab = PlayerPrefab(3);
+        // Level_02's player rides the bike.
+        bool onBike = scene == Globals.SceneName.Level_02;
+        controller.playerChar01Prefab = PlayerPrefab(1, onBike);
+        controller.playerChar02Prefab = PlayerPrefab(2, onBike);
+        controller.playerChar03Prefab = PlayerPrefab(3, onBike);
         controller.playerSpawnPosition = new Vector2(0f, ground + 1f);
         controller.sceneToLoad = NextScene(scene);
         // The stage's track; a boss level's is the boss fight.

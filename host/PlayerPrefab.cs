@@ -5,17 +5,20 @@ using UnityEngine;
 
 public static partial class Scenes
 {
-    static readonly Player[] players = new Player[4];
+    static readonly Player[] players = new Player[4], bikePlayers = new Player[4];
 
     /// <summary>
     /// The player as the character's prefab holds it (built once): Player with its Controller2D on
     /// the ground layers, a box of 1 by 2, PlayerRenderer with its animator and sprite, PlayerSfx,
-    /// the weapon hitbox, the companion's follow point and every prefab the player spawns.
+    /// the weapon hitbox, the companion's follow point and every prefab the player spawns. The
+    /// character's bike prefab (also built once) is the same player on the bike, with the wheels'
+    /// sprite on a child of its own.
     /// </summary>
-    public static Player PlayerPrefab(int character)
+    public static Player PlayerPrefab(int character, bool onBike = false)
     {
-        if (players[character]) return players[character];
-        GameObject go = Root("Player " + character);
+        Player[] built = onBike ? bikePlayers : players;
+        if (built[character]) return built[character];
+        GameObject go = Root("Player " + character + (onBike ? " Bike" : ""));
         go.tag = "Player";
         go.layer = PlayerLayer;
         go.AddComponent<BoxCollider2D>().size = new Vector2(1f, 2f);
@@ -23,7 +26,9 @@ public static partial class Scenes
         player.GetComponent<Controller2D>().collisionMask = (1 << GroundLayer) | (1 << ThroughLayer);
         go.AddComponent<Animator>();
         go.AddComponent<SpriteRenderer>();
-        go.AddComponent<PlayerRenderer>();
+        PlayerRenderer playerRenderer = go.AddComponent<PlayerRenderer>();
+        player.onBike = onBike;
+        if (onBike) playerRenderer.bikeWheelsRenderer = Child("Bike Wheels", go).AddComponent<SpriteRenderer>();
         Placeholders(Child("Sfx", go).AddComponent<PlayerSfx>());
 
         player.playerBullet01Prefab = BulletPrefab("Player Bullet 01");
@@ -59,7 +64,7 @@ public static partial class Scenes
         player.playerGunPrefab.velocity = new Vector2(5f, 10f);
         Placeholders(player);
         go.MakePrefab();
-        return players[character] = player;
+        return built[character] = player;
     }
 
     /// <summary>A bullet of the player's or a companion's: it hits the ground and enemy layers.</summary>

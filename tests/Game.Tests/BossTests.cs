@@ -121,7 +121,7 @@ public class BossTests : GameTest
     }
 
     [Fact]
-    public void Boss02DrivesInFiresNineShotsThatHitThePlayerChargesUnhurtAndDrivesOffToEndTheLevel()
+    public void Boss02DrivesInFiresNineShotsThatHitThePlayerChargesUnhurtRunningOverTheBikeForTwoHealthAndDrivesOffToEndTheLevel()
     {
         Level02.currentLevel = 4;
         Fight<Level02>(Globals.SceneName.Level_02);
@@ -133,6 +133,17 @@ public class BossTests : GameTest
         Play(() => Face<Boss02>() && Seen(shots) && boss.runningOver);
         Assert.Equal(9, shots.Count);
         Assert.False(boss.canTakeDamage);
+        int health = Player.healthCount;
+        float speed = 0f;
+        Play(() =>
+        {
+            Face<Boss02>();
+            if (Player.healthCount < health) return true;
+            speed = boss.currentXVelocity;
+            return false;
+        }, 5f);
+        Assert.Equal(health - 2, Player.healthCount);
+        Assert.Equal(2f * speed, Player.instance.velocity.x, 3);
         Assert.InRange(BossBar(), 0.05f, 0.95f);
         Play(() => Face<Boss02>() && !boss);
         AssertFightEnds(1000);

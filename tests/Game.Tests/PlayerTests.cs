@@ -204,6 +204,18 @@ public class PlayerTests : GameTest
     }
 
     [Fact]
+    public void OnLevel02sBikeThePlayerKilledByAHitExplodesAndHisObjectIsGone()
+    {
+        Player player = StartLevel(() => Level02.currentLevel = 1, Globals.SceneName.Level_02);
+        Player.healthCount = 1;
+        Scenes.EnemyBullet(player.transform.position + new Vector3(2f, 0f, 0f), Vector2.left);
+        Run(0.3f);
+        Assert.False(player);
+        Assert.NotNull(GameObject.Find("Explosion Maker(Clone)"));
+        Assert.NotNull(GameObject.Find("Player Death(Clone)"));
+    }
+
+    [Fact]
     public void FallBelowTheLevelCostsALifeAndTheLevelStartsAgainWithoutTheGear()
     {
         Player player = StartLevel(() => Player.grenadeAmount = 3);
