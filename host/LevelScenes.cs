@@ -24,8 +24,8 @@ public static partial class Scenes
     /// The level's own objects: the camera's follow within the level's bounds and its Activator
     /// box, the HUD, the ground (a floor from x -15 to 65 with its top at y 0, walls at both ends;
     /// Level_02's lies 8 lower, on the row its bikes and Boss 02 ride), the GameController with the
-    /// scene's next scene, music and prefabs (Level_02's player on the bike), a boss level's boss, and the level exit 4 metres right
-    /// of the spawn; the how-to-play scene also holds an info sign.
+    /// scene's next scene, music and prefabs (Level_02's player on the bike), a boss level's boss,
+    /// and the level exit 4 metres right of the spawn; the how-to-play scene also holds an info sign.
     /// </summary>
     public static GameController FillLevel()
     {
