@@ -181,13 +181,19 @@ public static partial class Scenes
         };
         cutscene.generalDialog = Speaker(go, "General", out cutscene.generalText, out cutscene.generalNextIndicator);
         cutscene.soldierDialog = Speaker(go, "Soldier", out cutscene.soldierText, out cutscene.soldierNextIndicator);
-        cutscene.controllerInstructionNext = Text("Next Prompt", go, "NEXT").transform;
-        cutscene.controllerInstructionNext.gameObject.SetActive(false);
-        cutscene.controllerInstructionSkip = Text("Skip Prompt", go, "SKIP").transform;
-        cutscene.controllerInstructionSkip.gameObject.SetActive(false);
+        CutscenePrompts(go, out cutscene.controllerInstructionNext, out cutscene.controllerInstructionSkip);
         cutscene.audioSourceTextBlip = Sfx(go, "Text Blip");
         go.SetActive(true);
         return cutscene;
+    }
+
+    /// <summary>A cutscene's Next and Skip prompts, hidden until its dialog begins.</summary>
+    static void CutscenePrompts(GameObject parent, out Transform next, out Transform skip)
+    {
+        next = Text("Next Prompt", parent, "NEXT").transform;
+        next.gameObject.SetActive(false);
+        skip = Text("Skip Prompt", parent, "SKIP").transform;
+        skip.gameObject.SetActive(false);
     }
 
     static TextMesh DialogText(string name, GameObject parent)

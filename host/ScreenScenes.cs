@@ -186,10 +186,7 @@ public static partial class Scenes
         cutscene.textTitles = Text("Credits Titles", credits, "[CREATED_BY]\n\n[GAME_DESIGN]\n\n[PROGRAMMER]\n\n[ARTIST]\n\n[MUSIC_BY]");
         Text("Credits Names", credits, "\n(name)\n\n(name)\n\n(name)\n\n(name)\n\n(name)");
         cutscene.logo = Child("Logo", go).AddComponent<SpriteRenderer>();
-        cutscene.controllerInstructionNext = Text("Next Prompt", go, "NEXT").transform;
-        cutscene.controllerInstructionNext.gameObject.SetActive(false);
-        cutscene.controllerInstructionSkip = Text("Skip Prompt", go, "SKIP").transform;
-        cutscene.controllerInstructionSkip.gameObject.SetActive(false);
+        CutscenePrompts(go, out cutscene.controllerInstructionNext, out cutscene.controllerInstructionSkip);
         cutscene.audioSourceTextBlip = Sfx(go, "Text Blip");
         go.SetActive(true);
     }
