@@ -4,20 +4,22 @@
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
+using CollectableType = Collectable.CollectableType;
 
 public static partial class Scenes
 {
-    /// <summary>Boss 01 on the floor of Level_01_04, spawning worms; it leaves its remains when it dies.</summary>
+    /// <summary>
+    /// Boss 01 standing on the floor of Level_01_04, its 4 m hit box 2 m above its root, spawning
+    /// worms that land just in front of it; it leaves its remains when it dies.
+    /// </summary>
     public static Boss01 Boss01()
     {
-        Boss01 boss = BossRoot<Boss01>("Boss 01", new Vector2(8f, 2f));
-        Enemy01 worm = BlankPrefab<BoxCollider2D>("Worm").gameObject.AddComponent<Enemy01>();
-        worm.gameObject.tag = "Enemy";
-        worm.gameObject.layer = EnemyLayer;
-        worm.collisionMask = worm.GetComponent<Controller2D>().collisionMask = 1 << GroundLayer;
-        boss.enemyWormPrefab = worm;
+        Boss01 boss = BossRoot<Boss01>("Boss 01", new Vector2(8f, 0f));
+        boss.enemyWormPrefab = EnemyPrefab<Enemy01>("Worm", new Vector2(1f, 1f), e => e.collisionMask = EnemyGround);
         boss.bossDeathPrefab = Effect("Boss 01 Remains");
-        HitRelay(Part("Boss Hit Box", boss.gameObject), BossCanTakeDamage.Boss.Boss01, boss, new Vector2(4f, 4f));
+        GameObject hitBox = Part("Boss Hit Box", boss.gameObject);
+        hitBox.transform.localPosition = new Vector2(0f, 2f);
+        HitRelay(hitBox, BossCanTakeDamage.Boss.Boss01, boss, new Vector2(4f, 4f));
         return Wake(boss);
     }
 
@@ -47,10 +49,13 @@ public static partial class Scenes
         GameObject go = Root("Level 02");
         Level02 level = go.AddComponent<Level02>();
         level.loadObjectsFromFile = true;
-        foreach (FieldInfo field in typeof(Level02).GetFields())
-        {
-            if (field.FieldType == typeof(Collectable)) field.SetValue(level, BlankPrefab<Collectable>(field.Name));
-        }
+        level.itemWeapon2 = Pickup(CollectableType.BulletTypeTriple);
+        level.itemWeapon3 = Pickup(CollectableType.BulletTypeIce);
+        level.itemWeapon4 = Pickup(CollectableType.BulletTypeTripleVertical);
+        level.itemAmmo = Pickup(CollectableType.BulletMagazine);
+        level.itemGrenade = Pickup(CollectableType.Grenade);
+        level.itemHealth = Pickup(CollectableType.HealthBox);
+        level.itemLife = Pickup(CollectableType.ExtraLife);
         level.enemyBike01Prefab = EnemyBike01Prefab();
         level.enemyJeep01Prefab = EnemyJeep01Prefab();
         level.enemyFlyer01ArrivePrefab = EnemyFlyer01ArrivePrefab();
@@ -164,8 +169,7 @@ public static partial class Scenes
         boss.beakAnimator = beak.AddComponent<Animator>();
         boss.beakAnimator.AddClip("Attack", Clip(3f, ("StartAttack", 0.25f), ("CreateLaserAttackInstance", 1f), ("DestroyLaserAttackInstance", 2.5f), ("FinishAttack", 3f)));
         beak.AddComponent<Boss05Beak>().boss05 = boss;
-        boss.boss05CompanionPrefab = BlankPrefab<Boss05Companion>("Companion");
-        boss.boss05CompanionPrefab.gameObject.tag = "Enemy";
+        boss.boss05CompanionPrefab = EnemyPrefab<Boss05Companion>("Companion", new Vector2(1f, 1f));
         return Wake(boss);
     }
 
@@ -280,13 +284,12 @@ public static partial class Scenes
         GameObject go = Root("Items Spawner");
         GameObjectSpawner2 spawner = go.AddComponent<GameObjectSpawner2>();
         spawner.rigidbodyContainerPrefab = container;
-        foreach ((global::Collectable.CollectableType type, SpawnObjectSettings.SpawnPosition corner, float time) in new[] {
-            (global::Collectable.CollectableType.HealthBox, SpawnObjectSettings.SpawnPosition.TopLeft, 1f),
-            (global::Collectable.CollectableType.Grenade, SpawnObjectSettings.SpawnPosition.TopRight, 3f),
-            (global::Collectable.CollectableType.HealthBox, SpawnObjectSettings.SpawnPosition.TopRight, 6f) })
+        foreach ((CollectableType type, SpawnObjectSettings.SpawnPosition corner, float time) in new[] {
+            (CollectableType.HealthBox, SpawnObjectSettings.SpawnPosition.TopLeft, 1f),
+            (CollectableType.Grenade, SpawnObjectSettings.SpawnPosition.TopRight, 3f),
+            (CollectableType.HealthBox, SpawnObjectSettings.SpawnPosition.TopRight, 6f) })
         {
-            GameObject pickup = Collectable(type, Vector2.zero).gameObject.MakePrefab();
-            spawner.spawnObjectSettingsPhase1.Add(new SpawnObjectSettings { timeToSpawn = time, objectToSpawn = pickup, spawnPosition = corner });
+            spawner.spawnObjectSettingsPhase1.Add(new SpawnObjectSettings { timeToSpawn = time, objectToSpawn = Pickup(type).gameObject, spawnPosition = corner });
         }
         go.SetActive(true);
         return spawner;
@@ -433,6 +436,14 @@ public static partial class Scenes
         T script = go.AddComponent<SpriteRenderer>() as T ?? go.AddComponent<T>();
         go.MakePrefab();
         return script;
+    }
+
+    /// <summary>The host's pickup of the given kind, as a prefab.</summary>
+    static Collectable Pickup(CollectableType type)
+    {
+        Collectable pickup = Collectable(type, Vector2.zero);
+        pickup.gameObject.MakePrefab();
+        return pickup;
     }
 
     /// <summary>A blank falling piece (debris, a wheel): a box that drops onto the ground and goes.</summary>

@@ -107,11 +107,17 @@ public class BossTests : GameTest
     }
 
     [Fact]
-    public void Boss01SpawnsWormsTakesHitsOnItsBarAndTheLevelsExitEndsTheLevel()
+    public void Boss01SpawnsWormsThatCrawlAtThePlayerAndHurtHimTakesHitsOnItsBarAndTheLevelsExitEndsTheLevel()
     {
         Boss01 boss = Fight<Boss01>(Globals.SceneName.Level_01_04);
-        Play(() => Count<Enemy01>() > 0);
-        Play(() => !boss);
+        Until(() => Count<Enemy01>() > 0);
+        Enemy01 worm = UnityEngine.Object.FindObjectOfType<Enemy01>();
+        Until(() => Player.healthCount < Player.maxHealthCount, 10f);
+        Assert.InRange(worm.transform.position.x - Player.instance.transform.position.x, 0f, 1.5f);
+        KeyCode fire = Globals.keyboardInput.keyFire;
+        Input.PressKey(fire);
+        Until(() => !boss, 60f);
+        Input.ReleaseKey(fire);
         Assert.Equal(0f, BossBar(), 2);
         Assert.Equal(0, Count<Enemy01>());
         Input.PressKey(Globals.keyboardInput.keyArrowRight);
@@ -162,8 +168,14 @@ public class BossTests : GameTest
         {
             Play(() => Face<EnemyBike01>() && Level02.currentLevel == wave);
             Assert.Equal(wave < 4 ? "Level 0" + wave : "Fight!", UnityEngine.Object.FindObjectsOfType<StageLevelIndicator>().Last().textMeshLine2.text);
+            if (wave != 2) continue;
+            Until(() => UnityEngine.Object.FindObjectsOfType<Collectable>().Any(c => c.collectableType == Collectable.CollectableType.Grenade), 3f);
+            int grenades = Player.grenadeAmount;
+            Input.PressKey(Globals.keyboardInput.keyArrowRight);
+            Play(() => Player.grenadeAmount > grenades, 15f);
+            Input.ReleaseKey(Globals.keyboardInput.keyArrowRight);
         }
-        Assert.Equal(6 * 100, GameController.score);
+        Assert.Equal(6 * 100 + 100, GameController.score);
         Run(2.1f);
         Assert.NotNull(UnityEngine.Object.FindObjectOfType<Boss02>());
         Assert.Equal(Music.AudioClipType.BossFight, Music.instance.audioClipType);
@@ -224,6 +236,11 @@ public class BossTests : GameTest
         Boss05 boss = Fight<Boss05>(Globals.SceneName.Level_05_04);
         Play(() => boss.showingAttackWarning);
         Assert.Equal(1, Count<Boss05Companion>());
+        Boss05Companion companion = UnityEngine.Object.FindObjectOfType<Boss05Companion>();
+        int score = GameController.score;
+        Play(() => !companion);
+        Assert.Equal(0, companion.lifeCount);
+        Assert.Equal(score, GameController.score);
         Play(() => boss.bossState == Boss05.BossState.ShootBothHarpoon);
         Assert.InRange(BossBar(), 0.1f, 0.9f);
         Play(() => boss.attackPhase == Boss05.AttackPhase.PhaseTwo);

@@ -103,9 +103,15 @@ public class LevelTests : GameTest
         GameController.score = 5000;
         Open(Globals.SceneName.Level_01_04);
         WalkToTheExit();
-        Run(6f);
+        // Boss 01's worms may reach the player while he waits at the exit: the bonus is his health as the level ends.
+        int health = 0;
+        for (float t = 0f; t < 6f && Scene != "Level_02"; t += FrameTime)
+        {
+            health = Player.healthCount;
+            Engine.Step(FrameTime);
+        }
         Assert.Equal("Level_02", Scene);
-        Assert.Equal(8 * 250, GameController.healthBonus);
+        Assert.Equal(health * 250, GameController.healthBonus);
         Assert.InRange(GameController.timeBonus, 11900, 11999);
 
         LoadAfterRestart();
