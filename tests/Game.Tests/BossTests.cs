@@ -159,7 +159,7 @@ public class BossTests : GameTest
     }
 
     [Fact]
-    public void Level02RunsItsThreeWavesFromTheFilesWithTheirBannersThenBringsBoss02WithBossMusic()
+    public void Level02RunsItsThreeWavesFromTheFilesWithTheirBannersAndPickupsThenBringsBoss02WithBossMusic()
     {
         Level02.currentLevel = 1;
         Level02 level = Fight<Level02>(Globals.SceneName.Level_02);
@@ -175,7 +175,7 @@ public class BossTests : GameTest
             Play(() => Player.grenadeAmount > grenades, 15f);
             Input.ReleaseKey(Globals.keyboardInput.keyArrowRight);
         }
-        Assert.Equal(6 * 100 + 100, GameController.score);
+        Assert.Equal(6 * 100 + 100, GameController.score); // the six bikes and the grenade pickup
         Run(2.1f);
         Assert.NotNull(UnityEngine.Object.FindObjectOfType<Boss02>());
         Assert.Equal(Music.AudioClipType.BossFight, Music.instance.audioClipType);
@@ -231,7 +231,7 @@ public class BossTests : GameTest
     }
 
     [Fact]
-    public void Boss05ThrowsItsHarpoonsWarnsOnItsMonitorFiresItsBeakLaserInPhaseTwoAndRisesToDie()
+    public void Boss05CallsACompanionThatDiesOfFireForNoPointsThrowsItsHarpoonsWarnsOnItsMonitorFiresItsBeakLaserInPhaseTwoAndRisesToDie()
     {
         Boss05 boss = Fight<Boss05>(Globals.SceneName.Level_05_04);
         Play(() => boss.showingAttackWarning);
