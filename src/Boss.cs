@@ -108,7 +108,7 @@ public class Boss : MonoBehaviour
         {
             if (spriteRenderer) spriteRenderer.material = flashMaterial;
             foreach (SpriteRenderer renderer in extraRenderers) if (renderer) renderer.material = flashMaterial;
-            Invoke("StopFlash", 0.05f);
+            Invoke("StopFlash", flashDuration);
         }
     }
 
@@ -126,12 +126,11 @@ public class Boss : MonoBehaviour
     {
         if (collision.CompareTag("Grenade Impact"))
         {
-            // Set even when the impact is then ignored, so the flag carries over to the next Hit
-            // call.
-            grenadeHit = true;
             // The same impact object counts only once, unless another impact hit in between.
             if (objectCausedLastHit && objectCausedLastHit == collision.gameObject) return;
             else objectCausedLastHit = collision.gameObject;
+            // Set only for a counted impact, so a skipped one leaves no flag for the next Hit call.
+            grenadeHit = true;
             Hit(3);
         }
     }

@@ -325,8 +325,10 @@ public class Boss02 : Boss
     {
         state = State.Idle;
 
-        // Each idle lasts a fresh random time between minIdleTime and maxIdleTime.
+        // Each idle lasts a fresh random time between minIdleTime and maxIdleTime, near the base
+        // rather than at a charge's back-off point.
         idleTime = Random.Range(minIdleTime, maxIdleTime);
+        targetPosition = idleBasePosition;
         canTakeDamage = true;
     }
 
@@ -422,11 +424,16 @@ public class Boss02 : Boss
     }
 
     /// <summary>
-    /// This runs on any destruction of the object, including scene unload, and it always marks the
-    /// level completed.
+    /// This runs on any destruction of the object, including scene unload; only the boss's own
+    /// death marks the level completed.
     /// </summary>
     private void OnDestroy()
     {
+        if (state != State.Die)
+        {
+            return;
+        }
+
         GameController.levelCompleted = true;
 
         if (GameController.instance)

@@ -650,6 +650,12 @@ public class Boss03 : Boss
 
     private void OnDestroy()
     {
+        // A scene unload destroys the boss too; only its own death completes the level.
+        if (bossState != BossState.Die)
+        {
+            return;
+        }
+
         GameController.levelCompleted = true;
 
         if (GameController.instance)

@@ -526,11 +526,15 @@ public class Boss04 : Boss
     }
 
     /// <summary>
-    /// Any destruction of this object marks the level as completed, including the one from
-    /// StateDie.
+    /// Only the destruction from StateDie marks the level as completed, not a scene unload.
     /// </summary>
     void OnDestroy()
     {
+        if (bossState != BossState.Die)
+        {
+            return;
+        }
+
         GameController.levelCompleted = true;
 
         if (GameController.instance)

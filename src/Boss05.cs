@@ -753,7 +753,12 @@ public class Boss05 : Boss
             Destroy(bottomHarpoon);
         }
 
-        // Level completed
+        // Level completed, unless the boss is destroyed by a scene unload
+        if (bossState != BossState.Die)
+        {
+            return;
+        }
+
         GameController.levelCompleted = true;
         if (GameController.instance)
         {

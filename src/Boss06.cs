@@ -688,7 +688,13 @@ public class Boss06 : Boss {
 
 	void OnDestroy()
 	{
-		// This runs on any destruction of the boss, including scene unload.
+		// This runs on any destruction of the boss, including scene unload, which completes
+		// nothing.
+		if (state != State.Die)
+		{
+			return;
+		}
+
 		GameController.levelCompleted = true;
 		if (GameController.instance)
 		{

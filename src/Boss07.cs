@@ -284,7 +284,10 @@ public class Boss07 : Boss
                                 timeLeftToWaitPosAttack = timeToWaitPosAttack;
 
                                 bossLaser.SetActive(false);
-                                Destroy(laserHitFxInstance.gameObject);
+                                if (laserHitFxInstance)
+                                {
+                                    Destroy(laserHitFxInstance.gameObject);
+                                }
                             }
                         }
 
@@ -324,7 +327,10 @@ public class Boss07 : Boss
                         else
                         {
                             statePhaseOne = StatePhaseOne.Idle;
-                            Destroy(laserShotFxInstance.gameObject);
+                            if (laserShotFxInstance)
+                            {
+                                Destroy(laserShotFxInstance.gameObject);
+                            }
                             timeForNextAttack = Random.Range(minTimeBetweenAttacks, maxTimeBetweenAttacks);
                         }
 

@@ -54,8 +54,8 @@ public class Companion : MonoBehaviour
         string sceneName = SceneManager.GetActiveScene().name;
 
 		// Health is full on Level_02 and on scenes whose characters 8–10 are "_01", such as
-		// "Level_03_01". Elsewhere it carries over.
-		if (sceneName == "Level_02" || (sceneName.Substring(0, 6) == "Level_" && sceneName.Substring(8, 3) == "_01"))
+		// "Level_03_01". Elsewhere, and on shorter names, it carries over.
+		if (sceneName == "Level_02" || (sceneName.Length >= 11 && sceneName.Substring(0, 6) == "Level_" && sceneName.Substring(8, 3) == "_01"))
         {
             healthCount = maxHealthCount;
         }

@@ -98,6 +98,8 @@ public class ControllerInstruction : MonoBehaviour {
                 // A 3-character label gives (3 + 1) * 0.5 = 2 units of padding.
                 float icon1padding = ((float)waitForThisController.textLabel.text.Length + 1) * 0.5f;
                 float totalSize = icon1Size + icon1padding;
+                // Align adds offSet.y to the current height, which Start's Align has done already.
+                if (alignment != Alignment.None) transform.localPosition -= new Vector3(0f, offSet.y, 0f);
                 Align(new Vector3(totalSize, 0f, 0f));
                 isDone = true;
                 this.enabled = false;
@@ -121,7 +123,7 @@ public class ControllerInstruction : MonoBehaviour {
             position = PixelArtUtils.NearestPoint(Globals.mainCameraWidth);
             if (alignment == Alignment.Left)
             {
-                transform.localPosition = new Vector3(-position + offSet.x, transform.localPosition.y + offSet.y, transform.localPosition.z);
+                transform.localPosition = new Vector3(-position + offSet.x + extraOffset.x, transform.localPosition.y + offSet.y, transform.localPosition.z);
             }
             else if (alignment == Alignment.Right)
             {

@@ -247,8 +247,8 @@ public class CutscenePrologueController : MonoBehaviour {
             {
                 if (Sound.soundsEnabled)
                 {
-                    // Checks the last character of the whole string, not the one just typed.
-                    if (textToShow.Substring(textToShow.Length-1,1) != " ")
+                    // Checks the character just typed; spaces and the empty first step are silent.
+                    if (charIndex > 0 && textToShow.Substring(charIndex-1,1) != " ")
                     {
                         audioSourceTextBlip.Play();
                     }

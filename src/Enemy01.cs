@@ -16,6 +16,8 @@ public class Enemy01 : Enemy
     public float gravity = -9.81f;
 
     public bool onEsteira;
+    // The belts overlapped now, so leaving one of two adjacent belts keeps the enemy on the other.
+    int esteiraCount;
     public float esteiraSpeed = 4f;
     Vector2 velocity;
     Vector2 velocityEsteira;
@@ -103,8 +105,9 @@ public class Enemy01 : Enemy
         base.OnTriggerEnter2D(collision);
         if (collision.CompareTag("Conveyor Belt"))
         {
+            esteiraCount++;
             // The sign of esteiraSpeed follows the belt's direction; a second belt entered while
-            // on one is ignored until exit.
+            // on one keeps the first one's direction.
             if (onEsteira == false)
             {
                 onEsteira = true;
@@ -113,6 +116,7 @@ public class Enemy01 : Enemy
         }
         else if (collision.CompareTag("Conveyor Belt Reversed"))
         {
+            esteiraCount++;
             if (onEsteira == false)
             {
                 onEsteira = true;
@@ -125,7 +129,7 @@ public class Enemy01 : Enemy
     {
         if (collision.CompareTag("Conveyor Belt") || collision.CompareTag("Conveyor Belt Reversed"))
         {
-            onEsteira = false;
+            onEsteira = --esteiraCount > 0;
         }
     }
 }

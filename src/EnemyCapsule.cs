@@ -12,6 +12,8 @@ public class EnemyCapsule : MonoBehaviour
 
     public float esteiraSpeed = 4;
     public bool onEsteira = false;
+    // The belts overlapped now, so leaving one of two adjacent belts keeps the capsule on the other.
+    int esteiraCount;
     Vector2 velocityEsteira;
     
     public GameObject gameObjectToSpawn;
@@ -73,8 +75,9 @@ public class EnemyCapsule : MonoBehaviour
     {
         if (collision.CompareTag("Conveyor Belt"))
         {
+            esteiraCount++;
             // The first belt entered sets the direction; overlapping a second belt does not flip
-            // it until the capsule has left.
+            // it.
             if (!onEsteira)
             {
                 onEsteira = true;
@@ -85,6 +88,7 @@ public class EnemyCapsule : MonoBehaviour
         }
         else if (collision.CompareTag("Conveyor Belt Reversed"))
         {
+            esteiraCount++;
             if (!onEsteira)
             {
                 onEsteira = true;
@@ -97,7 +101,7 @@ public class EnemyCapsule : MonoBehaviour
     {
         if (collision.CompareTag("Conveyor Belt") || collision.CompareTag("Conveyor Belt Reversed"))
         {
-            onEsteira = false;
+            onEsteira = --esteiraCount > 0;
         }
     }
 }

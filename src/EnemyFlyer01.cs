@@ -145,8 +145,11 @@ public class EnemyFlyer01 : Enemy
             {
                 timeForNextExplosionFragmentSpawn += timeBetweenExplosionFragmentSpawns;
 
-                ExplosionFragment explosionFragment = Instantiate(explosionFragmentPrefab, (Vector2)transform.position + new Vector2(Random.Range(-1f, 0.5f), Random.Range(-0.5f, 1f)), Quaternion.identity);
-                explosionFragment.velocity = new Vector2(Random.Range(-20, -2f), Random.Range(10f, 20f));
+                if (explosionFragmentPrefab)
+                {
+                    ExplosionFragment explosionFragment = Instantiate(explosionFragmentPrefab, (Vector2)transform.position + new Vector2(Random.Range(-1f, 0.5f), Random.Range(-0.5f, 1f)), Quaternion.identity);
+                    explosionFragment.velocity = new Vector2(Random.Range(-20, -2f), Random.Range(10f, 20f));
+                }
             }
                
             // Change vertical position

@@ -49,8 +49,11 @@ public class EnemyFlyer01Soldier : Enemy
 
                 // These fragment offsets reach down to 3 units below the pivot, unlike the
                 // flyer's.
-                ExplosionFragment explosionFragment = Instantiate(explosionFragmentPrefab, (Vector2)transform.position + new Vector2(Random.Range(-0.25f, 0.75f), Random.Range(-3f, 0f)), Quaternion.identity);
-                explosionFragment.velocity = new Vector2(Random.Range(-20, -2f), Random.Range(10f, 20f));
+                if (explosionFragmentPrefab)
+                {
+                    ExplosionFragment explosionFragment = Instantiate(explosionFragmentPrefab, (Vector2)transform.position + new Vector2(Random.Range(-0.25f, 0.75f), Random.Range(-3f, 0f)), Quaternion.identity);
+                    explosionFragment.velocity = new Vector2(Random.Range(-20, -2f), Random.Range(10f, 20f));
+                }
             }
             
             // Change vertical position

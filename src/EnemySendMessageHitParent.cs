@@ -45,15 +45,14 @@ public class EnemySendMessageHitParent : MonoBehaviour
         {
             if (damageFromGrenades)
             {
-                // The flag is set even for a repeat hit that is skipped. The skip stops one
-                // grenade impact from dealing damage twice.
-                grenadeHit = true;
-
+                // The skip stops one grenade impact from dealing damage twice. The flag is set
+                // only for a counted hit, so a later ordinary hit is not taken for a grenade's.
                 if (objectCausedLastHit && objectCausedLastHit == collision.gameObject)
                 {
                     return;
                 }
 
+                grenadeHit = true;
                 objectCausedLastHit = collision.gameObject;
 
                 // Each new grenade impact deals a fixed 3 damage.

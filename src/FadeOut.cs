@@ -66,7 +66,10 @@ public class FadeOut : MonoBehaviour
 
             if (alpha >= 1.0f)
             {
+                // Only once: with no scene to load, this object stays, and would save and collect
+                // again every frame.
                 LoadScene();
+                enabled = false;
             }
         }
 	}

@@ -116,9 +116,8 @@ public class InputMapper : MonoBehaviour
                 case JoystickName.XBoxOne_macOS:
                     // On this family the d-pad arrives as buttons, not axes: 7 is left and 8 is
                     // right, while 6 gives -1 and 5 gives +1 on y. If both buttons of a pair are
-                    // held, the -1 side wins. KeyCode.JoystickButtonN reads that button on any
-                    // connected pad, not just this one.
-                    return new Vector2(Input.GetKey(KeyCode.JoystickButton7) ? -1 : Input.GetKey(KeyCode.JoystickButton8) ? 1 : 0, Input.GetKey(KeyCode.JoystickButton6) ? -1 : Input.GetKey(KeyCode.JoystickButton5) ? 1 : 0);
+                    // held, the -1 side wins. The buttons are read on this pad alone, by its index.
+                    return new Vector2(Input.GetKey("joystick " + joystick.index + " button 7") ? -1 : Input.GetKey("joystick " + joystick.index + " button 8") ? 1 : 0, Input.GetKey("joystick " + joystick.index + " button 6") ? -1 : Input.GetKey("joystick " + joystick.index + " button 5") ? 1 : 0);
                 #endregion
             }
         }

@@ -232,7 +232,12 @@ public class Level02 : MonoBehaviour
 				{
 					spawnObjectSetting.objectSpawned = true;
 					
-					Instantiate(spawnObjectSetting.objectToSpawn, GetSpawnPosition(spawnObjectSetting.spawnPosition) + spawnObjectSetting.spawnPositionOffset, Quaternion.identity);
+					GameObject spawnedObject = Instantiate(spawnObjectSetting.objectToSpawn, GetSpawnPosition(spawnObjectSetting.spawnPosition) + spawnObjectSetting.spawnPositionOffset, Quaternion.identity);
+					// A flyer's soldier comes from its own row's corner, set on the copy, not on the
+					// shared prefab.
+					EnemyFlyer01Arrive enemyFlyer01Arrive = spawnedObject.GetComponent<EnemyFlyer01Arrive>();
+					if (enemyFlyer01Arrive)
+						enemyFlyer01Arrive.enemyFlyer01SpawnPosition = GetSpawnPosition(spawnObjectSetting.spawnPosition);
 					
 					// check if it was the last level object of the current level
 					if (AllObjectsSpawned(spawnObjectSettings) && currentLevel < 4)
@@ -375,11 +380,8 @@ public class Level02 : MonoBehaviour
 						break;
 						
 					case "flyer":
-						EnemyFlyer01Arrive enemyFlyer01Arrive = enemyFlyer01ArrivePrefab;
-						// This writes to the shared prefab, not a copy, so every flyer
-						// instantiated afterwards uses the corner of the last flyer row loaded.
-						enemyFlyer01Arrive.enemyFlyer01SpawnPosition = GetSpawnPosition((SpawnObjectSettings.SpawnPosition)System.Enum.Parse(typeof(SpawnObjectSettings.SpawnPosition), splittedLevelRow[2]));
-						objectPrefab = enemyFlyer01Arrive.gameObject;
+						// The row's corner is given to each copy when it spawns.
+						objectPrefab = enemyFlyer01ArrivePrefab.gameObject;
 						break;
 				}
 				

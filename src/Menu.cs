@@ -241,8 +241,8 @@ public class Menu : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Runs after the blink delay; it turns the text back on, since blinking may have left it
-	/// hidden.
+	/// Runs after the blink delay; it turns the text, or the entry without one, back on, since
+	/// blinking may have left it hidden.
 	/// </summary>
 	public void LoadMenuEntry()
 	{
@@ -250,6 +250,8 @@ public class Menu : MonoBehaviour
 		
 		if (menuEntries[activeMenuEntryIndex].textMesh)															// set text of menu entry back to visible - it might invisible due to the blinking
 			menuEntries[activeMenuEntryIndex].textMesh.gameObject.SetActive(true);
+		else
+			menuEntries[activeMenuEntryIndex].gameObject.SetActive(true);
 		
 		// Unlike PerformMenuEntryAction, this does not check actionHolder, so it must only be
 		// reached through that method.

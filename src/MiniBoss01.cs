@@ -366,12 +366,11 @@ public class MiniBoss01 : Enemy
                             {
                                 // i runs -11, -9 … 11, giving 12 columns at y 7.5. Index 3 of
                                 // Range(0,4) leaves a gap, so about a quarter of the columns stay
-                                // empty. Indices 0–2 require at least three entries in
-                                // debrisPrefab, but the guard checks only for a non-empty list.
+                                // empty; so does an index past a shorter debrisPrefab list.
                                 for (int i = -11; i <= 11; i += 2)
                                 {
                                     int index = UnityEngine.Random.Range(0, 4);
-                                    if (index < 3)
+                                    if (index < 3 && index < debrisPrefab.Count)
                                     {
                                         Instantiate(debrisPrefab[index], new Vector3(i, 7.5f, 0), Quaternion.identity);
                                     }
@@ -641,9 +640,9 @@ public class MiniBoss01 : Enemy
             Destroy(explosionInstance2.gameObject);
         }
 
-        if (GameController.instance)
+        // A scene unload destroys the boss too; only its death loads the next level.
+        if (GameController.instance && state == State.Die)
         {
-            // The next level is loaded on every destroy of this boss, including a scene unload.
             GameController.instance.LoadNextLevelDelayed(2.0f);
         }
     }

@@ -35,7 +35,7 @@ public class MoveObject : MonoBehaviour {
 			// Only the edge the object is heading towards is tested. The horizontal bounds use
 			// destroyPositionOffset.x, while the vertical test uses a fixed 2-unit margin and
 			// ignores destroyPositionOffset.y.
-			if (velocity.x < 0 && transform.position.x < - (Globals.mainCameraWidth - 1f) + destroyPositionOffset.x ||
+			if (velocity.x < 0 && transform.position.x < - (Globals.mainCameraWidth + 1f) + destroyPositionOffset.x ||
 				velocity.x > 0 && transform.position.x > Globals.mainCameraWidth + 1f + destroyPositionOffset.x) {
 				
 				Destroy (gameObject);

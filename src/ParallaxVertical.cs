@@ -31,9 +31,9 @@ public class ParallaxVertical : MonoBehaviour
     private void LateUpdate ()
     {
         float deltaY = cameraTransform.position.y - lastCameraY;
-        // Moves opposite to the camera's y, scaled by paralaxSpeed. A camera rise of 1 at speed
-        // 0.5 moves the tiles down by 0.5.
-        transform.position += Vector3.down * (deltaY * paralaxSpeed);
+        // Follows the camera's y, scaled by paralaxSpeed, as the horizontal version does. A camera
+        // rise of 1 at speed 0.5 moves the tiles up by 0.5.
+        transform.position += Vector3.up * (deltaY * paralaxSpeed);
         lastCameraY = cameraTransform.position.y;
 
         // Once the camera is within viewZone (10 units) of the bottom or top tile, the tile from

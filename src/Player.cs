@@ -38,6 +38,8 @@ public class Player : MonoBehaviour
     public bool grounded = false;
     public bool suspended = false;
     public bool onEsteira = false;
+    // The belts overlapped now, so leaving one of two adjacent belts keeps the player on the other.
+    int esteiraCount;
     Vector3 velocityEsteira;
     public bool onIce = false;
     private float iceSpeed;
@@ -170,7 +172,7 @@ public class Player : MonoBehaviour
             // starts with "Level_" and has "_01" at characters 8 to 10 (for example
             // "Level_03_01").
             if (healthCount == 0 || currentScene == "Level_02" ||
-                (currentScene.Substring(0, 6) == "Level_" && currentScene.Substring(8, 3) == "_01")) healthCount = maxHealthCount;
+                (currentScene.Length >= 11 && currentScene.Substring(0, 6) == "Level_" && currentScene.Substring(8, 3) == "_01")) healthCount = maxHealthCount;
         }
 
         // Cooldowns are the inverse of the per-second rates. The defaults give 4 shots at 0.25 s
@@ -898,6 +900,7 @@ public class Player : MonoBehaviour
         }
         else if (collision.CompareTag("Conveyor Belt"))
         {
+            esteiraCount++;
             if (!onEsteira)
             {
                 onEsteira = true;
@@ -908,6 +911,7 @@ public class Player : MonoBehaviour
         }
         else if (collision.CompareTag("Conveyor Belt Reversed"))
         {
+            esteiraCount++;
             if (!onEsteira)
             {
                 onEsteira = true;
@@ -1062,7 +1066,7 @@ public class Player : MonoBehaviour
         {
             if (infoSignDialogInstance) Destroy(infoSignDialogInstance.gameObject);
         }
-        else if (collision.CompareTag("Conveyor Belt") || collision.CompareTag("Conveyor Belt Reversed")) onEsteira = false;
+        else if (collision.CompareTag("Conveyor Belt") || collision.CompareTag("Conveyor Belt Reversed")) onEsteira = --esteiraCount > 0;
         else if (collision.CompareTag("Frozen Ground")) onIce = false;
         else if (collision.CompareTag("Suspend")) suspended = false;
     }

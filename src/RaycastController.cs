@@ -78,9 +78,10 @@ public class RaycastController : MonoBehaviour
         float boundsHeight = bounds.size.y;
 
         // Counts are rounded from size divided by spacing. For example, a height of 0.97 at 0.25
-        // gives 4 rays, spaced 0.97 / 3 ≈ 0.32 apart. A count of 1 would divide by zero.
-        horizontalRayCount = Mathf.RoundToInt(boundsHeight / distanceBetweenHorizontalRays);
-        verticalRayCount = Mathf.RoundToInt(boundsWidth / distanceBetweenVerticalRays);
+        // gives 4 rays, spaced 0.97 / 3 ≈ 0.32 apart. A small side still gets one ray at each
+        // corner, as a count of 1 would divide by zero.
+        horizontalRayCount = Mathf.Max(2, Mathf.RoundToInt(boundsHeight / distanceBetweenHorizontalRays));
+        verticalRayCount = Mathf.Max(2, Mathf.RoundToInt(boundsWidth / distanceBetweenVerticalRays));
 
         horizontalRaySpacing = bounds.size.y / (horizontalRayCount - 1);
         verticalRaySpacing = bounds.size.x / (verticalRayCount - 1);

@@ -79,29 +79,27 @@ public class Sound : MonoBehaviour
       case Sound.AudioClipType.ShieldKill:
         this.audioClipType = _audioClipType;
         this.audioSource.clip = this.audioClipShieldKill;
-        // From here on the volumes are not multiplied by masterVolume, so only the first four
-        // types follow the master level.
-        this.audioSource.volume = this.volumeShieldKill;
+        this.audioSource.volume = this.volumeShieldKill * this.masterVolume;
         break;
       case Sound.AudioClipType.Pause:
         this.audioClipType = _audioClipType;
         this.audioSource.clip = this.audioClipPause;
-        this.audioSource.volume = this.volumePause;
+        this.audioSource.volume = this.volumePause * this.masterVolume;
         break;
       case Sound.AudioClipType.UnPause:
         this.audioClipType = _audioClipType;
         this.audioSource.clip = this.audioClipUnPause;
-        this.audioSource.volume = this.volumeUnPause;
+        this.audioSource.volume = this.volumeUnPause * this.masterVolume;
         break;
       case Sound.AudioClipType.MedalUnlock:
         this.audioClipType = _audioClipType;
         this.audioSource.clip = this.audioClipMedalUnlock;
-        this.audioSource.volume = this.volumeMedalUnlock;
+        this.audioSource.volume = this.volumeMedalUnlock * this.masterVolume;
         break;
       case Sound.AudioClipType.BlipSound:
         this.audioClipType = _audioClipType;
         this.audioSource.clip = this.audioClipBlipSound;
-        this.audioSource.volume = this.volumeBlipSound;
+        this.audioSource.volume = this.volumeBlipSound * this.masterVolume;
         break;
     }
     // The clip and volume are set even when sound is off, so only playback is skipped.

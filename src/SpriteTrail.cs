@@ -39,11 +39,12 @@ public class SpriteTrail : FallingObject
   }
 
   /// <summary>
-  /// Leaves one last piece at the position where the object was destroyed.
+  /// Leaves one last piece at the position where the object was destroyed, but none while its
+  /// scene unloads.
   /// </summary>
   private void OnDestroy()
   {
-    if (!((Object) this.objectPrefab != (Object) null))
+    if (!((Object) this.objectPrefab != (Object) null) || !((Component) this).gameObject.scene.isLoaded)
       return;
     SpriteRenderer component = (SpriteRenderer) Object.Instantiate<GameObject>(this.objectPrefab, ((Component) this).transform.position, Quaternion.identity).GetComponent<SpriteRenderer>();
     ((Renderer) component).sortingOrder = (int) this.sortingOrder;

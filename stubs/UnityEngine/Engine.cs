@@ -15,6 +15,7 @@ namespace UnityEngine {
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal static string activeScene = "";
         internal static string pendingScene;
+        internal static bool unloading;
         static readonly Dictionary<(Type, string), MethodInfo[]> methods = new Dictionary<(Type, string), MethodInfo[]>();
 
         internal class Invocation {
@@ -68,9 +69,11 @@ namespace UnityEngine {
             if (pendingScene != null) {
                 string scene = pendingScene;
                 pendingScene = null;
+                unloading = true;
                 foreach (GameObject root in roots.ToArray()) {
-                    if (root.scene != DontDestroyOnLoadScene) DestroyNow(root);
+                    if (root.sceneName != DontDestroyOnLoadScene) DestroyNow(root);
                 }
+                unloading = false;
                 activeScene = scene;
                 SceneManager.RaiseSceneLoaded(scene);
             }
@@ -78,7 +81,9 @@ namespace UnityEngine {
 
         /// <summary>Destroys every object and clears time, input, random and scene state, for a fresh run.</summary>
         public static void Reset() {
+            unloading = true;
             foreach (GameObject root in roots.ToArray()) DestroyNow(root);
+            unloading = false;
             roots.Clear();
             pendingDestroys.Clear();
             invokes.Clear();
@@ -302,6 +307,7 @@ namespace UnityEngine {
 namespace UnityEngine.SceneManagement {
     public struct Scene {
         public string name { get; internal set; }
+        public bool isLoaded { get; internal set; }
     }
 
     public enum LoadSceneMode {

@@ -2,11 +2,12 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using UnityEngine.SceneManagement;
 
 namespace UnityEngine {
     public sealed class GameObject : Object {
         internal readonly List<Component> components = new List<Component>();
-        internal string scene;          // roots only: the scene that holds them, null for a prefab
+        internal string sceneName;      // roots only: the scene that holds them, null for a prefab
 
         public bool activeSelf { get; internal set; } = true;
         public string tag { get; set; } = "Untagged";
@@ -23,7 +24,7 @@ namespace UnityEngine {
             transform.gameObject = this;
             components.Add(transform);
             if (inScene) {
-                scene = Engine.activeScene;
+                sceneName = Engine.activeScene;
                 Engine.roots.Add(this);
             }
         }
@@ -33,7 +34,15 @@ namespace UnityEngine {
         }
 
         internal bool isLive {
-            get { return !destroyed && transform.Root.gameObject.scene != null; }
+            get { return !destroyed && transform.Root.gameObject.sceneName != null; }
+        }
+
+        /// <summary>The scene that holds the object; not loaded while it unloads.</summary>
+        public Scene scene {
+            get {
+                string name = transform.Root.gameObject.sceneName;
+                return new Scene { name = name, isLoaded = name != null && !Engine.unloading };
+            }
         }
 
         /// <summary>
@@ -42,7 +51,7 @@ namespace UnityEngine {
         /// </summary>
         public GameObject MakePrefab() {
             Engine.roots.Remove(this);
-            scene = null;
+            sceneName = null;
             activeSelf = true;
             return this;
         }

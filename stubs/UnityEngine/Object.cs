@@ -57,7 +57,7 @@ namespace UnityEngine {
 
         public static void DontDestroyOnLoad(Object target) {
             GameObject go = target is Component c ? c.gameObject : target as GameObject;
-            if (go) go.transform.Root.gameObject.scene = Engine.DontDestroyOnLoadScene;
+            if (go) go.transform.Root.gameObject.sceneName = Engine.DontDestroyOnLoadScene;
         }
 
         public static T FindObjectOfType<T>() where T : Object {
@@ -113,7 +113,7 @@ namespace UnityEngine {
             }
             Transform t = clone.transform;
             if (parent == null) {
-                clone.scene = Engine.activeScene;
+                clone.sceneName = Engine.activeScene;
                 Engine.roots.Add(clone);
                 if (!placed) {
                     position = source.transform.position;

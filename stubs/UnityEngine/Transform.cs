@@ -85,7 +85,7 @@ namespace UnityEngine {
             if (parent != null) {
                 parent.children.Add(this);
             } else {
-                gameObject.scene = Engine.activeScene;
+                gameObject.sceneName = Engine.activeScene;
                 Engine.roots.Add(gameObject);
             }
             position = worldPosition;

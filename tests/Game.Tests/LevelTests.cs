@@ -96,6 +96,23 @@ public class LevelTests : GameTest
         Assert.Equal("Scene_0009_StageSelectScreen", Scene);
     }
 
+    [Theory]
+    [InlineData(Globals.SceneName.Level_02)]
+    [InlineData(Globals.SceneName.Level_03_04)]
+    [InlineData(Globals.SceneName.Level_04_04)]
+    [InlineData(Globals.SceneName.Level_05_04)]
+    [InlineData(Globals.SceneName.Level_06_04)]
+    public void LeavingABossLevelByThePauseMenuWhileItsBossLivesCompletesNothing(Globals.SceneName scene)
+    {
+        Level02.currentLevel = 4;
+        Open(scene);
+        Run(1f);
+        Assert.NotNull(Object.FindObjectOfType<Boss>());
+        Choose(3);
+        Assert.Equal("Scene_0009_StageSelectScreen", Scene);
+        Assert.False(GameController.levelCompleted);
+    }
+
     [Fact]
     public void LeavingStageOnesBossLevelUnlocksAndSavesStageTwoStoresTheBonusesAndLoadsTheNextLevel()
     {

@@ -96,6 +96,18 @@ public class MenuTests : GameTest
     }
 
     [Fact]
+    public void AnEntryWithoutTextIsShownAgainAfterItsBlinkForItsAction()
+    {
+        Open(Globals.SceneName.Scene_0006_Options_SetKeyboard);
+        MenuEntry left = Object.FindObjectOfType<Menu>().menuEntries[0];
+        left.textMesh = null;
+        Choose(0);
+        Run(1.2f);
+        Assert.True(left.gameObject.activeSelf);
+        Assert.Equal("Press a key", TextOf("Left Value"));
+    }
+
+    [Fact]
     public void EscapeOnEachScreenGoesBackToTheScreenBefore()
     {
         foreach ((Globals.SceneName screen, string before) in new[]

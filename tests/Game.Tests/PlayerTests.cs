@@ -118,6 +118,31 @@ public class PlayerTests : GameTest
         Assert.Equal(released + 7.5f * 7.5f / 10f, player.transform.position.x, 0);
     }
 
+    [Fact]
+    public void TwoAdjacentBeltsCarryThePlayerAndACapsuleAcrossBoth()
+    {
+        Player player = StartLevel();
+        Scenes.Area("Conveyor Belt", new Vector2(0f, -0.25f), new Vector2(4f, 0.5f), Scenes.ThroughLayer);
+        Scenes.Area("Conveyor Belt", new Vector2(3.5f, -0.25f), new Vector2(4f, 0.5f), Scenes.ThroughLayer);
+        GameObject capsule = Object.Instantiate(Scenes.GameObjectSpawnerPrefab().capsulePrefab, new Vector3(-1f, 0.5f), Quaternion.identity);
+        Run(0.6f);
+        Assert.True(player.onEsteira);
+        Run(2f);
+        Assert.False(player.onEsteira);
+        Assert.InRange(player.transform.position.x, 6f, 6.2f);
+        Assert.InRange(capsule.transform.position.x, 6f, 6.2f);
+    }
+
+    [Fact]
+    public void ABoxNarrowerThanTwoRaySpacingsStillLandsOnTheFloor()
+    {
+        StartLevel();
+        GameObject capsule = Object.Instantiate(Scenes.GameObjectSpawnerPrefab().capsulePrefab, new Vector3(-3f, 3f), Quaternion.identity);
+        capsule.GetComponent<BoxCollider2D>().size = new Vector2(0.3f, 0.3f);
+        Run(2f);
+        Assert.Equal(0.15f, capsule.transform.position.y, 2);
+    }
+
     // J19
     [Fact]
     public void BulletHitsAnEnemyAndAGrenadeFliesExplodesAndFinishesIt()

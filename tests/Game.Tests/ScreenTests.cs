@@ -272,6 +272,22 @@ public class ScreenTests : GameTest
     }
 
     [Fact]
+    public void APromptThatWaitsForAnotherStandsPastItAtItsOwnOffsetHeight()
+    {
+        Open(Globals.SceneName.Scene_0005_Options);
+        ControllerInstruction back = UnityEngine.Object.FindObjectOfType<ControllerInstruction>();
+        ControllerInstruction next = UnityEngine.Object.Instantiate(back, back.transform.parent);
+        next.transform.localPosition = Vector3.zero;
+        next.offSet = new Vector2(0f, 1f);
+        next.waitForThisController = back;
+        next.enabled = true;
+        Run(0.1f);
+        Assert.True(next.isDone);
+        Assert.Equal(1f, next.transform.localPosition.y);
+        Assert.Equal(back.transform.localPosition.x - 1f - (4 + 1) * 0.5f, next.transform.localPosition.x, 3);
+    }
+
+    [Fact]
     public void TheSceneTrackPlaysAndFadesWhenAStageStartsAndMenuMovesSound()
     {
         Open(Globals.SceneName.Scene_0009_StageSelectScreen);
