@@ -43,28 +43,28 @@ public class Enemy10 : Enemy
                             this.sineWave.magnitude = Mathf.MoveTowards(this.sineWave.magnitude, 0.5f, 1f * Time.deltaTime);
                         // Timer carries its overshoot: adding timeBetweenRays rather than
                         // resetting keeps the ray rate steady when a frame overshoots zero.
-                        if ((double)this.timeForNextRay > 0.0)
+                        if (this.timeForNextRay > 0f)
                         {
                             this.timeForNextRay -= Time.deltaTime;
                             break;
                         }
                         this.timeForNextRay += this.timeBetweenRays;
-                        if (!(bool)Player.instance)
+                        if (!Player.instance)
                             break;
-                        RaycastHit2D raycastHit2D = Physics2D.Raycast((Vector2)this.transform.position, (Vector2)(((Component)Player.instance).transform.position - this.transform.position).normalized, this.rayLength, (int)this.collisionMask);
+                        RaycastHit2D raycastHit2D = Physics2D.Raycast(this.transform.position, (Player.instance.transform.position - this.transform.position).normalized, this.rayLength, this.collisionMask);
                         // Only the first sighting switches state; once a player is stored, later
                         // hits are ignored.
-                        if (!(bool)raycastHit2D || !((Component)raycastHit2D.collider).CompareTag("Player") || !((UnityEngine.Object)this.player == (UnityEngine.Object)null))
+                        if (!raycastHit2D || !raycastHit2D.collider.CompareTag("Player") || this.player != null)
                             break;
                         this.enemyState = Enemy10.EnemyState.Attack;
-                        this.player = ((Component)raycastHit2D.collider).GetComponent<Player>();
+                        this.player = raycastHit2D.collider.GetComponent<Player>();
                         break;
                     }
                     break;
                 case Enemy10.EnemyState.Attack:
                     // If the stored player is destroyed, drop back to Idle and drift home to the
                     // start position.
-                    if ((bool)(UnityEngine.Object)this.player)
+                    if (this.player)
                     {
                         // While the player is dead, hurt or recovering the enemy holds still and
                         // calms its wobble, so it does not pile on hits.
@@ -77,7 +77,7 @@ public class Enemy10 : Enemy
                         }
                         if (this.sineWave)
                             this.sineWave.magnitude = Mathf.MoveTowards(this.sineWave.magnitude, 1.5f, 1f * Time.deltaTime);
-                        this.transform.position = Vector3.MoveTowards(this.transform.position, ((Component)this.player).transform.position, this.moveSpeed * Time.deltaTime);
+                        this.transform.position = Vector3.MoveTowards(this.transform.position, this.player.transform.position, this.moveSpeed * Time.deltaTime);
                         break;
                     }
                     this.enemyState = Enemy10.EnemyState.Idle;
@@ -86,9 +86,9 @@ public class Enemy10 : Enemy
             this.position = this.transform.position;
             // Face the player when one is known, otherwise face the direction moved this frame;
             // equal x keeps the current facing.
-            if ((bool)(UnityEngine.Object)this.player)
+            if (this.player)
             {
-                if ((double)this.position.x < (double)((Component)this.player).transform.position.x)
+                if (this.position.x < this.player.transform.position.x)
                 {
                     this.transform.localScale = new Vector3(1f, 1f, 1f);
                 }
@@ -96,20 +96,20 @@ public class Enemy10 : Enemy
                 {
                     // Returning here is the end of Update, so nothing after the facing code may be
                     // added without restructuring.
-                    if ((double)this.position.x <= (double)((Component)this.player).transform.position.x)
+                    if (this.position.x <= this.player.transform.position.x)
                         return;
                     this.transform.localScale = new Vector3(-1f, 1f, 1f);
                 }
             }
             else
             {
-                if ((double)this.positionOld.x < (double)this.position.x)
+                if (this.positionOld.x < this.position.x)
                 {
                     this.transform.localScale = new Vector3(1f, 1f, 1f);
                 }
                 else
                 {
-                    if ((double)this.positionOld.x <= (double)this.position.x)
+                    if (this.positionOld.x <= this.position.x)
                         return;
                     this.transform.localScale = new Vector3(-1f, 1f, 1f);
                 }
@@ -123,9 +123,9 @@ public class Enemy10 : Enemy
             return;
         base.Die(enemyDieArgs);
         // No score popup when either the death or this enemy opts out of scoring, or no UI exists.
-        if (!enemyDieArgs.countScore || !this.countScore || !(bool)(UnityEngine.Object)UserInterface.instance)
+        if (!enemyDieArgs.countScore || !this.countScore || !UserInterface.instance)
             return;
-        UserInterface.instance.ShowPointIndicator((Vector2)this.transform.position, this.scoreBonus);
+        UserInterface.instance.ShowPointIndicator(this.transform.position, this.scoreBonus);
     }
 
     public enum EnemyState

@@ -51,11 +51,11 @@ public class Enemy11 : Enemy
         this.player = Object.FindObjectOfType<Player>();
         // Gravity from jump height and apex time: height 4, apex 0.4 gives -2*4/0.16 = -50
         // units/s².
-        this.gravity = (float) (-(2.0 * (double) this.maxJumpHeight) / (double) Mathf.Pow(this.timeToJumpApex, 2f));
+        this.gravity = -(2f * this.maxJumpHeight) / Mathf.Pow(this.timeToJumpApex, 2f);
         this.ResetPatrolTimes();
         this.ResetAttackTimes();
         // A prefab placed mirrored walks left, so the speed sign follows the initial scale.
-        if ((double) this.transform.localScale.x >= 0.0)
+        if (this.transform.localScale.x >= 0f)
             return;
         this.moveSpeed = -this.moveSpeed;
     }
@@ -90,7 +90,7 @@ public class Enemy11 : Enemy
     /// </summary>
     private void MoveVertically()
     {
-        if ((double) this.velocity.y > (double) this.maxFallSpeed)
+        if (this.velocity.y > this.maxFallSpeed)
         {
             this.velocity.y += this.gravity * Time.deltaTime / 2f;
         }
@@ -102,7 +102,7 @@ public class Enemy11 : Enemy
 
     private void UpdateAnimatorParams()
     {
-        if (!(bool)(UnityEngine.Object)this.animator)
+        if (!this.animator)
             return;
         this.animator.SetBool("Attacking", this.attacking);
         this.animator.SetBool("Crouched", this.crouched);
@@ -111,7 +111,7 @@ public class Enemy11 : Enemy
 
     private void StatePatrol()
     {
-        if ((double) this.timeLeftBeforePatrol > 0.0)
+        if (this.timeLeftBeforePatrol > 0f)
         {
             this.timeLeftBeforePatrol -= Time.deltaTime;
         }
@@ -119,7 +119,7 @@ public class Enemy11 : Enemy
         {
             this.CalculateVelocity();
             this.MoveVertically();
-            this.controller.Move((Vector2)(this.velocity * Time.deltaTime));
+            this.controller.Move(this.velocity * Time.deltaTime);
             this.MoveVertically();
             if (this.controller.collisions.left || this.controller.collisions.right)
                 this.moveSpeed = -this.moveSpeed;
@@ -127,10 +127,10 @@ public class Enemy11 : Enemy
                 this.velocity.y = 0.0f;
             // Ledge check: a short ray below the leading bottom corner; no ground there means turn
             // around. Only while grounded, so falling does not flip direction.
-            if (this.detectEdges && this.controller.collisions.below && !(bool)Physics2D.Raycast((double) this.velocity.x < 0.0 ? this.controller.raycastOrigins.bottomLeft : this.controller.raycastOrigins.bottomRight, Vector2.down, 0.1f, (int)this.collisionMask))
+            if (this.detectEdges && this.controller.collisions.below && !Physics2D.Raycast(this.velocity.x < 0f ? this.controller.raycastOrigins.bottomLeft : this.controller.raycastOrigins.bottomRight, Vector2.down, 0.1f, this.collisionMask))
                 this.moveSpeed = -this.moveSpeed;
-            if ((bool)(UnityEngine.Object)this.spriteRenderer)
-                this.transform.localScale = new Vector3((float)this.controller.collisions.faceDir, 1f, 1f);
+            if (this.spriteRenderer)
+                this.transform.localScale = new Vector3(this.controller.collisions.faceDir, 1f, 1f);
             this.isPlayerOnSightResult = this.IsPlayerOnSight();
             // Any sight hit, top, bottom or both, enters Attack.
             if (this.isPlayerOnSightResult != Enemy11.IsPlayerOnSightResult.YesTop && this.isPlayerOnSightResult != Enemy11.IsPlayerOnSightResult.YesBottom && this.isPlayerOnSightResult != Enemy11.IsPlayerOnSightResult.YesBoth)
@@ -144,9 +144,9 @@ public class Enemy11 : Enemy
         this.velocity = Vector3.zero;
         // Wait timeBeforeAttack, then fire every timeBetweenShots; the overshoot is carried like
         // the patrol timer.
-        if ((double) this.timeLeftBeforeAttack > 0.0)
+        if (this.timeLeftBeforeAttack > 0f)
             this.timeLeftBeforeAttack -= Time.deltaTime;
-        else if ((double) this.timeForNextShot > 0.0)
+        else if (this.timeForNextShot > 0f)
         {
             this.timeForNextShot -= Time.deltaTime;
         }
@@ -160,54 +160,54 @@ public class Enemy11 : Enemy
 
     private Enemy11.IsPlayerOnSightResult IsPlayerOnSight()
     {
-        bool flag1 = false;
-        bool flag2 = false;
-        Vector2 position1 = (Vector2)this.transform.position;
+        bool playerOnTop = false;
+        bool playerOnBottom = false;
+        Vector2 topOrigin = this.transform.position;
         // Second ray one unit lower detects a player low enough that crouched fire is needed.
-        Vector2 position2 = (Vector2)(this.transform.position + Vector3.down * 1f);
-        Vector3 vector3 = (Vector3)(Vector2.right * (float)this.controller.collisions.faceDir);
-        RaycastHit2D raycastHit2D1 = Physics2D.Raycast(position1, (Vector2)vector3, this.sightDistance, (int)this.sightMask);
-        RaycastHit2D raycastHit2D2 = Physics2D.Raycast(position2, (Vector2)vector3, this.sightDistance, (int)this.sightMask);
-        if ((bool)raycastHit2D1)
+        Vector2 bottomOrigin = this.transform.position + Vector3.down;
+        Vector3 direction = Vector2.right * this.controller.collisions.faceDir;
+        RaycastHit2D topHit = Physics2D.Raycast(topOrigin, direction, this.sightDistance, this.sightMask);
+        RaycastHit2D bottomHit = Physics2D.Raycast(bottomOrigin, direction, this.sightDistance, this.sightMask);
+        if (topHit)
         {
-            if (((Component)raycastHit2D1.collider).CompareTag("Player"))
+            if (topHit.collider.CompareTag("Player"))
             {
-                flag1 = true;
-                Debug.DrawRay((Vector3)position1, raycastHit2D1.point - position1, Color.red);
+                playerOnTop = true;
+                Debug.DrawRay(topOrigin, topHit.point - topOrigin, Color.red);
             }
             else
-                Debug.DrawRay((Vector3)position1, raycastHit2D1.point - position1, Color.green);
+                Debug.DrawRay(topOrigin, topHit.point - topOrigin, Color.green);
         }
         else
-            Debug.DrawRay((Vector3)position1, vector3 * this.sightDistance, Color.green);
-        if ((bool)raycastHit2D2)
+            Debug.DrawRay(topOrigin, direction * this.sightDistance, Color.green);
+        if (bottomHit)
         {
-            if (((Component)raycastHit2D2.collider).CompareTag("Player"))
+            if (bottomHit.collider.CompareTag("Player"))
             {
-                flag2 = true;
-                Debug.DrawRay((Vector3)position2, raycastHit2D2.point - position2, Color.red);
+                playerOnBottom = true;
+                Debug.DrawRay(bottomOrigin, bottomHit.point - bottomOrigin, Color.red);
             }
             else
-                Debug.DrawRay((Vector3)position2, raycastHit2D2.point - position2, Color.green);
+                Debug.DrawRay(bottomOrigin, bottomHit.point - bottomOrigin, Color.green);
         }
         else
-            Debug.DrawRay((Vector3)position2, vector3 * this.sightDistance, Color.green);
-        if (flag1 && flag2)
+            Debug.DrawRay(bottomOrigin, direction * this.sightDistance, Color.green);
+        if (playerOnTop && playerOnBottom)
             return Enemy11.IsPlayerOnSightResult.YesBoth;
-        if (flag1)
+        if (playerOnTop)
             return Enemy11.IsPlayerOnSightResult.YesTop;
-        return flag2 ? Enemy11.IsPlayerOnSightResult.YesBottom : Enemy11.IsPlayerOnSightResult.No;
+        return playerOnBottom ? Enemy11.IsPlayerOnSightResult.YesBottom : Enemy11.IsPlayerOnSightResult.No;
     }
 
     private void Attack()
     {
-        if ((bool)(UnityEngine.Object)this.enemyBulletPrefab)
+        if (this.enemyBulletPrefab)
         {
-            Vector3 a = !this.crouched ? this.bulletSpawnPositionOffset : this.bulletSpawnPositionCrouchedOffset;
-            if ((double) this.transform.localScale.x < 0.0)
-                a.x = -a.x;
-            UnityEngine.Object.Instantiate<EnemyBullet>(this.enemyBulletPrefab, this.transform.position + a, Quaternion.identity).SetBulletDirection((double) this.transform.localScale.x > 0.0 ? Vector2.right : Vector2.left);
-            if ((bool)(UnityEngine.Object)this.audioSourceAttackSound && Sound.soundsEnabled)
+            Vector3 bulletOffset = !this.crouched ? this.bulletSpawnPositionOffset : this.bulletSpawnPositionCrouchedOffset;
+            if (this.transform.localScale.x < 0f)
+                bulletOffset.x = -bulletOffset.x;
+            Object.Instantiate(this.enemyBulletPrefab, this.transform.position + bulletOffset, Quaternion.identity).SetBulletDirection(this.transform.localScale.x > 0f ? Vector2.right : Vector2.left);
+            if (this.audioSourceAttackSound && Sound.soundsEnabled)
                 this.audioSourceAttackSound.Play();
         }
         // attackCount cycles 0,1,0 so shots come in pairs; SetAttackingOff fires the second shot
@@ -248,7 +248,7 @@ public class Enemy11 : Enemy
     private void SetAttacking(bool value)
     {
         this.attacking = value;
-        if (!(bool)(UnityEngine.Object)this.player)
+        if (!this.player)
             this.player = Object.FindObjectOfType<Player>();
     }
 
@@ -283,9 +283,9 @@ public class Enemy11 : Enemy
         if (!this.isAlive)
             return;
         base.Die(enemyDieArgs);
-        if (!enemyDieArgs.countScore || !this.countScore || !(bool)(UnityEngine.Object)UserInterface.instance)
+        if (!enemyDieArgs.countScore || !this.countScore || !UserInterface.instance)
             return;
-        UserInterface.instance.ShowPointIndicator((Vector2)this.transform.position, this.scoreBonus);
+        UserInterface.instance.ShowPointIndicator(this.transform.position, this.scoreBonus);
     }
 
     public enum EnemyState

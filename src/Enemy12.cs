@@ -27,7 +27,7 @@ public class Enemy12 : Enemy
     {
         base.Start();
         this.controller = this.GetComponent<Controller2D>();
-        this.gravity = (float) (-(2.0 * (double) this.maxJumpHeight) / (double) Mathf.Pow(this.timeToJumpApex, 2f));
+        this.gravity = -(2f * this.maxJumpHeight) / Mathf.Pow(this.timeToJumpApex, 2f);
         // Launch speed that reaches maxJumpHeight at the apex: 50 * 0.4 = 20 units/s with the
         // defaults.
         this.maxJumpVelocity = Mathf.Abs(this.gravity) * this.timeToJumpApex;
@@ -40,23 +40,23 @@ public class Enemy12 : Enemy
         if (!this.isAlive)
             return;
         this.MoveVertically();
-        this.controller.Move((Vector2)(this.velocity * Time.deltaTime));
+        this.controller.Move(this.velocity * Time.deltaTime);
         this.MoveVertically();
         // The start position is the floor; clamping here replaces a landing collision.
-        if ((double) this.transform.position.y < (double) this.startPosition.y)
+        if (this.transform.position.y < this.startPosition.y)
             this.transform.position = this.startPosition;
         this.isUnderwaterBefore = this.isUnderwater;
         // Underwater while below startPosition.y + waterLineHeight; a change in either direction
         // spawns one splash.
-        this.isUnderwater = (double) this.transform.position.y < (double) this.startPosition.y + (double) this.waterLineHeight;
-        if (this.isUnderwater != this.isUnderwaterBefore && (bool)(UnityEngine.Object)this.waterSplashPrefab)
-            UnityEngine.Object.Instantiate<GameObject>(this.waterSplashPrefab, new Vector3(this.transform.position.x, this.startPosition.y + this.waterLineHeight + 0.5f, this.transform.position.z), Quaternion.identity);
-        if ((bool)(UnityEngine.Object)this.rendererNormal && (bool)(UnityEngine.Object)this.rendererUnderwater)
+        this.isUnderwater = this.transform.position.y < this.startPosition.y + this.waterLineHeight;
+        if (this.isUnderwater != this.isUnderwaterBefore && this.waterSplashPrefab)
+            Object.Instantiate(this.waterSplashPrefab, new Vector3(this.transform.position.x, this.startPosition.y + this.waterLineHeight + 0.5f, this.transform.position.z), Quaternion.identity);
+        if (this.rendererNormal && this.rendererUnderwater)
         {
             this.rendererNormal.enabled = !this.isUnderwater;
             this.rendererUnderwater.enabled = this.isUnderwater;
         }
-        if ((double) this.timeForNextJump > 0.0)
+        if (this.timeForNextJump > 0f)
         {
             this.timeForNextJump -= Time.deltaTime;
         }
@@ -74,8 +74,8 @@ public class Enemy12 : Enemy
         if (!this.isAlive)
             return;
         base.Die(enemyDieArgs);
-        if (!enemyDieArgs.countScore || !this.countScore || !(bool)(UnityEngine.Object)UserInterface.instance)
+        if (!enemyDieArgs.countScore || !this.countScore || !UserInterface.instance)
             return;
-        UserInterface.instance.ShowPointIndicator((Vector2)this.transform.position, this.scoreBonus);
+        UserInterface.instance.ShowPointIndicator(this.transform.position, this.scoreBonus);
     }
 }

@@ -32,11 +32,11 @@ public class EnemyBike01 : Enemy
     {
         base.Start();
         this.animator = this.GetComponent<Animator>();
-        if ((bool)(UnityEngine.Object)this.spriteRenderer)
+        if (this.spriteRenderer)
         {
             EnemyBike01.lastUsedSortingOrder += 2;
             this.spriteRenderer.sortingOrder = EnemyBike01.lastUsedSortingOrder;
-            if ((bool)(UnityEngine.Object)this.wheelsRenderer)
+            if (this.wheelsRenderer)
                 this.wheelsRenderer.sortingOrder = EnemyBike01.lastUsedSortingOrder - 1;
         }
         this.CalculatePositionOffset();
@@ -48,26 +48,26 @@ public class EnemyBike01 : Enemy
     {
         if (!this.isAlive)
             return;
-        if ((bool)(UnityEngine.Object)Player.instance)
+        if (Player.instance)
         {
             // If the target x would leave -13..13, the offset flips to the other side of the
             // player.
-            if ((double) ((Component)Player.instance).transform.position.x + (double) this.positionOffset.x < (double) this.minPosition.x)
+            if (Player.instance.transform.position.x + this.positionOffset.x < this.minPosition.x)
             {
-                if ((double) this.positionOffset.x < 0.0)
+                if (this.positionOffset.x < 0f)
                     this.positionOffset.x = -this.positionOffset.x;
             }
-            else if ((double) ((Component)Player.instance).transform.position.x + (double) this.positionOffset.x > (double) this.maxPosition.x && (double) this.positionOffset.x > 0.0)
+            else if (Player.instance.transform.position.x + this.positionOffset.x > this.maxPosition.x && this.positionOffset.x > 0f)
                 this.positionOffset.x = -this.positionOffset.x;
             // Only x is smoothed (1 s smoothing time, 5 units/s max); y stays fixed.
-            this.transform.position = (Vector3)new Vector2(Mathf.SmoothDamp(this.transform.position.x, ((Component)Player.instance).transform.position.x + this.positionOffset.x, ref this.currentVelocity, 1f, 5f, Time.deltaTime), this.transform.position.y);
-            this.lookingBack = (double) this.transform.position.x > (double) ((Component)Player.instance).transform.position.x;
+            this.transform.position = new Vector2(Mathf.SmoothDamp(this.transform.position.x, Player.instance.transform.position.x + this.positionOffset.x, ref this.currentVelocity, 1f, 5f, Time.deltaTime), this.transform.position.y);
+            this.lookingBack = this.transform.position.x > Player.instance.transform.position.x;
         }
         // animator is used without a check, so the prefab needs an Animator.
         this.animator.SetBool("Looking Back", this.lookingBack);
         if (!this.isActive)
             return;
-        if ((double) this.timeForNextPositionCalculation > 0.0)
+        if (this.timeForNextPositionCalculation > 0f)
         {
             this.timeForNextPositionCalculation -= Time.deltaTime;
         }
@@ -75,7 +75,7 @@ public class EnemyBike01 : Enemy
         {
             this.CalculatePositionOffset();
         }
-        if ((double) this.timeForNextShot > 0.0)
+        if (this.timeForNextShot > 0f)
         {
             this.timeForNextShot -= Time.deltaTime;
         }
@@ -91,33 +91,33 @@ public class EnemyBike01 : Enemy
     private void CalculatePositionOffset()
     {
         // Integer Range excludes the max: offset is 5 to 10 units.
-        this.positionOffset = new Vector2((float)Random.Range(5, 11), 0.0f);
-        if ((bool)(UnityEngine.Object)Player.instance && (double) this.transform.position.x < (double) ((Component)Player.instance).transform.position.x)
+        this.positionOffset = new Vector2(Random.Range(5, 11), 0.0f);
+        if (Player.instance && this.transform.position.x < Player.instance.transform.position.x)
             this.positionOffset.x = -this.positionOffset.x;
         this.timeForNextPositionCalculation = Random.Range(this.minTimeBetweenPositionCalculation, this.maxTimeBetweenPositionCalculation);
     }
 
     private void Attack(Vector2 direction)
     {
-        if ((bool)(UnityEngine.Object)this.enemyBulletPrefab)
+        if (this.enemyBulletPrefab)
         {
             Vector3 positionOffset = !this.lookingBack ? this.bulletSpawnPositionsOffsetRight : this.bulletSpawnPositionsOffsetLeft;
-            if ((double) this.transform.localScale.x < 0.0)
+            if (this.transform.localScale.x < 0f)
                 positionOffset.x = -positionOffset.x;
-            EnemyBullet enemyBullet = UnityEngine.Object.Instantiate<EnemyBullet>(this.enemyBulletPrefab, this.transform.position + positionOffset, Quaternion.identity);
+            EnemyBullet enemyBullet = Object.Instantiate(this.enemyBulletPrefab, this.transform.position + positionOffset, Quaternion.identity);
             enemyBullet.SetBulletDirection(direction);
             // Bullet shares the bike's sorting order so it appears on the same layer; this assumes
             // spriteRenderer is set.
-            Utils.SetSpriteRendererSortingOrder(((Component)enemyBullet).gameObject, this.spriteRenderer.sortingOrder);
-            if ((bool)(UnityEngine.Object)this.enemyBulletFirePrefab)
+            Utils.SetSpriteRendererSortingOrder(enemyBullet.gameObject, this.spriteRenderer.sortingOrder);
+            if (this.enemyBulletFirePrefab)
             {
-                GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.enemyBulletFirePrefab, this.transform.position + positionOffset, Quaternion.identity);
+                GameObject bulletFire = Object.Instantiate(this.enemyBulletFirePrefab, this.transform.position + positionOffset, Quaternion.identity);
                 // Muzzle effect is parented so it moves with the bike.
-                gameObject.transform.SetParent(this.transform);
+                bulletFire.transform.SetParent(this.transform);
                 if (direction == Vector2.left)
-                    gameObject.transform.localScale = new Vector3(-1f, 1f, 1f);
+                    bulletFire.transform.localScale = new Vector3(-1f, 1f, 1f);
             }
-            if ((bool)(UnityEngine.Object)this.audioSourceAttackSound && Sound.soundsEnabled)
+            if (this.audioSourceAttackSound && Sound.soundsEnabled)
                 this.audioSourceAttackSound.Play();
         }
     }
@@ -127,14 +127,14 @@ public class EnemyBike01 : Enemy
         if (!this.isAlive)
             return;
         base.Die(enemyDieArgs);
-        if ((bool)(UnityEngine.Object)this.explosionFragmentPrefab)
+        if (this.explosionFragmentPrefab)
         {
             // Eight fragments thrown up and to the left, 1.25 units above the pivot.
             for (int index = 0; index < 8; ++index)
-                UnityEngine.Object.Instantiate<ExplosionFragment>(this.explosionFragmentPrefab, this.transform.position + Vector3.up * 1.25f, Quaternion.identity).velocity = (Vector3)new Vector2(Random.Range(-20f, 0.0f), Random.Range(10f, 20f));
+                Object.Instantiate(this.explosionFragmentPrefab, this.transform.position + Vector3.up * 1.25f, Quaternion.identity).velocity = new Vector2(Random.Range(-20f, 0.0f), Random.Range(10f, 20f));
         }
-        if (!enemyDieArgs.countScore || !this.countScore || !(bool)(UnityEngine.Object)UserInterface.instance)
+        if (!enemyDieArgs.countScore || !this.countScore || !UserInterface.instance)
             return;
-        UserInterface.instance.ShowPointIndicator((Vector2)(this.transform.position + Vector3.up * 2f), this.scoreBonus);
+        UserInterface.instance.ShowPointIndicator(this.transform.position + Vector3.up * 2f, this.scoreBonus);
     }
 }

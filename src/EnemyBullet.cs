@@ -42,20 +42,20 @@ public class EnemyBullet : MonoBehaviour
         }
         // Ray length is one frame of travel plus 0.1 so fast bullets do not skip past thin
         // colliders; it follows direction, not the bent velocity of gravity bullets.
-        RaycastHit2D raycastHit2D1 = Physics2D.Raycast((Vector2)this.transform.position, this.direction, this.moveSpeed * Time.deltaTime + 0.1f, (int)this.mainCollisionMask);
-        Debug.DrawRay(this.transform.position, (Vector3)(this.velocity * Time.deltaTime), Color.red);
-        if ((bool)raycastHit2D1)
-            this.ProcessHit(raycastHit2D1);
+        RaycastHit2D hit = Physics2D.Raycast(this.transform.position, this.direction, this.moveSpeed * Time.deltaTime + 0.1f, this.mainCollisionMask);
+        Debug.DrawRay(this.transform.position, this.velocity * Time.deltaTime, Color.red);
+        if (hit)
+            this.ProcessHit(hit);
         else
         {
             // Extra rays use their own masks and the first hit wins.
             foreach (BulletExtraRaycast extraRaycast in this.playerBulletExtraRaycasts)
             {
-                RaycastHit2D raycastHit2D2 = Physics2D.Raycast((Vector2)(this.transform.position + new Vector3(extraRaycast.originPositionOffset.x, extraRaycast.originPositionOffset.y, 0.0f)), this.direction, this.moveSpeed * Time.deltaTime + 0.1f, (int)extraRaycast.extraRaycastCollisionsMask);
-                Debug.DrawRay(this.transform.position + new Vector3(extraRaycast.originPositionOffset.x, extraRaycast.originPositionOffset.y, 0.0f), (Vector3)(this.velocity * Time.deltaTime), Color.red);
-                if ((bool)raycastHit2D2)
+                RaycastHit2D extraHit = Physics2D.Raycast(this.transform.position + new Vector3(extraRaycast.originPositionOffset.x, extraRaycast.originPositionOffset.y, 0.0f), this.direction, this.moveSpeed * Time.deltaTime + 0.1f, extraRaycast.extraRaycastCollisionsMask);
+                Debug.DrawRay(this.transform.position + new Vector3(extraRaycast.originPositionOffset.x, extraRaycast.originPositionOffset.y, 0.0f), this.velocity * Time.deltaTime, Color.red);
+                if (extraHit)
                 {
-                    this.ProcessHit(raycastHit2D2);
+                    this.ProcessHit(extraHit);
                     break;
                 }
             }
@@ -67,26 +67,26 @@ public class EnemyBullet : MonoBehaviour
     protected void ProcessHit(RaycastHit2D hit)
     {
         this.impactPosition = hit.point;
-        if (((Component)hit.collider).gameObject.CompareTag("Player") && this.hurtPlayer)
+        if (hit.collider.gameObject.CompareTag("Player") && this.hurtPlayer)
         {
             // Stored before the message so the player's Hit handler can read the push direction.
             Player.hitDirection = this.velocity;
-            ((Component)hit.collider).gameObject.SendMessage("Hit", (object)this.impactPosition, SendMessageOptions.DontRequireReceiver);
+            hit.collider.gameObject.SendMessage("Hit", this.impactPosition, SendMessageOptions.DontRequireReceiver);
         }
-        else if (((Component)hit.collider).gameObject.CompareTag("Companion"))
-            ((Component)hit.collider).gameObject.SendMessage("Hit", (object)1, SendMessageOptions.DontRequireReceiver);
-        if ((bool)(UnityEngine.Object)this.bulletImpactPrefab)
+        else if (hit.collider.gameObject.CompareTag("Companion"))
+            hit.collider.gameObject.SendMessage("Hit", 1, SendMessageOptions.DontRequireReceiver);
+        if (this.bulletImpactPrefab)
         {
             // A zero hit point is treated as unset and replaced by the bullet position.
-            if ((Vector2)this.impactPosition == Vector2.zero)
-                this.impactPosition = (Vector2)this.transform.position;
+            if (this.impactPosition == Vector2.zero)
+                this.impactPosition = this.transform.position;
             // Snapped to the pixel grid so the effect lines up with pixel art.
-            this.impactPosition = (Vector2)new Vector3(PixelArtUtils.NearestPoint(this.impactPosition.x), PixelArtUtils.NearestPoint(this.impactPosition.y));
-            GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.bulletImpactPrefab, (Vector3)this.impactPosition, Quaternion.identity);
+            this.impactPosition = new Vector2(PixelArtUtils.NearestPoint(this.impactPosition.x), PixelArtUtils.NearestPoint(this.impactPosition.y));
+            GameObject bulletImpact = Object.Instantiate(this.bulletImpactPrefab, this.impactPosition, Quaternion.identity);
             if (this.rotateBulletImpact)
-                gameObject.transform.rotation = Quaternion.FromToRotation(Vector3.left, (Vector3)hit.normal);
+                bulletImpact.transform.rotation = Quaternion.FromToRotation(Vector3.left, hit.normal);
         }
-        UnityEngine.Object.Destroy((UnityEngine.Object)((Component)this).gameObject);
+        Object.Destroy(this.gameObject);
     }
 
     /// <summary>
@@ -94,24 +94,21 @@ public class EnemyBullet : MonoBehaviour
     /// </summary>
     public void Destroy()
     {
-        if ((bool)(UnityEngine.Object)this.bulletImpactPrefab)
+        if (this.bulletImpactPrefab)
         {
-            if ((Vector2)this.impactPosition == Vector2.zero)
-                this.impactPosition = (Vector2)this.transform.position;
-            this.impactPosition = (Vector2)new Vector3(PixelArtUtils.NearestPoint(this.impactPosition.x), PixelArtUtils.NearestPoint(this.impactPosition.y));
-            GameObject original = this.bulletImpactPrefab;
-            Vector3 position = (Vector3)this.impactPosition;
-            Quaternion identity = Quaternion.identity;
-            UnityEngine.Object.Instantiate<GameObject>(original, position, identity);
+            if (this.impactPosition == Vector2.zero)
+                this.impactPosition = this.transform.position;
+            this.impactPosition = new Vector2(PixelArtUtils.NearestPoint(this.impactPosition.x), PixelArtUtils.NearestPoint(this.impactPosition.y));
+            Object.Instantiate(this.bulletImpactPrefab, this.impactPosition, Quaternion.identity);
         }
-        UnityEngine.Object.Destroy((UnityEngine.Object)((Component)this).gameObject);
+        Object.Destroy(this.gameObject);
     }
 
     private void OnTriggerExit2D(Collider2D collision)
     {
         // Leaving the Activator area means off the play area.
-        if (!((Component)collision).CompareTag("Activator"))
+        if (!collision.CompareTag("Activator"))
             return;
-        UnityEngine.Object.Destroy((UnityEngine.Object)((Component)this).gameObject);
+        Object.Destroy(this.gameObject);
     }
 }
