@@ -106,7 +106,7 @@ public class Enemy05 : Enemy
             {
                 attackVector = bullet03Velocity;
             }
-            Vector3 bulletSpawnPositionOffsetClone = (Vector3)bulletSpawnPositionOffset;
+            Vector3 bulletSpawnPositionOffsetClone = bulletSpawnPositionOffset;
             if (transform.localScale.x < 0f)
             {
                 bulletSpawnPositionOffsetClone.x = -bulletSpawnPositionOffsetClone.x;

@@ -16,7 +16,7 @@ public class FadeOutAndDestroy : MonoBehaviour
     {
         // Checked before the decrement, so one frame is drawn at alpha 0 or below. At speed 2 the
         // fade lasts 0.5 s.
-        if (alpha <= 0u)
+        if (alpha <= 0f)
         {
             Destroy(gameObject);
         }

@@ -57,7 +57,7 @@ public class GameObjectSpawner2 : MonoBehaviour
                     {
                         // Each object is spawned at its corner plus its offset; only x and y are
                         // used.
-                        RigidbodyContainer rigidbodyContainer = Instantiate(rigidbodyContainerPrefab, (Vector2)GetSpawnPosition(spawnObjectSetting.spawnPosition) + (Vector2)spawnObjectSetting.spawnPositionOffset, Quaternion.identity);
+                        RigidbodyContainer rigidbodyContainer = Instantiate(rigidbodyContainerPrefab, GetSpawnPosition(spawnObjectSetting.spawnPosition) + spawnObjectSetting.spawnPositionOffset, Quaternion.identity);
                         // The container receives the prefab after Instantiate; the object itself
                         // is not created here.
                         rigidbodyContainer.gameObjectPrefab = spawnObjectSetting.objectToSpawn;

@@ -103,7 +103,7 @@ public class InfoSignDialog : MonoBehaviour {
             int totalLines = textDialogMessage.text.Split(new[] {
                 '\r', '\n'
             }, System.StringSplitOptions.RemoveEmptyEntries).Length;
-            spriteRenderer.size = new Vector2(spriteRenderer.size.x, 1.50f + (float)totalLines * 0.75f);
+            spriteRenderer.size = new Vector2(spriteRenderer.size.x, 1.50f + totalLines * 0.75f);
         }
 
         // Kept after wrapping and key substitution so typing reveals the final text.

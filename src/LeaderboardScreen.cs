@@ -12,7 +12,7 @@ public class LeaderboardScreen : MonoBehaviour
     public List<LeaderboardEntry> leaderboardEntries = new List<LeaderboardEntry>();
 #if !UNITY_ANDROID && !UNITY_IPHONE
     private SteamLeaderboardEntries_t m_SteamLeaderboardEntries;
-    private SteamLeaderboard_t m_SteamLeaderboard = new SteamLeaderboard_t((System.UInt64)0);
+    private SteamLeaderboard_t m_SteamLeaderboard = new SteamLeaderboard_t(0);
     private CallResult<LeaderboardFindResult_t> OnLeaderboardFindResultCallResult;
     private CallResult<LeaderboardScoresDownloaded_t> OnLeaderboardScoresDownloadedCallResult;
 #endif

@@ -10,18 +10,18 @@ public class SetTriggerAnimator : MonoBehaviour
 
   private void Start()
   {
-    this.animator = ((Component) this).GetComponent<Animator>();
+    this.animator = this.GetComponent<Animator>();
     // Fires once after a random delay; nothing here reschedules it.
     this.Invoke("SetTrigger", Random.Range(this.minTimeInterval, this.maxTimeInterval));
   }
 
   private void SetTrigger()
   {
-    if ((Object) this.animator)
+    if (this.animator)
       this.animator.SetTrigger(this.triggerName);
     // The audio plays only when a source is set and sounds are switched on, even if there is no
     // animator.
-    if (!((Object) this.audioSourceToPlay && Sound.soundsEnabled))
+    if (!(this.audioSourceToPlay && Sound.soundsEnabled))
       return;
     this.audioSourceToPlay.Play();
   }

@@ -16,7 +16,7 @@ public class SimpleAnimator : MonoBehaviour
   /// </summary>
   private void Start()
   {
-    this.spriteRenderer = ((Component) this).GetComponent<SpriteRenderer>();
+    this.spriteRenderer = this.GetComponent<SpriteRenderer>();
     // For example, a frameRate of 12 gives about 0.083 seconds per frame.
     this.timeBetweenFrames = 1f / this.frameRate;
     this.timeForNextFrame = this.timeBetweenFrames;
@@ -24,7 +24,7 @@ public class SimpleAnimator : MonoBehaviour
 
   private void Update()
   {
-    if ((double) this.timeForNextFrame > 0.0)
+    if (this.timeForNextFrame > 0f)
     {
       this.timeForNextFrame -= Time.deltaTime;
     }

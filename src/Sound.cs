@@ -3,7 +3,7 @@ using UnityEngine;
 public class Sound : MonoBehaviour
 {
   public static bool soundsEnabled = true;
-  public static Sound instance = (Sound) null;
+  public static Sound instance = null;
   public AudioSource audioSource;
   public AudioClip audioClipGameStart;
   public AudioClip audioClipSelect;
@@ -40,11 +40,11 @@ public class Sound : MonoBehaviour
   {
     // The first instance wins. A later copy destroys its own GameObject, and the DontDestroyOnLoad
     // call below still runs on it.
-    if ((Object) Sound.instance == (Object) null)
+    if (Sound.instance == null)
       Sound.instance = this;
-    else if ((Object) Sound.instance != (Object) this)
-      Object.Destroy((Object) ((Component) this).gameObject);
-    Object.DontDestroyOnLoad((Object) ((Component) this).gameObject);
+    else if (Sound.instance != this)
+      Object.Destroy(this.gameObject);
+    Object.DontDestroyOnLoad(this.gameObject);
     // A missing key counts as enabled, and only a stored 1 counts as on.
     Sound.soundsEnabled = PlayerPrefs.GetInt("soundsEnabled", 1) == 1;
   }

@@ -21,46 +21,46 @@ public class SpawnObjectOnTriggerEnter : MonoBehaviour
   {
     if (!this.setSpriteDependingOnSelectedChar)
       return;
-    SpriteRenderer component = (SpriteRenderer) ((Component) this).GetComponent<SpriteRenderer>();
+    SpriteRenderer spriteRenderer = this.GetComponent<SpriteRenderer>();
     // Globals.selectedChar is used as a 1-based index. A value of 0 or one past the list size
     // throws instead of returning.
-    if (!((Object) component != (Object) null) || !((Object) this.playerSprites[Globals.selectedChar - 1] != (Object) null))
+    if (!spriteRenderer || !this.playerSprites[Globals.selectedChar - 1])
       return;
-    component.sprite = this.playerSprites[Globals.selectedChar - 1];
+    spriteRenderer.sprite = this.playerSprites[Globals.selectedChar - 1];
   }
 
   private void OnTriggerEnter2D(Collider2D collision)
   {
     // Compared against the tag of the entering collider.
-    if (!((Component) collision).CompareTag(this.tagToTrigger))
+    if (!collision.CompareTag(this.tagToTrigger))
       return;
-    if ((Object) this.objectToSpawnPrefab != (Object) null)
+    if (this.objectToSpawnPrefab)
     {
       Object.Instantiate((Object) this.objectToSpawnPrefab, this.useTransformPosition ? this.transform.position : this.spawnPosition, Quaternion.identity);
       // The camera follow target is moved only if something was spawned. Clearing targetTransform
       // makes the camera use the fixed position.
-      if (this.setCameraFollowTargetPosition && (Object) CameraFollow.instance != (Object) null)
+      if (this.setCameraFollowTargetPosition && CameraFollow.instance)
       {
-        CameraFollow.instance.targetPosition = (Vector2) ((Component) this).transform.position;
-        CameraFollow.instance.targetTransform = (Transform) null;
+        CameraFollow.instance.targetPosition = this.transform.position;
+        CameraFollow.instance.targetTransform = null;
       }
     }
     else
-      Debug.Log((object) "objectToSpawnPrefab is null");
+      Debug.Log("objectToSpawnPrefab is null");
     // The collider and mission flags are still handled even when there is no prefab.
     if (this.destroyCollisionGameObjectOnSpawn)
-      Object.Destroy((Object) ((Component) collision).gameObject);
+      Object.Destroy(collision.gameObject);
     if (this.showMissionSummary)
     {
       // The static flag is set even when no GameController instance exists.
       GameController.levelCompleted = true;
-      if ((Object) GameController.instance != (Object) null)
+      if (GameController.instance)
         GameController.instance.ShowMissionSummary(1f);
-      if ((Object) HudController.instance != (Object) null)
+      if (HudController.instance)
         HudController.instance.isHidden = true;
     }
     if (!this.destroyThisObjectOnSpawn)
       return;
-    Object.Destroy((Object) ((Component) this).gameObject);
+    Object.Destroy(this.gameObject);
   }
 }

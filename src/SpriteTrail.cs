@@ -14,12 +14,12 @@ public class SpriteTrail : FallingObject
   private void Start()
   {
     // The lifetime is random between minMaxTimer.x and y, in seconds.
-    Object.Destroy((Object) ((Component) this).gameObject, Random.Range(this.minMaxTimer.x, this.minMaxTimer.y));
+    Object.Destroy(this.gameObject, Random.Range(this.minMaxTimer.x, this.minMaxTimer.y));
   }
 
   public override void Update()
   {
-    if ((double) this.timeForNextObjectSpawn > 0.0)
+    if (this.timeForNextObjectSpawn > 0f)
     {
       this.timeForNextObjectSpawn -= Time.deltaTime;
     }
@@ -28,10 +28,9 @@ public class SpriteTrail : FallingObject
       // Adding the interval instead of resetting it carries over the overshoot, which keeps the
       // spawn rate steady.
       this.timeForNextObjectSpawn += this.timeBetweenObjectSpawns;
-      if ((Object) this.objectPrefab != (Object) null)
+      if (this.objectPrefab != null)
       {
-        SpriteRenderer component = (SpriteRenderer) Object.Instantiate<GameObject>(this.objectPrefab, ((Component) this).transform.position, Quaternion.identity).GetComponent<SpriteRenderer>();
-        ((Renderer) component).sortingOrder = (int) this.sortingOrder;
+        Object.Instantiate(this.objectPrefab, this.transform.position, Quaternion.identity).GetComponent<SpriteRenderer>().sortingOrder = this.sortingOrder;
         // A short wraps to the minimum after 65535 increments, so the draw order can flip.
         ++this.sortingOrder;
       }
@@ -44,10 +43,9 @@ public class SpriteTrail : FallingObject
   /// </summary>
   private void OnDestroy()
   {
-    if (!((Object) this.objectPrefab != (Object) null) || !((Component) this).gameObject.scene.isLoaded)
+    if (this.objectPrefab == null || !this.gameObject.scene.isLoaded)
       return;
-    SpriteRenderer component = (SpriteRenderer) Object.Instantiate<GameObject>(this.objectPrefab, ((Component) this).transform.position, Quaternion.identity).GetComponent<SpriteRenderer>();
-    ((Renderer) component).sortingOrder = (int) this.sortingOrder;
+    Object.Instantiate(this.objectPrefab, this.transform.position, Quaternion.identity).GetComponent<SpriteRenderer>().sortingOrder = this.sortingOrder;
     ++this.sortingOrder;
   }
 }

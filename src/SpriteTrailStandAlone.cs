@@ -11,16 +11,16 @@ public class SpriteTrailStandAlone : MonoBehaviour
 
   private void Start()
   {
-    this.spriteRenderer = (SpriteRenderer) ((Component) this).GetComponent<SpriteRenderer>();
+    this.spriteRenderer = this.GetComponent<SpriteRenderer>();
     // Falls back to a child renderer. If neither exists, DrawTrail throws when it reads the
     // renderer.
-    if (!(bool) (Object) this.spriteRenderer)
-      this.spriteRenderer = (SpriteRenderer) ((Component) this).GetComponentInChildren<SpriteRenderer>();
+    if (!this.spriteRenderer)
+      this.spriteRenderer = this.GetComponentInChildren<SpriteRenderer>();
     this.timeForNextSpawn = this.timeBetweenSpawns;
     // A disabled component does not start the trail, and ActivateTrail must start it later.
-    if (!((Behaviour) this).enabled)
+    if (!this.enabled)
       return;
-    ((MonoBehaviour) this).StartCoroutine("DrawTrail");
+    this.StartCoroutine("DrawTrail");
   }
 
   /// <summary>
@@ -30,7 +30,7 @@ public class SpriteTrailStandAlone : MonoBehaviour
   public void ActivateTrail()
   {
     this.active = true;
-    ((MonoBehaviour) this).StartCoroutine("DrawTrail");
+    this.StartCoroutine("DrawTrail");
   }
 
   /// <summary>
@@ -39,7 +39,7 @@ public class SpriteTrailStandAlone : MonoBehaviour
   public void DeactivateTrail()
   {
     this.active = false;
-    ((MonoBehaviour) this).StopCoroutine("DrawTrail");
+    this.StopCoroutine("DrawTrail");
   }
 
   /// <summary>
@@ -50,26 +50,25 @@ public class SpriteTrailStandAlone : MonoBehaviour
   {
     while (this.active)
     {
-      GameObject gameObject = new GameObject("New Sprite Trail");
-      gameObject.transform.position = ((Component) this).transform.position;
-      gameObject.transform.rotation = ((Component) this).transform.rotation;
-      gameObject.transform.localScale = ((Component) this).transform.localScale;
-      gameObject.AddComponent<FadeOutAndDestroy>();
-      gameObject.AddComponent<SpriteRenderer>();
-      SpriteRenderer component1 = (SpriteRenderer) gameObject.GetComponent<SpriteRenderer>();
-      component1.flipX = this.spriteRenderer.flipX;
-      component1.flipY = this.spriteRenderer.flipY;
-      component1.sprite = this.spriteRenderer.sprite;
-      SpriteRenderer component2 = component1;
-      ((Renderer) component2).sortingLayerName = ((Renderer) this.spriteRenderer).sortingLayerName;
-      ((Renderer) component2).sortingOrder = this.sortingOrder;
+      GameObject trail = new GameObject("New Sprite Trail");
+      trail.transform.position = this.transform.position;
+      trail.transform.rotation = this.transform.rotation;
+      trail.transform.localScale = this.transform.localScale;
+      trail.AddComponent<FadeOutAndDestroy>();
+      trail.AddComponent<SpriteRenderer>();
+      SpriteRenderer trailRenderer = trail.GetComponent<SpriteRenderer>();
+      trailRenderer.flipX = this.spriteRenderer.flipX;
+      trailRenderer.flipY = this.spriteRenderer.flipY;
+      trailRenderer.sprite = this.spriteRenderer.sprite;
+      trailRenderer.sortingLayerName = this.spriteRenderer.sortingLayerName;
+      trailRenderer.sortingOrder = this.sortingOrder;
       ++this.sortingOrder;
       // This check resets the order to 0 once it reaches int.MaxValue, before the next increment
       // can overflow.
       if (this.sortingOrder > int.MaxValue - 1)
         this.sortingOrder = 0;
       // timeBetweenSpawns is read every loop, so changes take effect from the next wait.
-      yield return (object) new WaitForSeconds(this.timeBetweenSpawns);
+      yield return new WaitForSeconds(this.timeBetweenSpawns);
     }
   }
 }

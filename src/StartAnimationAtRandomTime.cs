@@ -7,9 +7,9 @@ public class StartAnimationAtRandomTime : MonoBehaviour
 
   private void Start()
   {
-    if ((Object) this.animator == (Object) null)
-      this.animator = ((Component) this).GetComponent<Animator>();
-    if (!((Object) this.animator != (Object) null))
+    if (!this.animator)
+      this.animator = this.GetComponent<Animator>();
+    if (!this.animator)
       return;
     // Layer -1 means the first layer with that state. The random normalized time desynchronises
     // copies of the same object.
