@@ -583,7 +583,7 @@ public class Boss05 : Boss
         // Guard against a second laser if the animation event fires again while one exists.
         if (laserAttackPrefab && !laserAttackInstance)
         {
-            laserAttackInstance = Instantiate(laserAttackPrefab) as GameObject;
+            laserAttackInstance = Instantiate(laserAttackPrefab);
 
             if (audioSourceLaserSound && Sound.soundsEnabled)
             {
@@ -675,14 +675,14 @@ public class Boss05 : Boss
         // Explosion maker effect
         if (explosionMakerPrefab)
         {
-            explosionMakerInstance = Instantiate(explosionMakerPrefab, this.transform.position, Quaternion.identity) as ExplosionMaker;
+            explosionMakerInstance = Instantiate(explosionMakerPrefab, this.transform.position, Quaternion.identity);
             explosionMakerInstance.transform.SetParent(this.transform);
         }
 
         // Explosion maker effect (fragments)
         if (explosionMakerFragmentsPrefab)
         {
-            explosionMakerFragmentsInstance = Instantiate(explosionMakerFragmentsPrefab, this.transform.position, Quaternion.identity) as ExplosionMaker;
+            explosionMakerFragmentsInstance = Instantiate(explosionMakerFragmentsPrefab, this.transform.position, Quaternion.identity);
             explosionMakerFragmentsInstance.transform.SetParent(this.transform);
         }
 

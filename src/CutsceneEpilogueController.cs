@@ -203,7 +203,7 @@ public class CutsceneEpilogueController : MonoBehaviour {
                                 }
                                 if (fadeOutPrefab && !fadeOutInstance)
                                 {
-                                    fadeOutInstance = Instantiate(fadeOutPrefab, Vector3.zero, Quaternion.identity) as FadeOut;
+                                    fadeOutInstance = Instantiate(fadeOutPrefab, Vector3.zero, Quaternion.identity);
                                     // The credits fade runs over 4 seconds at sorting order 0, so
                                     // it stays behind anything drawn higher.
                                     fadeOutInstance.fadeTime = 4f;

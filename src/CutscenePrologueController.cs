@@ -76,7 +76,7 @@ public class CutscenePrologueController : MonoBehaviour {
                         {
                             if (fadeOutPrefab)
                             {
-                                fadeOutInstance = Instantiate(fadeOutPrefab, Vector3.zero, Quaternion.identity) as FadeOut;
+                                fadeOutInstance = Instantiate(fadeOutPrefab, Vector3.zero, Quaternion.identity);
                                 fadeOutInstance.fadeTime = 2f;
                                 // Sorting order 100 keeps this fade above the scene it covers.
                                 fadeOutInstance.GetComponent<SpriteRenderer>().sortingOrder = 100;

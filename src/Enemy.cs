@@ -127,7 +127,7 @@ public class Enemy : MonoBehaviour
 
             if (explosionPrefab1)
             {
-                explosionInstance1 = Instantiate(explosionPrefab1, transform.position + (Vector3)explosionPositionOffset1, Quaternion.identity) as GameObject;
+                explosionInstance1 = Instantiate(explosionPrefab1, transform.position + (Vector3)explosionPositionOffset1, Quaternion.identity);
                 // When the object survives death its explosions are parented to it so they move
                 // and vanish with it.
                 if (!enemyDieArgs.destroyGameObject)
@@ -135,7 +135,7 @@ public class Enemy : MonoBehaviour
             }
             if (explosionPrefab2)
             {
-                explosionInstance2 = Instantiate(explosionPrefab2, transform.position + (Vector3)explosionPositionOffset2, Quaternion.identity) as GameObject;
+                explosionInstance2 = Instantiate(explosionPrefab2, transform.position + (Vector3)explosionPositionOffset2, Quaternion.identity);
                 if (!enemyDieArgs.destroyGameObject)
                     explosionInstance2.transform.SetParent(transform);
             }

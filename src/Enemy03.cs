@@ -61,13 +61,13 @@ public class Enemy03 : Enemy
         {
             if (audioSourceAttackSound && Sound.soundsEnabled) audioSourceAttackSound.Play();
             EnemyBullet clone;
-            clone = Instantiate(enemyBulletPrefab, transform.position + (Vector3)bulletSpawnPositionOffset, Quaternion.identity) as EnemyBullet;
+            clone = Instantiate(enemyBulletPrefab, transform.position + (Vector3)bulletSpawnPositionOffset, Quaternion.identity);
             // Angles are degrees counterclockwise from right, so the defaults 225, 270 and 315 aim
             // down-left, down and down-right.
             clone.SetBulletDirection((Quaternion.AngleAxis(bullet01Angle, Vector3.forward) * Vector2.right));
-            clone = Instantiate(enemyBulletPrefab, transform.position + (Vector3)bulletSpawnPositionOffset, Quaternion.identity) as EnemyBullet;
+            clone = Instantiate(enemyBulletPrefab, transform.position + (Vector3)bulletSpawnPositionOffset, Quaternion.identity);
             clone.SetBulletDirection((Quaternion.AngleAxis(bullet02Angle, Vector3.forward) * Vector2.right));
-            clone = Instantiate(enemyBulletPrefab, transform.position + (Vector3)bulletSpawnPositionOffset, Quaternion.identity) as EnemyBullet;
+            clone = Instantiate(enemyBulletPrefab, transform.position + (Vector3)bulletSpawnPositionOffset, Quaternion.identity);
             clone.SetBulletDirection((Quaternion.AngleAxis(bullet03Angle, Vector3.forward) * Vector2.right));
         }
     }

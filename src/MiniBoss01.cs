@@ -211,7 +211,7 @@ public class MiniBoss01 : Enemy
 
                             if (dashTrailPrefab)
                             {
-                                var dashTrail = (GameObject)Instantiate(dashTrailPrefab, transform.position, Quaternion.identity);
+                                var dashTrail = Instantiate(dashTrailPrefab, transform.position, Quaternion.identity);
                                 dashTrail.transform.localScale = transform.localScale;
                             }
                         }

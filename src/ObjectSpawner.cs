@@ -69,78 +69,78 @@ public class ObjectSpawner : MonoBehaviour
 				if (Globals.selectedChar == 1 && playerChar01Prefab != null)
 				{
 					// The player is raised 1.5 units above the map point.
-					Player _player = Instantiate(playerChar01Prefab, new Vector3(s.m_X / 16f, s.m_Y / 16f * -1f + 1.5f, 0), Quaternion.identity) as Player;
+					Player _player = Instantiate(playerChar01Prefab, new Vector3(s.m_X / 16f, s.m_Y / 16f * -1f + 1.5f, 0), Quaternion.identity);
 				}
 				else if (Globals.selectedChar == 2 && playerChar02Prefab != null)
 				{
-					Player _player = Instantiate(playerChar02Prefab, new Vector3(s.m_X / 16f, s.m_Y / 16f * -1f + 1.5f, 0), Quaternion.identity) as Player;
+					Player _player = Instantiate(playerChar02Prefab, new Vector3(s.m_X / 16f, s.m_Y / 16f * -1f + 1.5f, 0), Quaternion.identity);
 				}
 				else  if (Globals.selectedChar == 3 && playerChar03Prefab != null)
 				{
-					Player _player = Instantiate(playerChar03Prefab, new Vector3(s.m_X / 16f, s.m_Y / 16f * -1f + 1.5f, 0), Quaternion.identity) as Player;
+					Player _player = Instantiate(playerChar03Prefab, new Vector3(s.m_X / 16f, s.m_Y / 16f * -1f + 1.5f, 0), Quaternion.identity);
 				}
 			}
 			else if (s.m_TiledName == "Collectable - Bullet Magazine")
             {
 				if (collectableBulletMagazine != null)
 				{
-					Collectable _collectable = Instantiate(collectableBulletMagazine, new Vector3(s.m_X / 16f, s.m_Y / 16f * -1f, 0), Quaternion.identity) as Collectable;
+					Collectable _collectable = Instantiate(collectableBulletMagazine, new Vector3(s.m_X / 16f, s.m_Y / 16f * -1f, 0), Quaternion.identity);
                 }
             }
 			else if (s.m_TiledName == "Collectable - Bullet Type - Ice")
             {
 				if (collectableBulletTypeIcePrefab != null)
 				{
-					Collectable _collectable = Instantiate(collectableBulletTypeIcePrefab, new Vector3(s.m_X / 16f, s.m_Y / 16f * -1f, 0), Quaternion.identity) as Collectable;
+					Collectable _collectable = Instantiate(collectableBulletTypeIcePrefab, new Vector3(s.m_X / 16f, s.m_Y / 16f * -1f, 0), Quaternion.identity);
 				}
 			}
 			else if (s.m_TiledName == "Collectable - Bullet Type - Triple")
 			{
 				if (collectableBulletTypeTriplePrefab != null)
 				{
-					Collectable _collectable = Instantiate(collectableBulletTypeTriplePrefab, new Vector3(s.m_X / 16f, s.m_Y / 16f * -1f, 0), Quaternion.identity) as Collectable;
+					Collectable _collectable = Instantiate(collectableBulletTypeTriplePrefab, new Vector3(s.m_X / 16f, s.m_Y / 16f * -1f, 0), Quaternion.identity);
 				}
 			}
 			else if (s.m_TiledName == "Collectable - Bullet Type - Triple Vertical")
 			{
 				if (collectableBulletTypeTripleVerticalPrefab != null)
 				{
-					Collectable _collectable = Instantiate(collectableBulletTypeTripleVerticalPrefab, new Vector3(s.m_X / 16f, s.m_Y / 16f * -1f, 0), Quaternion.identity) as Collectable;
+					Collectable _collectable = Instantiate(collectableBulletTypeTripleVerticalPrefab, new Vector3(s.m_X / 16f, s.m_Y / 16f * -1f, 0), Quaternion.identity);
 				}
 			}
 			else if (s.m_TiledName == "Collectable - Companion - Cat")
 			{
 				if (collectableCompanionCatPrefab != null)
 				{
-					Collectable _collectable = Instantiate(collectableCompanionCatPrefab, new Vector3(s.m_X / 16f, s.m_Y / 16f * -1f, 0), Quaternion.identity) as Collectable;
+					Collectable _collectable = Instantiate(collectableCompanionCatPrefab, new Vector3(s.m_X / 16f, s.m_Y / 16f * -1f, 0), Quaternion.identity);
 				}
 			}
 			else if (s.m_TiledName == "Collectable - Companion - Chicken")
 			{
 				if (collectableCompanionChickenPrefab != null)
 				{
-					Collectable _collectable = Instantiate(collectableCompanionChickenPrefab, new Vector3(s.m_X / 16f, s.m_Y / 16f * -1f, 0), Quaternion.identity) as Collectable;
+					Collectable _collectable = Instantiate(collectableCompanionChickenPrefab, new Vector3(s.m_X / 16f, s.m_Y / 16f * -1f, 0), Quaternion.identity);
 				}
 			}
 			else if (s.m_TiledName == "Collectable - Extra Life")
 			{
 				if (collectableExtraLifePrefab != null)
 				{
-					Collectable _collectable = Instantiate(collectableExtraLifePrefab, new Vector3(s.m_X / 16f, s.m_Y / 16f * -1f, 0), Quaternion.identity) as Collectable;
+					Collectable _collectable = Instantiate(collectableExtraLifePrefab, new Vector3(s.m_X / 16f, s.m_Y / 16f * -1f, 0), Quaternion.identity);
 				}
 			}
 			else if (s.m_TiledName == "Collectable - Grenade")
 			{
 				if (collectableGrenadePrefab != null)
 				{
-					Collectable _collectable = Instantiate(collectableGrenadePrefab, new Vector3(s.m_X / 16f, s.m_Y / 16f * -1f, 0), Quaternion.identity) as Collectable;
+					Collectable _collectable = Instantiate(collectableGrenadePrefab, new Vector3(s.m_X / 16f, s.m_Y / 16f * -1f, 0), Quaternion.identity);
 				}
 			}
 			else if (s.m_TiledName == "Collectable - Health Box")
 			{
 				if (collectableHealthBoxPrefab != null)
 				{
-					Collectable _collectable = Instantiate(collectableHealthBoxPrefab, new Vector3(s.m_X / 16f, s.m_Y / 16f * -1f, 0), Quaternion.identity) as Collectable;
+					Collectable _collectable = Instantiate(collectableHealthBoxPrefab, new Vector3(s.m_X / 16f, s.m_Y / 16f * -1f, 0), Quaternion.identity);
 				}
 			}
 			else if (s.m_TiledName == "Enemy01")
@@ -309,16 +309,16 @@ public class ObjectSpawner : MonoBehaviour
 
 						// Finds the "finish" object with the same group and id. Without one, the
 						// platform keeps the waypoints from its prefab.
-						foreach (SuperObject ss in superObjects)
+						foreach (SuperObject otherObject in superObjects)
 						{
-							string[] typeSplit2 = ss.m_Type.Split(new char[] { '_' });
+							string[] otherTypeSplit = otherObject.m_Type.Split(new char[] { '_' });
 
-							if (typeSplit2.Length == 3 && typeSplit[0] == typeSplit2[0] && typeSplit[1] == typeSplit2[1] && typeSplit2[2] == "finish")
+							if (otherTypeSplit.Length == 3 && typeSplit[0] == otherTypeSplit[0] && typeSplit[1] == otherTypeSplit[1] && otherTypeSplit[2] == "finish")
 							{
 								// Sets the second waypoint relative to the start, in units, with y
 								// flipped. A finish object 64 pixels right and 32 pixels above the
 								// start gives (4, 2).
-								_movingPlatform.localWaypoints[1] = new Vector3((ss.m_X - s.m_X) / 16f, (ss.m_Y - s.m_Y) / 16f * -1f, 0);
+								_movingPlatform.localWaypoints[1] = new Vector3((otherObject.m_X - s.m_X) / 16f, (otherObject.m_Y - s.m_Y) / 16f * -1f, 0);
 
 								break;
 							}
