@@ -294,17 +294,17 @@ public class Boss02 : Boss
                         if (spriteRenderer.material == defaultMaterial)
                         {
                             spriteRenderer.material = deathMaterial;
-                            foreach (SpriteRenderer spriteRenderer in extraRenderers)
+                            foreach (SpriteRenderer extraRenderer in extraRenderers)
                             {
-                                spriteRenderer.material = deathMaterial;
+                                extraRenderer.material = deathMaterial;
                             }
                         }
                         else
                         {
                             spriteRenderer.material = defaultMaterial;
-                            foreach (SpriteRenderer spriteRenderer in extraRenderers)
+                            foreach (SpriteRenderer extraRenderer in extraRenderers)
                             {
-                                spriteRenderer.material = defaultMaterial;
+                                extraRenderer.material = defaultMaterial;
                             }
                         }
                     }

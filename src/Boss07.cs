@@ -597,7 +597,7 @@ public class Boss07 : Boss
 
                                 if (enemyBulletPrefab)
                                 {
-                                    var b01 = Instantiate(enemyBulletPrefab,
+                                    var bullet = Instantiate(enemyBulletPrefab,
                                     bossEye.transform.position + (Vector3)enemyBulletSpawnPositionOffset,
                                     Quaternion.identity);
 
@@ -606,12 +606,12 @@ public class Boss07 : Boss
                                     // each later one leans further left, up to about 53° from
                                     // vertical. A shotCountPerAttack above 5 would fire the extra
                                     // shots with the prefab's default direction.
-                                    if (shotsLeft == 5) { b01.SetBulletDirection(Vector2.right / 6 + Vector2.up); }
-                                    else if (shotsLeft == 4) { b01.SetBulletDirection(Vector2.left / 3 + Vector2.up); }
-                                    else if (shotsLeft == 3) { b01.SetBulletDirection(Vector2.left / 1.5f + Vector2.up); }
-                                    else if (shotsLeft == 2) { b01.SetBulletDirection(Vector2.left / 1f + Vector2.up); }
-                                    else if (shotsLeft == 1) { b01.SetBulletDirection(Vector2.left / 0.75f + Vector2.up); }
-                                    b01.moveSpeed = 11.5f;
+                                    if (shotsLeft == 5) { bullet.SetBulletDirection(Vector2.right / 6 + Vector2.up); }
+                                    else if (shotsLeft == 4) { bullet.SetBulletDirection(Vector2.left / 3 + Vector2.up); }
+                                    else if (shotsLeft == 3) { bullet.SetBulletDirection(Vector2.left / 1.5f + Vector2.up); }
+                                    else if (shotsLeft == 2) { bullet.SetBulletDirection(Vector2.left / 1f + Vector2.up); }
+                                    else if (shotsLeft == 1) { bullet.SetBulletDirection(Vector2.left / 0.75f + Vector2.up); }
+                                    bullet.moveSpeed = 11.5f;
                                 }
 
                                 if (enemyBulletFirePrefab)
@@ -882,9 +882,9 @@ public class Boss07 : Boss
             gameObjectSpawnerRight.canSpawn = false;
         }
 
-        foreach (Enemy01 e1 in FindObjectsOfType<Enemy01>())
+        foreach (Enemy01 enemy01 in FindObjectsOfType<Enemy01>())
         {
-            e1.Die(new EnemyDieArgs()
+            enemy01.Die(new EnemyDieArgs()
             {
                 countScore = true,
                 deathType = Globals.DeathType.Normal,
@@ -892,14 +892,14 @@ public class Boss07 : Boss
             });
         }
 
-        foreach (EnemyCapsule e2 in FindObjectsOfType<EnemyCapsule>())
+        foreach (EnemyCapsule capsule in FindObjectsOfType<EnemyCapsule>())
         {
-            Destroy(e2.gameObject);
+            Destroy(capsule.gameObject);
         }
 
-        foreach (MiniBoss02 e3 in FindObjectsOfType<MiniBoss02>())
+        foreach (MiniBoss02 miniBoss in FindObjectsOfType<MiniBoss02>())
         {
-            e3.Die(new EnemyDieArgs()
+            miniBoss.Die(new EnemyDieArgs()
             {
                 countScore = true,
                 deathType = Globals.DeathType.Normal,

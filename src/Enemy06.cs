@@ -62,9 +62,9 @@ public class Enemy06 : Enemy
             clone.SetBulletDirection(Quaternion.AngleAxis(transform.localScale.x > 0f ? bulletAngleFacedRight : bulletAngleFacedLeft, Vector3.forward) * Vector2.right);
             if (bulletFirePrefab)
             {
-                var clone2 = Instantiate(bulletFirePrefab, transform.position + (Vector3)bulletFireSpawnPositionOffsetClone, Quaternion.identity);
+                var bulletFireClone = Instantiate(bulletFirePrefab, transform.position + (Vector3)bulletFireSpawnPositionOffsetClone, Quaternion.identity);
                 // The muzzle effect copies the enemy's scale so it mirrors with it.
-                clone2.transform.localScale = transform.localScale;
+                bulletFireClone.transform.localScale = transform.localScale;
             }
         }
     }

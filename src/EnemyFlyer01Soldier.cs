@@ -114,8 +114,8 @@ public class EnemyFlyer01Soldier : Enemy
         UpdatePolygonCollider2DSpriteShape updatePolygonCollider2DSpriteShape = GetComponent<UpdatePolygonCollider2DSpriteShape>();
         if (updatePolygonCollider2DSpriteShape) updatePolygonCollider2DSpriteShape.enabled = false;
 
-        PolygonCollider2D[] childPolygonCollider2Ds = GetComponents<PolygonCollider2D>();
-        foreach (PolygonCollider2D polygonCollider2D in childPolygonCollider2Ds) polygonCollider2D.enabled = false;
+        PolygonCollider2D[] polygonCollider2Ds = GetComponents<PolygonCollider2D>();
+        foreach (PolygonCollider2D polygonCollider2D in polygonCollider2Ds) polygonCollider2D.enabled = false;
 
         if (enemyDieArgs.countScore && countScore)
         {

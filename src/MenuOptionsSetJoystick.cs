@@ -198,8 +198,7 @@ public class MenuOptionsSetJoystick : MonoBehaviour
 	/// </summary>
 	private string FormatButtonText(string value)
 	{
-		string code = value.Substring(value.IndexOf("Button"), 6) + value.Substring(value.IndexOf("Button") + 6);
-		return code;
+		return value.Substring(value.IndexOf("Button"), 6) + value.Substring(value.IndexOf("Button") + 6);
 	}
 	
 	void MapKey (MappingKey _mappingKey)

@@ -38,7 +38,7 @@ public class Player : MonoBehaviour
     public bool grounded = false;
     public bool suspended = false;
     public bool onEsteira = false;
-    // The belts overlapped now, so leaving one of two adjacent belts keeps the player on the other.
+    // Counts the belts overlapped now, so leaving one of two adjacent belts keeps the player on the other.
     int esteiraCount;
     Vector3 velocityEsteira;
     public bool onIce = false;
@@ -492,7 +492,7 @@ public class Player : MonoBehaviour
             Debug.DrawRay(raycastPosition, Vector2.up * 2, Color.red);
             if (hit)
             {
-                if (hit) companionPositionOffset.y = raycastPosition.y - hit.point.y;
+                companionPositionOffset.y = raycastPosition.y - hit.point.y;
             }
             else
             {
@@ -742,8 +742,8 @@ public class Player : MonoBehaviour
             {
                 // The casing flies backward from the facing direction, 0.625 to 4.375 sideways and
                 // 3.125 to 11.25 up.
-                Vector3 velocity = new Vector3(Random.Range(0.625f, 4.375f) * (flipX ? 1 : -1), Random.Range(3.125f, 11.25f), 0);
-                Instantiate(bulletCapsulePrefab, new Vector3(transform.position.x, transform.position.y + bulletSpawnPositionOffset.y, 0), Quaternion.identity).SetVelocity(velocity);
+                Vector3 capsuleVelocity = new Vector3(Random.Range(0.625f, 4.375f) * (flipX ? 1 : -1), Random.Range(3.125f, 11.25f), 0);
+                Instantiate(bulletCapsulePrefab, new Vector3(transform.position.x, transform.position.y + bulletSpawnPositionOffset.y, 0), Quaternion.identity).SetVelocity(capsuleVelocity);
             }
 
             if (bulletType == BulletType.Ice)
