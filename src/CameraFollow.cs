@@ -97,32 +97,32 @@ public class CameraFollow : MonoBehaviour
             }
         }
 
-        // 14.222222 is 16/9 × 8, the half-width set in CameraOrtographicSize, and 8 is the
-        // half-height. This keeps the view edge inside minPosition..maxPosition. If the bounds are
-        // narrower than the view, the max clamp wins.
+        // MAIN_CAMERA_WIDTH is 16/9 × 8, the half-width set in CameraOrtographicSize, and
+        // MAIN_CAMERA_HEIGHT is the half-height. This keeps the view edge inside
+        // minPosition..maxPosition. If the bounds are narrower than the view, the max clamp wins.
         if (followAxis == FollowAxis.Horizontal || followAxis == FollowAxis.Both)
         {
-            if (cameraPosition.x < minPosition.x + 14.222222f)
+            if (cameraPosition.x < minPosition.x + Globals.MAIN_CAMERA_WIDTH)
             {
-                cameraPosition = new Vector3(minPosition.x + 14.222222f, cameraPosition.y, cameraPosition.z);
+                cameraPosition = new Vector3(minPosition.x + Globals.MAIN_CAMERA_WIDTH, cameraPosition.y, cameraPosition.z);
             }
 
-            if (cameraPosition.x > maxPosition.x - 14.222222f)
+            if (cameraPosition.x > maxPosition.x - Globals.MAIN_CAMERA_WIDTH)
             {
-                cameraPosition = new Vector3(maxPosition.x - 14.222222f, cameraPosition.y, cameraPosition.z);
+                cameraPosition = new Vector3(maxPosition.x - Globals.MAIN_CAMERA_WIDTH, cameraPosition.y, cameraPosition.z);
             }
         }
 
         if (followAxis == FollowAxis.Vertical || followAxis == FollowAxis.Both)
         {
-            if (cameraPosition.y < minPosition.y + 8f)
+            if (cameraPosition.y < minPosition.y + Globals.MAIN_CAMERA_HEIGHT)
             {
-                cameraPosition = new Vector3(cameraPosition.x, minPosition.y + 8f, cameraPosition.z);
+                cameraPosition = new Vector3(cameraPosition.x, minPosition.y + Globals.MAIN_CAMERA_HEIGHT, cameraPosition.z);
             }
 
-            if (cameraPosition.y > maxPosition.y - 8f)
+            if (cameraPosition.y > maxPosition.y - Globals.MAIN_CAMERA_HEIGHT)
             {
-                cameraPosition = new Vector3(cameraPosition.x, maxPosition.y - 8f, cameraPosition.z);
+                cameraPosition = new Vector3(cameraPosition.x, maxPosition.y - Globals.MAIN_CAMERA_HEIGHT, cameraPosition.z);
             }
         }
 

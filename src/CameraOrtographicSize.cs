@@ -26,7 +26,7 @@ public class CameraOrtographicSize : MonoBehaviour
 
                 if (renderCamera.aspect <= 1.66666666666f)
                 {
-                    Globals.mainCameraWidth = 16f / 9f * 8f;
+                    Globals.mainCameraWidth = Globals.MAIN_CAMERA_WIDTH;
                     Globals.mainCameraHeight = Globals.mainCameraWidth / renderCamera.aspect;
 
                     mainCamera.orthographicSize = Globals.mainCameraHeight;
@@ -43,7 +43,7 @@ public class CameraOrtographicSize : MonoBehaviour
 
                 if (mainCamera.aspect <= 1.66666666666f)
                 {
-                    Globals.mainCameraWidth = 16f / 9f * 8f;
+                    Globals.mainCameraWidth = Globals.MAIN_CAMERA_WIDTH;
                     Globals.mainCameraHeight = Globals.mainCameraWidth / mainCamera.aspect;
 
                     mainCamera.orthographicSize = Globals.mainCameraHeight;

@@ -69,9 +69,9 @@ public class CannonLevel0702Controller : Enemy
     /// </summary>
     private void LateUpdate()
     {
-        if (CameraFollow.cameraPosition.x < CameraFollow.instance.maxPosition.x - 14.222222f - positionsOffset)
+        if (CameraFollow.cameraPosition.x < CameraFollow.instance.maxPosition.x - Globals.MAIN_CAMERA_WIDTH - positionsOffset)
         {
-            transform.position = new Vector3(CameraFollow.cameraPosition.x + 14.222222f + positionsOffset, transform.position.y, transform.position.z);
+            transform.position = new Vector3(CameraFollow.cameraPosition.x + Globals.MAIN_CAMERA_WIDTH + positionsOffset, transform.position.y, transform.position.z);
         }
         else
         {

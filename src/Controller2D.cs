@@ -68,7 +68,7 @@ public class Controller2D : RaycastController
 
 		if (Mathf.Abs(moveAmount.x) < skinWidth)
 		{
-			rayLength = 0.03f;
+			rayLength = skinWidth * 2;
 		}
 
 		for(int i = 0; i < horizontalRayCount; i ++)

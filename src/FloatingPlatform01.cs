@@ -215,7 +215,7 @@ public class FloatingPlatform01 : RaycastController
                     movedPassengers.Add(hit.transform);
 
                     float pushX = velocity.x - (hit.distance - skinWidth) * directionX;
-                    float pushY = -0.015f;
+                    float pushY = -skinWidth;
 
                     // Standing on platform is false.
                     // Move before platform is true.
@@ -228,7 +228,7 @@ public class FloatingPlatform01 : RaycastController
         if (directionY == -1 || (velocity.y == 0 && velocity.x != 0))
         {
             // This is "fake" because we don't want to move the player that much.
-            float rayLength = 0.03f;
+            float rayLength = skinWidth * 2;
 
             // Loops vertical rays of the platform to determine if we have a passenger.
             for (int i = 0; i < verticalRayCount; i++)

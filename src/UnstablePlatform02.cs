@@ -154,7 +154,7 @@ public class UnstablePlatform02 : RaycastController {
 
                     movedPassengers.Add(hit.transform);
                     float pushX = velocity.x - (hit.distance - skinWidth) * directionX;
-                    float pushY = -0.015f;
+                    float pushY = -skinWidth;
 
 					passengerMovement.Add(new PassengerMovement(hit.transform, new Vector3(pushX, pushY), false, true));
                 }
@@ -163,7 +163,7 @@ public class UnstablePlatform02 : RaycastController {
 
 		// Passenger on top of a horizontally or downward moving platform
 		if (directionY == -1 || velocity.y == 0 && velocity.x != 0) {
-			float rayLength = 0.03f;
+			float rayLength = skinWidth * 2;
 			
 			for (int i = 0; i < verticalRayCount; i ++) {
 				Vector2 rayOrigin = raycastOrigins.topLeft + Vector2.right * (verticalRaySpacing * i);
