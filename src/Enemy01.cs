@@ -16,7 +16,7 @@ public class Enemy01 : Enemy
     public float gravity = -9.81f;
 
     public bool onEsteira;
-    // The belts overlapped now, so leaving one of two adjacent belts keeps the enemy on the other.
+    // Counts the belts overlapped now, so leaving one of two adjacent belts keeps the enemy on the other.
     int esteiraCount;
     public float esteiraSpeed = 4f;
     Vector2 velocity;

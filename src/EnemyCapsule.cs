@@ -12,7 +12,7 @@ public class EnemyCapsule : MonoBehaviour
 
     public float esteiraSpeed = 4;
     public bool onEsteira = false;
-    // The belts overlapped now, so leaving one of two adjacent belts keeps the capsule on the other.
+    // Counts the belts overlapped now, so leaving one of two adjacent belts keeps the capsule on the other.
     int esteiraCount;
     Vector2 velocityEsteira;
     

@@ -65,10 +65,6 @@ public static class Globals
     {
         None = 0,
 
-        /// <summary>
-        /// Level values encode world times 100 plus stage, so 302 is world 3, stage 2; Level_02 has
-        /// one stage.
-        /// </summary>
         Scene_0001_Prologue = 1,
         Scene_0002_TitleScreen = 2,
         Scene_0003_HowToPlay = 3,
@@ -80,6 +76,10 @@ public static class Globals
         Scene_0009_StageSelectScreen = 9,
         Scene_0010_Epilogue = 10,
 
+        /// <summary>
+        /// Level values encode world times 100 plus stage, so 302 is world 3, stage 2; Level_02 has
+        /// one stage.
+        /// </summary>
         Level_01_01 = 101,
         Level_01_02 = 102,
         Level_01_03 = 103,
