@@ -17,8 +17,8 @@ public class BlackBars : MonoBehaviour
             if (blackBarTop)
             {
                 blackBarTop.color = barColor;
-                // Top and bottom bars are as tall as the camera height minus MAIN_CAMERA_HEIGHT (8). For
-                // example, a height of 9 gives bars 1 unit tall.
+                // Top and bottom bars are as tall as the camera height minus MAIN_CAMERA_HEIGHT
+                // (8). For example, a height of 9 gives bars 1 unit tall.
                 blackBarTop.size = new Vector2(Globals.mainCameraWidth * 2, Globals.mainCameraHeight - Globals.MAIN_CAMERA_HEIGHT);
                 // A bar with no room (size 0 or less) is removed.
                 if (blackBarTop.size.x <= 0 || blackBarTop.size.y <= 0) Destroy(blackBarTop.gameObject);
@@ -32,7 +32,7 @@ public class BlackBars : MonoBehaviour
             if (blackBarLeft)
             {
                 blackBarLeft.color = barColor;
-                // The side bars swap x and y. A width of 16 gives 16 - MAIN_CAMERA_WIDTH (14.22) = 1.78.
+                // The side bars swap x and y. A width of 16 gives 16 - 14.22 = 1.78.
                 blackBarLeft.size = new Vector2(Globals.mainCameraHeight * 2, Globals.mainCameraWidth - Globals.MAIN_CAMERA_WIDTH);
                 if (blackBarLeft.size.x <= 0 || blackBarLeft.size.y <= 0) Destroy(blackBarLeft.gameObject);
             }
